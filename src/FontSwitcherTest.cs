@@ -1,0 +1,9 @@
+/*
+ * Empty component with no fields or behaviour.
+ */
+using UnityEngine;
+
+public class FontSwitcherTest : MonoBehaviour
+{
+	
+}

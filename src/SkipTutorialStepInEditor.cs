@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SkipTutorialStepInEditor : MonoBehaviour {
+	
+	public MultiplayerTutorialManager m_TutorialManager;
+	public GameLevelAsyncManager m_AsyncManager;
+}
