@@ -57,12 +57,6 @@ public enum FriendUpdateAction {
 	Unblock,
 }
 
-public enum GameStatus {
-	Active,
-	Complete,
-	All,
-}
-
 public enum ItemType {
 	HoneyPot,
 	FireWall,

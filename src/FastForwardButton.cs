@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum FastForwardSpeed
-{
-    OneTimes = 1,
-    TwoTimes = 2,
-    ThreeTimes = 3,
-}
-
 [ExecuteInEditMode]
 public class FastForwardButton : MonoBehaviour
 {

@@ -5,29 +5,6 @@ using JsonFx.Json;
 
 using System;
 
-public enum ServerMessageType
-{
-	LoadCache,
-	Login,
-	Register,
-	GetGameList,
-	GetGame,
-	SaveGame,
-	HostGame,
-	FindNewOpponent,
-	Pass,
-	Forfeit,
-	RetrieveLeaderboard,
-	GetExitPopup,
-	EventTracking,
-	FriendRequest,
-	FriendResponse,
-	DebugLog,
-	ScreenView,
-	GetSettingsMessage,
-	Max
-}
-
 public class ServerRequestData
 {
 	public ServerMessageType m_MessageType;

@@ -1,0 +1,8 @@
+// The scenes the game loads by name, each built in code as the editor would have laid it out.
+public static class SceneBuilders
+{
+	public static void RegisterAll()
+	{
+		StartScenes.Register();
+	}
+}
