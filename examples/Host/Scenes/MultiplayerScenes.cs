@@ -1,0 +1,582 @@
+// The multiplayer scenes: the hotseat board (scAsync2Player/3Player/4Player), the lobby objects for scMainMenu, and the province level.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class MultiplayerScenes
+{
+	public const string ZONE_LEVEL = "scAsyncProvince";
+
+	public static void Register()
+	{
+		EngineHost.RegisterScene(Constants.SCENE_ASYNC_2PLAYER, () => BuildAsyncBoard(2));
+		EngineHost.RegisterScene(Constants.SCENE_ASYNC_3PLAYER, () => BuildAsyncBoard(3));
+		EngineHost.RegisterScene(Constants.SCENE_ASYNC_4PLAYER, () => BuildAsyncBoard(4));
+	}
+
+	#region helpers
+	static GameObject Child(GameObject a_Parent, string a_Name)
+	{
+		GameObject go = new GameObject(a_Name);
+		if (a_Parent != null)
+		{
+			go.transform.parent = a_Parent.transform;
+		}
+		return go;
+	}
+
+	static T Add<T>(GameObject a_Parent, string a_Name) where T : Component
+	{
+		return Child(a_Parent, a_Name).AddComponent<T>();
+	}
+
+	// A tappable NGUI button that sends a_Function to a_Target.
+	static GameObject Button(GameObject a_Parent, string a_Name, GameObject a_Target, string a_Function)
+	{
+		GameObject go = Child(a_Parent, a_Name);
+		go.AddComponent<BoxCollider>();
+		UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+		message.target = a_Target;
+		message.functionName = a_Function;
+		return go;
+	}
+
+	static UICheckbox Checkbox(GameObject a_Parent, string a_Name, bool a_Checked, Transform a_RadioRoot, GameObject a_Receiver)
+	{
+		GameObject go = Child(a_Parent, a_Name);
+		go.AddComponent<BoxCollider>();
+		UICheckbox checkbox = go.AddComponent<UICheckbox>();
+		checkbox.startsChecked = a_Checked;
+		checkbox.radioButtonRoot = a_RadioRoot;
+		checkbox.eventReceiver = a_Receiver;
+		checkbox.functionName = "OnOptionChecked";
+		return checkbox;
+	}
+
+	static UIImageButton ImageButton(GameObject a_Parent, string a_Name)
+	{
+		GameObject go = Child(a_Parent, a_Name);
+		go.AddComponent<BoxCollider>();
+		UIImageButton button = go.AddComponent<UIImageButton>();
+		button.target = Add<UISprite>(go, "Sprite");
+		button.normalSprite = "button";
+		button.pressedSprite = "button_down";
+		return button;
+	}
+
+	static MeshRenderer Renderer(GameObject a_Parent, string a_Name)
+	{
+		MeshRenderer meshRenderer = Add<MeshRenderer>(a_Parent, a_Name);
+		meshRenderer.materials = new Material[] { new Material(Shader.Find("Diffuse")) };
+		return meshRenderer;
+	}
+	#endregion
+
+	#region board
+	public static void BuildAsyncBoard(int a_NumPlayers)
+	{
+		// Everything is wired while inactive, so each Awake finds its references; the manager wakes first.
+		GameObject root = new GameObject("AsyncBoard");
+		root.SetActive(false);
+
+		GameObject managerGo = Child(root, "GameLevelAsyncManager");
+		GameLevelAsyncManager manager = managerGo.AddComponent<GameLevelAsyncManager>();
+		Add<scrTimeKeeper>(root, "TimeKeeper");
+		Add<HideLoadingScreen>(root, "HideLoadingScreen");
+
+		GameObject camera = Child(root, "Main Camera");
+		camera.AddComponent<Camera>();
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0, 20, -20);
+		manager.m_CameraTransform = camera.transform;
+
+		manager.m_DefaultTowerRingTexture = new Texture2D(2, 2);
+		manager.m_AttackTowerRingTexture = new Texture2D(2, 2);
+
+		// Start provinces on a ring with a lizard province between each pair, and the centre.
+		List<MultiplayerZone> zones = new List<MultiplayerZone>();
+		GameObject zonesGo = Child(root, "Zones");
+		for (int i = 0; i < a_NumPlayers; i++)
+		{
+			zones.Add(BuildZone(zonesGo, manager, "Start" + (i + 1), i, false, 2 * i * Mathf.PI / a_NumPlayers));
+			zones.Add(BuildZone(zonesGo, manager, "Lizards" + (i + 1), -1, false, (2 * i + 1) * Mathf.PI / a_NumPlayers));
+		}
+		zones.Add(BuildZone(zonesGo, manager, "Centre", -1, true, 0));
+		manager.m_AllZones = zones.ToArray();
+
+		for (int i = 0; i < zones.Count - 1; i++)
+		{
+			List<MultiplayerZone> neighbours = new List<MultiplayerZone>();
+			neighbours.Add(zones[(i + 1) % (zones.Count - 1)]);
+			neighbours.Add(zones[(i + zones.Count - 2) % (zones.Count - 1)]);
+			if (i % 2 == 1)
+			{
+				neighbours.Add(zones[zones.Count - 1]);
+			}
+			Connect(zones[i], neighbours);
+		}
+		List<MultiplayerZone> centreNeighbours = new List<MultiplayerZone>();
+		for (int i = 1; i < zones.Count - 1; i += 2)
+		{
+			centreNeighbours.Add(zones[i]);
+		}
+		Connect(zones[zones.Count - 1], centreNeighbours);
+
+		BuildReferenceHelper(root, manager, a_NumPlayers);
+
+		AsyncPlayerColours colours = Add<AsyncPlayerColours>(root, "AsyncPlayerColours");
+		colours.m_PlayerColours = new PlayerColours[4];
+		Color[] playerColors = { Color.red, Color.blue, Color.green, Color.yellow };
+		for (int i = 0; i < 4; i++)
+		{
+			colours.m_PlayerColours[i] = new PlayerColours();
+			colours.m_PlayerColours[i].m_TextColor = playerColors[i];
+			colours.m_PlayerColours[i].m_RegionGlowColor = playerColors[i];
+			colours.m_PlayerColours[i].m_RegionCircleColor = playerColors[i];
+		}
+		colours.m_LizardColours = new PlayerColours();
+		colours.m_LizardColours.m_RegionGlowColor = Color.grey;
+
+		MultiplayerTutorialManager tutorial = Add<MultiplayerTutorialManager>(root, "MultiplayerTutorialManager");
+		tutorial.m_DoShowMultiplayerTutorialInEditor = false;
+
+		root.SetActive(true);
+	}
+
+	static MultiplayerZone BuildZone(GameObject a_Parent, GameLevelAsyncManager a_Manager, string a_Name, int a_StartSeat, bool a_IsCentre, float a_Angle)
+	{
+		GameObject go = Child(a_Parent, a_Name);
+		go.transform.position = a_IsCentre ? Vector3.zero : new Vector3(Mathf.Cos(a_Angle) * 10, 0, Mathf.Sin(a_Angle) * 10);
+		go.AddComponent<BoxCollider>();
+		MultiplayerZone zone = go.AddComponent<MultiplayerZone>();
+		zone.m_Manager = a_Manager;
+		zone.m_ZoneName = a_Name;
+		zone.m_ZoneNameTag = "Zone." + a_Name;
+		zone.m_IsCenterZone = a_IsCentre;
+		zone.m_IsPlayer1StartZone = a_StartSeat == 0;
+		zone.m_IsPlayer2StartZone = a_StartSeat == 1;
+		zone.m_IsPlayer3StartZone = a_StartSeat == 2;
+		zone.m_IsPlayer4StartZone = a_StartSeat == 3;
+		zone.m_RandomLevelGroupID = 0;
+		zone.m_PossibleLevelsToLoad = new string[] { ZONE_LEVEL, ZONE_LEVEL };
+		zone.m_TutorialLevelToLoad = ZONE_LEVEL;
+		zone.m_CameraZoomPosition = Child(go, "CameraZoom").transform;
+
+		zone.m_ZoneColourMeshRenderer = Renderer(go, "Glow");
+		zone.m_ChosenActionLabel = Add<UILabel>(go, "ChosenAction");
+		zone.m_ActionDisplayLabel = Add<UILabel>(go, "ActionDisplay");
+		zone.m_ActionDisplayLabel.gameObject.AddComponent<FollowTransformWithProjectionOffset>();
+		zone.m_AttackKnightsBattleCountLabel = Add<UILabel>(go, "BattleCount");
+		zone.m_AttackKnightsBattleCountLabel.gameObject.AddComponent<FollowTransformWithProjectionOffset>();
+		zone.m_SwordsAttackingSprite = Add<UISprite>(go, "Swords");
+		zone.m_BuildingSprite = Add<UISprite>(go, "Building");
+		zone.m_TrainingSprite = Add<UISprite>(go, "Training");
+		zone.m_MiningSprite = Add<UISprite>(go, "Mining");
+		zone.m_SelectionArrows = Child(go, "SelectionArrows");
+
+		zone.m_AttackTargetButtonParent = Child(go, "AttackTarget");
+		Button(zone.m_AttackTargetButtonParent, a_Name + "AttackTargetButton", go, "OnSelectedForAttackTarget");
+		zone.m_DefendButtonParent = Child(go, "Defend");
+		Button(zone.m_DefendButtonParent, a_Name + "DefendButton", go, "OnSelectedForDefend");
+
+		MultiplayerZone3DAssets assets = Add<MultiplayerZone3DAssets>(go, "3DAssets");
+		zone.m_Zone3DAssets = assets;
+		assets.m_ZoneCircleMeshRenderer = Renderer(assets.gameObject, "Circle");
+		assets.m_3DKnight = Child(assets.gameObject, "Knight");
+		assets.m_RequiresDefendingGameObjectParent = Child(assets.gameObject, "RequiresDefending");
+		assets.m_HasGoldMineRoot = Child(assets.gameObject, "GoldMine");
+		assets.m_HasBarracksRoot = Child(assets.gameObject, "Barracks");
+		assets.m_GoldMineBuiltParticles = new ParticleSystem[0];
+		assets.m_BarracksBuiltParticles = new ParticleSystem[0];
+		assets.m_SheepUnitWanderer = BuildWanderer(assets.gameObject, "Sheep");
+		assets.m_LizardUnitWanderer = BuildWanderer(assets.gameObject, "Lizards");
+		assets.m_GoldCollectionDisplay = Add<GoldCollectionDisplay>(assets.gameObject, "GoldCollection");
+		assets.m_GoldCollectionDisplay.gameObject.AddComponent<BoxCollider>();
+		assets.m_KnightTrainedCollectionDisplay = Add<KnightTrainedCollectionDisplay>(assets.gameObject, "KnightCollection");
+		assets.m_KnightTrainedCollectionDisplay.gameObject.AddComponent<BoxCollider>();
+		assets.m_KnightTrainedCollectionDisplay.m_NumKnightsLabel = Add<UILabel>(assets.m_KnightTrainedCollectionDisplay.gameObject, "Count");
+		assets.m_DirigibleDisplay = Add<DirigibleDisplay>(assets.gameObject, "Dirigible");
+		return zone;
+	}
+
+	static AsyncUnitWanderer BuildWanderer(GameObject a_Parent, string a_Name)
+	{
+		AsyncUnitWanderer wanderer = Add<AsyncUnitWanderer>(a_Parent, a_Name);
+		wanderer.m_UnitTransform = Child(wanderer.gameObject, "Unit").transform;
+		wanderer.m_UnitRotationTransform = wanderer.m_UnitTransform;
+		wanderer.m_Waypoints = new Transform[] { Child(a_Parent, a_Name + "Waypoint1").transform, Child(a_Parent, a_Name + "Waypoint2").transform };
+		wanderer.m_Waypoints[1].localPosition = new Vector3(1, 0, 1);
+		wanderer.m_CountLabel = Add<UILabel>(wanderer.gameObject, "Count");
+		return wanderer;
+	}
+
+	static void Connect(MultiplayerZone a_Zone, List<MultiplayerZone> a_Neighbours)
+	{
+		List<ConnectedZoneData> connections = new List<ConnectedZoneData>();
+		foreach (MultiplayerZone other in a_Neighbours)
+		{
+			ConnectedZoneData connection = new ConnectedZoneData();
+			connection.m_OtherZone = other;
+			connection.m_AttackArrow = Child(a_Zone.gameObject, "ArrowTo" + other.name);
+			connection.m_AttackArrow.transform.position = a_Zone.transform.position;
+			Renderer(connection.m_AttackArrow, "Shaft");
+			Child(connection.m_AttackArrow, "Tip").transform.position = other.transform.position;
+			connections.Add(connection);
+		}
+		a_Zone.m_ConnectedZonesArray = connections.ToArray();
+	}
+
+	static void BuildReferenceHelper(GameObject a_Root, GameLevelAsyncManager a_Manager, int a_NumPlayers)
+	{
+		GameObject gui = Child(a_Root, "AsyncGUI");
+		AsyncReferenceHelper helper = gui.AddComponent<AsyncReferenceHelper>();
+		GameObject managerGo = a_Manager.gameObject;
+
+		helper.m_CurrentPlayersTurnLabel = Add<UILabel>(gui, "CurrentPlayersTurn");
+		helper.m_CurrentRoundLabel = Add<UILabel>(gui, "CurrentRound");
+		helper.m_CurrentPhaseLabel = Add<UILabel>(gui, "CurrentPhase");
+		helper.m_ViewActionsButtonParent = Child(gui, "ViewActions");
+		Button(helper.m_ViewActionsButtonParent, "ViewActionsButton", managerGo, "OnViewActionsPressed");
+		helper.m_SpeedUpActionsButtonParent = Child(gui, "SpeedUpActions");
+		Button(helper.m_SpeedUpActionsButtonParent, "SpeedUpActionsButton", managerGo, "OnSpeedUpActionsPressed");
+		helper.m_StartZoneDefenseButtonParent = Child(gui, "StartZoneDefense");
+		Button(helper.m_StartZoneDefenseButtonParent, "StartZoneDefenseButton", managerGo, "OnStartZoneDefensePressed");
+		helper.m_EndTurnButtonParent = Child(gui, "EndTurn");
+		GameObject endTurn = Button(helper.m_EndTurnButtonParent, "EndTurnButton", managerGo, "OnEndTurnPressed");
+		helper.m_EndTurnButtonWidgets = new UIWidget[] { endTurn.AddComponent<UISprite>() };
+		helper.m_SocialButtonsParent = Child(gui, "Social");
+		helper.m_RankedGameParent = Child(gui, "Ranked");
+		helper.m_DetailedPlayerStatsCollider = Child(gui, "DetailedPlayerStats");
+		helper.m_ActionsGroupParent = Child(gui, "ActionsGroup");
+		helper.m_BottomPiecesOffset = Child(gui, "BottomPieces");
+		helper.m_BottomPiecesOffset.transform.localPosition = new Vector3(0, -100, 0);
+		helper.m_LoopAudioSource = gui.AddComponent<AudioSource>();
+		helper.m_ProvincesDefendedLabel = Add<I18nUILabelPrefixSuffix>(gui, "ProvincesDefended");
+		helper.m_CommandsGivenLabel = Add<I18nUILabelPrefixSuffix>(gui, "CommandsGiven");
+		helper.m_HotseatPlayerNameEntry = Add<HotseatPlayerNameEntry>(gui, "HotseatPlayerNameEntry");
+
+		helper.m_PlayerData = new PlayerWrapper[a_NumPlayers];
+		for (int i = 0; i < a_NumPlayers; i++)
+		{
+			GameObject row = Child(gui, "Player" + (i + 1));
+			PlayerWrapper wrapper = new PlayerWrapper();
+			wrapper.m_SimpleViewParent = Child(row, "Simple");
+			wrapper.m_DetailedViewParent = Child(row, "Detailed");
+			wrapper.m_SimplePlayerNameLabel = Add<UILabel>(wrapper.m_SimpleViewParent, "Name");
+			wrapper.m_SimplePlayerRankLabel = Add<UILabel>(wrapper.m_SimpleViewParent, "Rank");
+			wrapper.m_DetailedPlayerNameLabel = Add<UILabel>(wrapper.m_DetailedViewParent, "Name");
+			wrapper.m_DetailedPlayerKnightsLabel = Add<UILabel>(wrapper.m_DetailedViewParent, "Knights");
+			wrapper.m_DetailedPlayerCatapultsLabel = Add<UILabel>(wrapper.m_DetailedViewParent, "Catapults");
+			wrapper.m_DetailedPlayerEyeInTheSkyLabel = Add<UILabel>(wrapper.m_DetailedViewParent, "Dirigibles");
+			wrapper.m_DetailedPlayerScoreLabel = Add<UILabel>(wrapper.m_DetailedViewParent, "Score");
+			wrapper.m_DetailedPlayerRankLabel = Add<UILabel>(wrapper.m_DetailedViewParent, "Rank");
+			wrapper.m_CurrentPlayersTurnGameObjects = new GameObject[] { Child(row, "Turn") };
+			wrapper.m_Flags = new UISprite[0];
+			helper.m_PlayerData[i] = wrapper;
+		}
+
+		AsyncGameOverPanel gameOver = Add<AsyncGameOverPanel>(gui, "GameOverPanel");
+		gameOver.m_Root = Child(gameOver.gameObject, "Root");
+		gameOver.m_WinParent = Child(gameOver.m_Root, "Win");
+		gameOver.m_LoseParent = Child(gameOver.m_Root, "Lose");
+		gameOver.m_WinnersNameLabels = new UILabel[] { Add<UILabel>(gameOver.m_Root, "Winner") };
+		gameOver.m_Root.SetActive(false);
+		helper.m_GameOverPanel = gameOver;
+
+		helper.m_ZoneStats = BuildZoneStats(gui, a_Manager);
+		helper.m_AsyncTowerSelectManager = BuildTowerSelect(gui, a_Manager);
+		BuildAsyncPopups(gui);
+	}
+
+	static ZoneStats BuildZoneStats(GameObject a_Gui, GameLevelAsyncManager a_Manager)
+	{
+		ZoneStats stats = Add<ZoneStats>(a_Gui, "ZoneStats");
+		GameObject go = stats.gameObject;
+		stats.m_Manager = a_Manager;
+		stats.m_RootObject = Child(go, "Root");
+		stats.m_OverlayToShow = Child(go, "Overlay");
+		stats.m_ZoneActionsLabel = Add<UILabel>(stats.m_RootObject, "Actions");
+		stats.m_ZoneTimeCounterLabel = Add<UILabel>(stats.m_RootObject, "TimeCounter");
+		stats.m_ZoneActionSprite = Add<UISprite>(stats.m_RootObject, "ActionSprite");
+		stats.m_ActionSeparatorSprite = Add<UISprite>(stats.m_RootObject, "Separator");
+		stats.m_ActionProgressBar = Add<UISlider>(stats.m_RootObject, "Progress");
+		stats.m_ZoneNameLabel = Add<UILabel>(stats.m_RootObject, "ZoneName");
+		stats.m_OwnerNameLabel = Add<UILabel>(stats.m_RootObject, "Owner");
+		stats.m_GoldCountLabel = Add<UILabel>(stats.m_RootObject, "Gold");
+		stats.m_NumTowersCountLabel = Add<UILabel>(stats.m_RootObject, "Towers");
+		stats.m_ZoneGoldMineUpgradeLabel = Add<UILabel>(stats.m_RootObject, "GoldMine");
+		stats.m_ZoneGoldMineGlobalBonusLabel = Add<UILabel>(stats.m_RootObject, "GoldMineGlobal");
+		stats.m_ZoneBarracksStrengthUpgradeLabel = Add<UILabel>(stats.m_RootObject, "BarracksStrength");
+		stats.m_ZoneBarracksCapacityUpgradeLabel = Add<UILabel>(stats.m_RootObject, "BarracksCapacity");
+		stats.m_ZoneSheepFarmSprite = Add<UISprite>(stats.m_RootObject, "SheepFarm");
+		stats.m_ZoneSheepFarmUpgradeLevel = Add<UILabel>(stats.m_RootObject, "SheepFarmLevel");
+		stats.m_TitleBackground = Add<UISprite>(stats.m_RootObject, "Title");
+
+		ZoneActionButtons buttons = Add<ZoneActionButtons>(a_Gui, "ZoneActionButtons");
+		GameObject b = buttons.gameObject;
+		buttons.m_Manager = a_Manager;
+		buttons.m_ZoneStats = stats;
+		stats.m_ZoneActionButtons = buttons;
+
+		buttons.m_NonActionsParent = Child(b, "NonActions");
+		buttons.m_DefendRegion = Button(buttons.m_NonActionsParent, "DefendRegionButton", b, "OnDefendSelected");
+		buttons.m_CancelBuilding = Button(buttons.m_NonActionsParent, "CancelBuildingButton", b, "OnCancelBuildingSelected");
+		buttons.m_DeployDirigible = Button(buttons.m_NonActionsParent, "DeployDirigibleButton", b, "OnDeployDirigibleSelected");
+		buttons.m_DirigibleInTransit = Child(buttons.m_NonActionsParent, "DirigibleInTransit");
+		buttons.m_NoDirigiblesAvailable = Child(buttons.m_NonActionsParent, "NoDirigiblesAvailable");
+		buttons.m_ViewProvince = Button(buttons.m_NonActionsParent, "ViewProvinceButton", b, "OnViewSelected");
+		buttons.m_CancelAction = Button(buttons.m_NonActionsParent, "CancelActionButton", b, "OnCancelActionSelected");
+		buttons.m_ViewProvinceRight = Button(buttons.m_NonActionsParent, "ViewProvinceRightButton", b, "OnViewSelected");
+
+		buttons.m_StandardActionsParent = Child(b, "StandardActions");
+		buttons.m_AttackButton = Button(buttons.m_StandardActionsParent, "AttackButton", b, "OnAttackSelected");
+		buttons.m_BuildButton = Button(buttons.m_StandardActionsParent, "BuildButton", b, "OnBuildSelected");
+		buttons.m_MineButton = Button(buttons.m_StandardActionsParent, "MineButton", b, "OnMineSelected");
+		buttons.m_TrainButton = Button(buttons.m_StandardActionsParent, "TrainButton", b, "OnTrainSelected");
+		buttons.m_ViewButton = Button(buttons.m_StandardActionsParent, "ViewButton", b, "OnViewSelected");
+
+		buttons.m_BuildActionsParent = Child(b, "BuildActions");
+		buttons.m_BuildCatapultButton = Button(buttons.m_BuildActionsParent, "BuildCatapultButton", b, "OnBuildCatapultSelected");
+		buttons.m_BuildDirigibleButton = Button(buttons.m_BuildActionsParent, "BuildDirigibleButton", b, "OnBuildDirigibleSelected");
+		buttons.m_BuildGoldMineButton = Button(buttons.m_BuildActionsParent, "BuildGoldMineButton", b, "OnBuildGoldMineSelected");
+		buttons.m_UpgradeGoldMineButton = Button(buttons.m_BuildActionsParent, "UpgradeGoldMineButton", b, "OnUpgradeGoldMineSelected");
+		buttons.m_BuildBarracksButton = Button(buttons.m_BuildActionsParent, "BuildBarracksButton", b, "OnBuildBarracksSelected");
+		buttons.m_UpgradeBarracksButton = Button(buttons.m_BuildActionsParent, "UpgradeBarracksButton", b, "OnUpgradeBarracksSelected");
+		buttons.m_BuildSheepFarmButton = Button(buttons.m_BuildActionsParent, "BuildSheepFarmButton", b, "OnBuildSheepFarmSelected");
+		buttons.m_UpgradeSheepFarmButton = Button(buttons.m_BuildActionsParent, "UpgradeSheepFarmButton", b, "OnUpgradeSheepFarmSelected");
+		buttons.m_BuildBackButton = Button(buttons.m_BuildActionsParent, "BuildBackButton", b, "OnBuildBackSelected");
+
+		buttons.m_UpgradeGoldMineActionsParent = Child(b, "UpgradeGoldMineActions");
+		buttons.m_UpgradeGoldMineLevelButton = Button(buttons.m_UpgradeGoldMineActionsParent, "GoldMineLevelButton", b, "OnGoldMineUpgradeLevelSelected");
+		buttons.m_UpgradeGoldMineLevel = buttons.m_UpgradeGoldMineLevelButton.AddComponent<I18nUILabelPrefixSuffix>();
+		buttons.m_UpgradeGoldMineGlobalButton = Button(buttons.m_UpgradeGoldMineActionsParent, "GoldMineGlobalButton", b, "OnGoldMineGlobalUpgradeSelected");
+		buttons.m_UpgradeGoldMineGlobalLabel = buttons.m_UpgradeGoldMineGlobalButton.AddComponent<UILabel>();
+		buttons.m_UpgradeGoldMineBackButton = Button(buttons.m_UpgradeGoldMineActionsParent, "GoldMineBackButton", b, "OnUpgradeGoldMineBackSelected");
+
+		buttons.m_UpgradeBarracksActionsParent = Child(b, "UpgradeBarracksActions");
+		buttons.m_UpgradeBarracksStrengthButton = Button(buttons.m_UpgradeBarracksActionsParent, "BarracksStrengthButton", b, "OnBarracksUpgradeStrengthSelected");
+		buttons.m_UpgradeBarracksStrength = buttons.m_UpgradeBarracksStrengthButton.AddComponent<I18nUILabelPrefixSuffix>();
+		buttons.m_UpgradeBarracksCapacityButton = Button(buttons.m_UpgradeBarracksActionsParent, "BarracksCapacityButton", b, "OnBarracksUpgradeCapacitySelected");
+		buttons.m_UpgradeBarracksCapacity = buttons.m_UpgradeBarracksCapacityButton.AddComponent<I18nUILabelPrefixSuffix>();
+		buttons.m_UpgradeBarracksBackButton = Button(buttons.m_UpgradeBarracksActionsParent, "BarracksBackButton", b, "OnUpgradeBarracksBackSelected");
+
+		buttons.m_AttackActionsParent = Child(b, "AttackActions");
+		buttons.m_AttackBackButton = Button(buttons.m_AttackActionsParent, "AttackBackButton", b, "OnAttackBackSelected");
+
+		buttons.m_AttackPopupParent = Child(b, "AttackPopup");
+		buttons.m_DecreaseKnightsButton = Button(buttons.m_AttackPopupParent, "DecreaseKnightsButton", b, "OnDecreaseKnightsClicked");
+		buttons.m_IncreaseKnightsButton = Button(buttons.m_AttackPopupParent, "IncreaseKnightsButton", b, "OnIncreaseKnightsClicked");
+		buttons.m_KnightsCountLabel = Add<UILabel>(buttons.m_AttackPopupParent, "KnightsCount");
+		buttons.m_DecreaseCatapultsButton = Button(buttons.m_AttackPopupParent, "DecreaseCatapultsButton", b, "OnDecreaseCatapultsClicked");
+		buttons.m_IncreaseCatapultsButton = Button(buttons.m_AttackPopupParent, "IncreaseCatapultsButton", b, "OnIncreaseCatapultsClicked");
+		buttons.m_CatapultsCountLabel = Add<UILabel>(buttons.m_AttackPopupParent, "CatapultsCount");
+		buttons.m_AttackCancelButton = Button(buttons.m_AttackPopupParent, "AttackCancelButton", b, "OnAttackPopupCancelSelected");
+		buttons.m_AttackConfirmButton = Button(buttons.m_AttackPopupParent, "AttackConfirmButton", b, "OnAttackPopupConfirmSelected");
+		return stats;
+	}
+
+	static AsyncTowerSelectScreenManager BuildTowerSelect(GameObject a_Gui, GameLevelAsyncManager a_Manager)
+	{
+		GameObject go = Child(a_Gui, "AsyncTowerSelect");
+		AsyncTowerSelectScreenManager towerSelect = go.AddComponent<AsyncTowerSelectScreenManager>();
+		towerSelect.m_AsyncManager = a_Manager;
+		towerSelect.m_ScrollingGrid = Add<UIGrid>(go, "Grid");
+		towerSelect.m_TowerSelectionPrefab = GameplayScenes.TowerSelectionPrefab();
+		towerSelect.m_TowerTypesToShow = new List<UnitTower>(GameplayScenes.TowerPrefabs());
+		towerSelect.m_TowerTypesToAlwaysAdd = new UnitTower[0];
+		towerSelect.m_ChosenTowerIcons = GameplayScenes.ChosenTowerIcons(go, 6);
+		towerSelect.m_NextWidgets = new UIWidget[] { Button(go, "AsyncTowerNextButton", go, "NextOnClick").AddComponent<UISprite>() };
+		Button(go, "AsyncTowerBackButton", go, "BackOnClick");
+		towerSelect.m_FadeColor = Color.grey;
+		go.SetActive(false);
+		return towerSelect;
+	}
+
+	static void BuildAsyncPopups(GameObject a_Gui)
+	{
+		GameObject go = Child(a_Gui, "AsyncPopups");
+		AsyncPopupMessageManager popups = go.AddComponent<AsyncPopupMessageManager>();
+		popups.m_BoxCollider = go.AddComponent<BoxCollider>();
+
+		popups.m_ViewActionsPopupParent = Popup(go, "ViewActionsPopup", true);
+		popups.m_ViewActionsLabel = Add<UILabel>(popups.m_ViewActionsPopupParent, "Text");
+		popups.m_ActionsRemainingPopupParent = Popup(go, "ActionsRemainingPopup", true);
+		popups.m_ActionsRemainingLabel = Add<UILabel>(popups.m_ActionsRemainingPopupParent, "Text");
+		popups.m_CancelBuildingPopupParent = Popup(go, "CancelBuildingPopup", false);
+		popups.m_CancelBuildingLabel = Add<UILabel>(popups.m_CancelBuildingPopupParent, "Text");
+		popups.m_PlayerLostBasePopupParent = Popup(go, "PlayerLostBasePopup", true);
+		popups.m_PlayerLostBaseLabel = Add<UILabel>(popups.m_PlayerLostBasePopupParent, "Text");
+		popups.m_TrainingTooManyKnightsPopupParent = Popup(go, "TrainingTooManyKnightsPopup", false);
+		popups.m_AttackWithMoreKnightsPopupParent = Popup(go, "AttackWithMoreKnightsPopup", false);
+		popups.m_TimeToDefendPopupParent = Popup(go, "TimeToDefendPopup", true);
+		popups.m_TimeToChooseActionsPopupParent = Popup(go, "TimeToChooseActionsPopup", true);
+		popups.m_TimeToAttackTargetPopupParent = Popup(go, "TimeToAttackTargetPopup", true);
+		popups.m_RoundSummaryPopupParent = Popup(go, "RoundSummaryPopup", true);
+		popups.m_RoundSummaryBodyLabel = Add<UILabel>(popups.m_RoundSummaryPopupParent, "Text");
+		popups.m_RoundSummaryLeftButton = Button(popups.m_RoundSummaryPopupParent, "RoundSummaryLeftButton", go, "OnRoundSummaryLeftButtonPressed");
+		popups.m_RoundSummaryRightButton = Button(popups.m_RoundSummaryPopupParent, "RoundSummaryRightButton", go, "OnRoundSummaryRightButtonPressed");
+	}
+
+	// A popup parent with an OK button, or Yes and No buttons; each button is named after the popup.
+	static GameObject Popup(GameObject a_Manager, string a_Name, bool a_IsOK)
+	{
+		GameObject parent = Child(a_Manager, a_Name);
+		if (a_IsOK)
+		{
+			Button(parent, a_Name + "OK", a_Manager, "OnOKButtonPressed");
+		}
+		else
+		{
+			Button(parent, a_Name + "Yes", a_Manager, "OnYesButtonPressed");
+			Button(parent, a_Name + "No", a_Manager, "OnNoButtonPressed");
+		}
+		return parent;
+	}
+	#endregion
+
+	#region lobby
+	// The multiplayer lobby of scMainMenu, under a_Parent: "MultiplayerButton" opens the list of hotseat games,
+	// "NewGameButton" the new game panel (players, rounds, mode checkboxes), "StartGameButton" starts it,
+	// "MultiplayerTutorialButton" loads the tutorial game.
+	public static GameCenterMultiplayerCustomGUI AddLobby(GameObject a_Parent)
+	{
+		GameObject go = Child(a_Parent, "MultiplayerLobby");
+		bool wasActive = go.activeSelf;
+		go.SetActive(false);
+		GameCenterMultiplayerCustomGUI lobby = go.AddComponent<GameCenterMultiplayerCustomGUI>();
+
+		Button(a_Parent, "MultiplayerButton", go, "MultiplayerPressed");
+		lobby.m_GUIParent = Child(go, "GUI");
+		GameObject gui = lobby.m_GUIParent;
+		Button(gui, "CloseMultiplayerButton", go, "CloseMultiplayerPressed");
+		Button(gui, "MultiplayerTutorialButton", go, "OnShowMultiplayerTutorial");
+		Button(gui, "MultiplayerGamesButton", go, "OnShowMultiplayerGames");
+
+		lobby.m_GameListPanel = Add<UIPanel>(gui, "GameListPanel");
+		lobby.m_GameListDraggablePanel = Add<UIDraggablePanel>(gui, "GameListDraggable");
+		lobby.m_GamesListGrid = Add<UIGrid>(lobby.m_GameListDraggablePanel.gameObject, "GamesGrid");
+		lobby.m_GamesMyTurnSeparator = Child(lobby.m_GameListDraggablePanel.gameObject, "0_MyTurn");
+		lobby.m_GamesOtherTurnSeparator = Child(lobby.m_GameListDraggablePanel.gameObject, "0_OtherTurn");
+		lobby.m_GamesGameOverSeparator = Child(lobby.m_GameListDraggablePanel.gameObject, "0_GameOver");
+		lobby.m_GamesHotSeatSeparator = Child(lobby.m_GameListDraggablePanel.gameObject, "0_HotSeat");
+		Button(lobby.m_GameListPanel.gameObject, "NewGameButton", go, "NewGamePressed");
+
+		lobby.m_NewGamePanel = Add<UIPanel>(gui, "NewGamePanel");
+		GameObject newGame = lobby.m_NewGamePanel.gameObject;
+		Transform players = Child(newGame, "Players").transform;
+		Transform rounds = Child(newGame, "Rounds").transform;
+		Transform mode = Child(newGame, "Mode").transform;
+		lobby.m_2PlayerCheckbox = Checkbox(players.gameObject, "2PlayersCheckbox", true, players, go);
+		lobby.m_3PlayerCheckbox = Checkbox(players.gameObject, "3PlayersCheckbox", false, players, go);
+		lobby.m_4PlayerCheckbox = Checkbox(players.gameObject, "4PlayersCheckbox", false, players, go);
+		lobby.m_10Rounds = Checkbox(rounds.gameObject, "10RoundsCheckbox", true, rounds, go);
+		lobby.m_20Rounds = Checkbox(rounds.gameObject, "20RoundsCheckbox", false, rounds, go);
+		lobby.m_30Rounds = Checkbox(rounds.gameObject, "30RoundsCheckbox", false, rounds, go);
+		lobby.m_OnlineRankedMode = Checkbox(mode.gameObject, "RankedCheckbox", false, mode, go);
+		lobby.m_OnlineFriendlyMode = Checkbox(mode.gameObject, "FriendlyCheckbox", false, mode, go);
+		lobby.m_HotseatMode = Checkbox(mode.gameObject, "HotseatCheckbox", true, mode, go);
+		lobby.m_2PlayerImageButton = ImageButton(players.gameObject, "2PlayersImage");
+		lobby.m_3PlayerImageButton = ImageButton(players.gameObject, "3PlayersImage");
+		lobby.m_4PlayerImageButton = ImageButton(players.gameObject, "4PlayersImage");
+		lobby.m_10RoundsImageButton = ImageButton(rounds.gameObject, "10RoundsImage");
+		lobby.m_20RoundsImageButton = ImageButton(rounds.gameObject, "20RoundsImage");
+		lobby.m_30RoundsImageButton = ImageButton(rounds.gameObject, "30RoundsImage");
+		lobby.m_OnlineRankedModeImageButton = ImageButton(mode.gameObject, "RankedImage");
+		lobby.m_OnlineFriendlyModeImageButton = ImageButton(mode.gameObject, "FriendlyImage");
+		lobby.m_HotseatModeImageButton = ImageButton(mode.gameObject, "HotseatImage");
+		lobby.m_OnlineRankedLabel = Add<UILabel>(mode.gameObject, "RankedLabel");
+		lobby.m_OnlineFriendlyLabel = Add<UILabel>(mode.gameObject, "FriendlyLabel");
+		Button(newGame, "StartGameButton", go, "StartGame");
+		Button(newGame, "NewGameBackButton", go, "NewGameBackPressed");
+
+		lobby.m_SingleGameInfoPanel = Add<UIPanel>(gui, "SingleGameInfoPanel");
+		GameObject info = lobby.m_SingleGameInfoPanel.gameObject;
+		lobby.m_SingleGameViewTitle = Add<UILabel>(info, "Title");
+		lobby.m_GameCreationDate = Add<UILabel>(info, "Created");
+		lobby.m_LastActionDate = Add<UILabel>(info, "LastAction");
+		lobby.m_CurrentPlayersTurn = Add<UILabel>(info, "CurrentTurn");
+		lobby.m_RoundNumber = Add<UILabel>(info, "Round");
+		lobby.m_RankedOrFriendlyLabel = Add<UILabel>(info, "RankedOrFriendly");
+		lobby.m_DeleteButtonLabel = Add<UILabel>(info, "DeleteLabel");
+		lobby.m_PlayButtonLabel = Add<UILabel>(info, "PlayLabel");
+		lobby.m_PlayerViews = new MultiplayerGamePlayerView[4];
+		for (int i = 0; i < 4; i++)
+		{
+			MultiplayerGamePlayerView view = new MultiplayerGamePlayerView();
+			view.m_PlayerRoot = Child(info, "PlayerView" + (i + 1));
+			view.m_PlayerName = Add<UILabel>(view.m_PlayerRoot, "Name");
+			view.m_Active = Child(view.m_PlayerRoot, "Active");
+			view.m_Idle = Child(view.m_PlayerRoot, "Idle");
+			view.m_RIP = Child(view.m_PlayerRoot, "RIP");
+			view.m_Disabled = Child(view.m_PlayerRoot, "Disabled");
+			lobby.m_PlayerViews[i] = view;
+		}
+		Button(info, "PlayGameSingleViewButton", go, "PlayGameSingleView");
+		Button(info, "DeleteGameSingleViewButton", go, "DeleteGameSingleView");
+		Button(info, "SingleGameBackButton", go, "SingleGameBackPressed");
+
+		lobby.m_JALVIBEXServerPlayerSelectPanel = Add<UIPanel>(gui, "ServerPlayerSelectPanel");
+		lobby.m_Player2SelectPopup = Add<UIPopupList>(lobby.m_JALVIBEXServerPlayerSelectPanel.gameObject, "Player2Select");
+		lobby.m_DeletingGamePanel = Add<UIPanel>(gui, "DeletingGamePanel");
+		lobby.m_DeletingGameCancelButtonParent = Child(lobby.m_DeletingGamePanel.gameObject, "Cancel");
+
+		lobby.m_SingleGamePrefab = BuildGameRowPrefab();
+
+		go.SetActive(wasActive);
+		return lobby;
+	}
+
+	// One row of the game list: LoadGameButton resumes, DeleteGameButton deletes (with the Yes/No popup).
+	static GameCenterMultiplayerGameGUI BuildGameRowPrefab()
+	{
+		GameObject prefab = EngineHost.NewPrefab("SingleGame");
+		GameCenterMultiplayerGameGUI row = prefab.AddComponent<GameCenterMultiplayerGameGUI>();
+		row.m_RoundDescriptionLabel = Add<UILabel>(prefab, "RoundDescription");
+		row.m_RoundNumLabel = Add<UILabel>(prefab, "RoundNum");
+		row.m_CurrentTurnLabel = Add<UILabel>(prefab, "CurrentTurn");
+		row.m_LastActionTimeLabel = Add<UILabel>(prefab, "LastActionTime");
+		row.m_2PlayerVS = Child(prefab, "2PlayerVS");
+		row.m_3PlayerVS = Child(prefab, "3PlayerVS");
+		row.m_4PlayerVS = Child(prefab, "4PlayerVS");
+		row.m_KnightPlayers = new KnightIcons[4];
+		for (int i = 0; i < 4; i++)
+		{
+			KnightIcons icons = new KnightIcons();
+			icons.m_Parent = Child(prefab, "Knight" + (i + 1));
+			icons.m_Active = Child(icons.m_Parent, "Active");
+			icons.m_Idle = Child(icons.m_Parent, "Idle");
+			icons.m_RIP = Child(icons.m_Parent, "RIP");
+			icons.m_Disabled = Child(icons.m_Parent, "Disabled");
+			row.m_KnightPlayers[i] = icons;
+		}
+		Button(prefab, "LoadGameButton", prefab, "LoadGamePressed");
+		row.m_DeleteButton = ImageButton(prefab, "DeleteButton");
+		row.m_DeleteWidgets = new UIWidget[] { row.m_DeleteButton.target };
+		Button(prefab, "DeleteGameButton", prefab, "DeleteGamePressed");
+		Button(prefab, "GameInfoButton", prefab, "ShowGameInfoPressed");
+		return row;
+	}
+	#endregion
+
+	#region popups
+	// PopupMessageManager's panel (it hides itself on Awake); its buttons are "PopupYesButton", "PopupNoButton"
+	// and "PopupOKButton". Put it under a persistent object, or it dies at the next scene load.
+	public static PopupMessageManager AddPopupMessageManager(GameObject a_Parent)
+	{
+		GameObject go = Child(a_Parent, "PopupMessage");
+		go.SetActive(false);
+		PopupMessageManager popup = go.AddComponent<PopupMessageManager>();
+		popup.m_DialogueBox = Add<UIDialogueBoxOptimised>(go, "DialogueBox");
+		popup.m_BodyLabel = Add<UILabel>(go, "Body");
+		popup.m_BoxCollider = go.AddComponent<BoxCollider>();
+		popup.m_BlackFade = Child(go, "BlackFade");
+		popup.m_YesParent = Child(go, "Yes");
+		popup.m_NoParent = Child(go, "No");
+		popup.m_OKParent = Child(go, "OK");
+		popup.m_YesLabel = Button(popup.m_YesParent, "PopupYesButton", go, "OnYesButtonPressed").AddComponent<UILabel>();
+		popup.m_NoLabel = Button(popup.m_NoParent, "PopupNoButton", go, "OnNoButtonPressed").AddComponent<UILabel>();
+		popup.m_OKLabel = Button(popup.m_OKParent, "PopupOKButton", go, "OnOKButtonPressed").AddComponent<UILabel>();
+		go.SetActive(true);
+		return popup;
+	}
+	#endregion
+}
