@@ -59,7 +59,7 @@ public class AsyncScoreScreenManager : MonoBehaviour
     void Start() {
         // If we're low quality, hide the social stuff and move the UI this
         // component controls up to fill the gap.
-        if(JALVIBEXQuality.CurrentQualityLevel == JALVIBEXQuality.QualityLevel.LOW)
+        if(JALVIBEXQuality.CurrentQualityLevel == JALVIBEXQualityLevel.Low)
         {
             m_SocialParent.SetActive(false);
 

@@ -1303,7 +1303,7 @@ public class GameCenterMultiplayerCustomGUI : MonoBehaviour {
 						
 						m_PlayerViews[i].Show(playerName, isCurrentPlayer, hasLost, true);
 						
-						if(isCurrentPlayer && m_GameBeingShown.JALVIBEXGameData.m_GameStatus == GameData.Status.Live)
+						if(isCurrentPlayer && m_GameBeingShown.JALVIBEXGameData.m_GameStatus == GameData.Status.Active)
 						{
 							m_CurrentPlayersTurn.text = playerName + "'s " + I18nManager.GetTranslatedString("Turn");
 						}

@@ -364,7 +364,7 @@ public class GameCenterMultiplayerGameGUI : MonoBehaviour
                     maxPlayers = m_JALVIBEXGameData.m_Players.Count;
                 }
                 
-                if (m_JALVIBEXGameData.m_GameStatus == GameData.GameStatus.InProgress)
+                if (m_JALVIBEXGameData.m_GameStatus == GameData.Status.Active)
                 {
                     // The game is still going
                     playerIndex = m_AsyncGameData.m_CurrentPlayerIndex;
