@@ -80,7 +80,7 @@ public static class MultiplayerScenes
 
 		GameObject managerGo = Child(root, "GameLevelAsyncManager");
 		GameLevelAsyncManager manager = managerGo.AddComponent<GameLevelAsyncManager>();
-		Add<scrTimeKeeper>(root, "TimeKeeper");
+		Add<scrTimeKeeper>(root, "TimeKeeper").b_autoStart = true;
 		Add<HideLoadingScreen>(root, "HideLoadingScreen");
 
 		GameObject camera = Child(root, "Main Camera");
@@ -138,6 +138,7 @@ public static class MultiplayerScenes
 
 		MultiplayerTutorialManager tutorial = Add<MultiplayerTutorialManager>(root, "MultiplayerTutorialManager");
 		tutorial.m_DoShowMultiplayerTutorialInEditor = false;
+		tutorial.m_TutorialStages = new GameObject[] { Child(tutorial.gameObject, "MultiplayerTutorialStage1") };
 
 		root.SetActive(true);
 	}
