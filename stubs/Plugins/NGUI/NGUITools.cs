@@ -1,34 +1,19 @@
-// Replacement for NGUI 2.x's NGUITools: plays a UI sound once through the scene's audio listener.
+// Replacement for NGUI 2.x's NGUITools: plays a UI sound once through an audio source on the scene's camera (NGUI uses the listener's).
 using UnityEngine;
 
 public static class NGUITools
 {
-	static AudioListener mListener;
-
 	public static AudioSource PlaySound(AudioClip clip)
 	{
-		if (clip != null)
-		{
-			if (mListener == null)
-			{
-				mListener = Object.FindObjectOfType(typeof(AudioListener)) as AudioListener;
+		if (clip == null) return null;
 
-				if (mListener == null)
-				{
-					Camera cam = Camera.main;
-					if (cam == null) cam = Object.FindObjectOfType(typeof(Camera)) as Camera;
-					if (cam != null) mListener = cam.gameObject.AddComponent<AudioListener>();
-				}
-			}
+		Camera cam = Camera.main;
+		if (cam == null) cam = Object.FindObjectOfType(typeof(Camera)) as Camera;
+		if (cam == null || !cam.enabled || !cam.gameObject.activeInHierarchy) return null;
 
-			if (mListener != null && mListener.enabled && mListener.gameObject.activeInHierarchy)
-			{
-				AudioSource source = mListener.audio;
-				if (source == null) source = mListener.gameObject.AddComponent<AudioSource>();
-				source.PlayOneShot(clip);
-				return source;
-			}
-		}
-		return null;
+		AudioSource source = cam.audio;
+		if (source == null) source = cam.gameObject.AddComponent<AudioSource>();
+		source.PlayOneShot(clip);
+		return source;
 	}
 }
