@@ -64,6 +64,7 @@ public enum ItemType {
 	SuperBless,
 	SuperHaste,
 	PotOfGold,
+	None,
 }
 
 public enum LeaderboardRetrievalType {

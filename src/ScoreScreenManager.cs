@@ -132,7 +132,7 @@ public class ScoreScreenManager : MonoBehaviour
 	void Start ()
 	{
 		// check for very low quality, remove parents and resize
-		if(JALVIBEXQuality.CurrentQualityLevel == JALVIBEXQualityLevels.VeryLow)
+		if(JALVIBEXQuality.CurrentQualityLevel == JALVIBEXQualityLevel.Low)
 		{
 			m_SocialParent.SetActive(false);
 			

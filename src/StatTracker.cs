@@ -86,7 +86,7 @@ public class StatTracker : MonoBehaviour
 
 	void OnTowerDestroyed( UnitTower unitTower )
 	{
-        if( unitTower.m_SiegecraftTowerType != SiegecraftTowerType.TYPE1 )
+        if( unitTower.m_SiegecraftTowerType != SiegecraftTowerType.Wall )
 		{
 		    if ( Time.timeScale == 0 )
 		    {
@@ -106,7 +106,7 @@ public class StatTracker : MonoBehaviour
 	void OnTowerBuildComplete( UnitTower unitTower, bool isUpgrade )
 	{
         if( GameLevelAsyncManager.m_AsyncGameData != null && 
-            unitTower != null && unitTower.m_SiegecraftTowerType == SiegecraftTowerType.TYPE1 )
+            unitTower != null && unitTower.m_SiegecraftTowerType == SiegecraftTowerType.Wall )
         {
             return;
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class TowerSelectScreenManager : MonoBehaviour {
@@ -257,7 +258,7 @@ public class TowerSelectScreenManager : MonoBehaviour {
 		{
 			SiegecraftTowerType towerType = a_SavedGame.m_SelectedTowersForLevel[i];
 
-			foreach(UnitTower t in m_TowerTypesToShow)
+			foreach(UnitTower t in m_TowerTypesToShow.Concat(m_TowerTypesToAlwaysAdd))
 			{
 				if (t.m_SiegecraftTowerType == towerType)
 				{

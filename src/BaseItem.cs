@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BaseItem : MonoBehaviour
+{
+	public ItemType m_ItemType;
+	public Texture2D m_Icon;
+}

@@ -1,0 +1,4 @@
+public static class CurrencyType
+{
+	public const int GOLD = 0;
+}

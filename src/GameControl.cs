@@ -1,0 +1,168 @@
+using System;
+using UnityEngine;
+
+public class GameControl : MonoBehaviour
+{
+	public delegate void LifeHandler();
+	public delegate void SaveGameLoadedHandler();
+	public delegate void ResourceHandler();
+	public delegate void GameOverHandler(bool a_Won);
+	public delegate void ResourceChangeHandler(int a_ID, int a_Amount);
+
+	public static event LifeHandler onLifeE;
+	public static event SaveGameLoadedHandler onSaveGameLoadedE;
+	public static event ResourceHandler onResourceE;
+	public static event GameOverHandler onGameOverE;
+	public static event ResourceChangeHandler onResourcesGainedE;
+	public static event ResourceChangeHandler onResourcesSpentE;
+
+	public static GameControl gameControl;
+	public static _GameState gameState = _GameState.Idle;
+
+	const string ALWAYS_SHOW_GRID_PREFS = "AlwaysShowGridMask";
+
+	public static bool AlwaysShowGridMask
+	{
+		get { return PlayerPrefs.GetInt(ALWAYS_SHOW_GRID_PREFS, 0) == 1; }
+		set { PlayerPrefs.SetInt(ALWAYS_SHOW_GRID_PREFS, value ? 1 : 0); }
+	}
+
+	public int playerLife = 20;
+	public int[] startingResources = new int[] { 100, 0 };
+	public PathTD m_AsyncCatapultPath;
+
+	private int m_PlayerLife;
+	private int m_RoundStartPlayerLife;
+
+	void Awake()
+	{
+		gameControl = this;
+		gameState = _GameState.Idle;
+		m_PlayerLife = m_RoundStartPlayerLife = playerLife;
+		ResourceManager.Init(startingResources);
+		Unit.onDeadE += OnCreepDead;
+		UnitCreep.onScoreE += OnCreepScored;
+		SpawnManager.onWaveStartSpawnE += OnWaveStart;
+		SpawnManager.onWaveClearedE += OnWaveCleared;
+	}
+
+	void OnDestroy()
+	{
+		Unit.onDeadE -= OnCreepDead;
+		UnitCreep.onScoreE -= OnCreepScored;
+		SpawnManager.onWaveStartSpawnE -= OnWaveStart;
+		SpawnManager.onWaveClearedE -= OnWaveCleared;
+		if (gameControl == this)
+			gameControl = null;
+	}
+
+	void Start()
+	{
+		RaiseResourceChanged();
+	}
+
+	public static int GetPlayerLife()
+	{
+		return gameControl != null ? gameControl.m_PlayerLife : 0;
+	}
+
+	public static int GetRoundStartPlayerLife()
+	{
+		return gameControl != null ? gameControl.m_RoundStartPlayerLife : 0;
+	}
+
+	public static int GetResourceVal(int a_ID)
+	{
+		return ResourceManager.GetResourceVal(a_ID);
+	}
+
+	public static int[] GetAllResourceVal()
+	{
+		return ResourceManager.GetAllResourceVal();
+	}
+
+	public static bool HasSufficientResource(int[] a_Cost)
+	{
+		return ResourceManager.HasSufficientResource(a_Cost);
+	}
+
+	public static void SpendResource(int[] a_Cost)
+	{
+		for (int i = 0; i < a_Cost.Length; i++)
+		{
+			if (a_Cost[i] == 0)
+				continue;
+			ResourceManager.Add(i, -a_Cost[i]);
+			if (onResourcesSpentE != null)
+				onResourcesSpentE(i, a_Cost[i]);
+		}
+		RaiseResourceChanged();
+	}
+
+	public static void GainResource(int[] a_Gain)
+	{
+		for (int i = 0; i < a_Gain.Length; i++)
+		{
+			if (a_Gain[i] == 0)
+				continue;
+			ResourceManager.Add(i, a_Gain[i]);
+			if (onResourcesGainedE != null)
+				onResourcesGainedE(i, a_Gain[i]);
+		}
+		RaiseResourceChanged();
+	}
+
+	static void RaiseResourceChanged()
+	{
+		if (onResourceE != null)
+			onResourceE();
+	}
+
+	void OnCreepDead(UnitCreep a_Creep)
+	{
+		if (gameControl == this && gameState != _GameState.Ended)
+			GainResource(a_Creep.value);
+	}
+
+	void OnCreepScored(UnitCreep a_Creep)
+	{
+		if (gameControl != this || gameState == _GameState.Ended)
+			return;
+		m_PlayerLife = Mathf.Max(0, m_PlayerLife - 1);
+		if (onLifeE != null)
+			onLifeE();
+		if (m_PlayerLife == 0)
+			GameOver(false);
+	}
+
+	void OnWaveStart(int a_Wave)
+	{
+		if (gameControl != this)
+			return;
+		if (gameState == _GameState.Idle)
+			gameState = _GameState.Started;
+	}
+
+	void OnWaveCleared(int a_Wave)
+	{
+		if (gameControl != this || gameState == _GameState.Ended)
+			return;
+		Wave wave = SpawnManager.spawnManager.waves[Mathf.Min(a_Wave, SpawnManager.spawnManager.waves.Length - 1)];
+		float multiplier = 1f;
+		int[] gain = new int[wave.resourceGain.Length];
+		for (int i = 0; i < gain.Length; i++)
+			gain[i] = Mathf.RoundToInt(wave.resourceGain[i] * multiplier);
+		GainResource(gain);
+		if (SpawnManager.AllWavesCleared())
+			GameOver(true);
+	}
+
+	void GameOver(bool a_Won)
+	{
+		if (gameState == _GameState.Ended)
+			return;
+		gameState = _GameState.Ended;
+		if (onGameOverE != null)
+			onGameOverE(a_Won);
+	}
+}
