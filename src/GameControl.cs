@@ -30,6 +30,7 @@ public class GameControl : MonoBehaviour
 	public int playerLife = 20;
 	public int[] startingResources = new int[] { 100, 0 };
 	public PathTD m_AsyncCatapultPath;
+	public ArrowPointer3D m_ArrowPointer3D;
 
 	private int m_PlayerLife;
 	private int m_RoundStartPlayerLife;
@@ -141,6 +142,8 @@ public class GameControl : MonoBehaviour
 			return;
 		if (gameState == _GameState.Idle)
 			gameState = _GameState.Started;
+		if (m_ArrowPointer3D != null && SpawnManager.spawnManager.defaultPath != null)
+			m_ArrowPointer3D.Show(SpawnManager.spawnManager.defaultPath);
 	}
 
 	void OnWaveCleared(int a_Wave)
