@@ -373,7 +373,7 @@ public class AsyncScoreScreenManager : MonoBehaviour
         yield return null;
         yield return null;
 
-        byte[] imageData = m_ScreenshotTaker.SaveScreenshot();
+        byte[] imageData = m_ScreenshotTaker.SaveScreenshot(null);
 
         m_ScreenshotTaker.DisableCamera();
         m_ScreenshotTaker.DisableSCTDLogo();
@@ -479,7 +479,7 @@ public class AsyncScoreScreenManager : MonoBehaviour
         yield return null;
         yield return null;
 
-        byte[] imageData = m_ScreenshotTaker.SaveScreenshot();
+        byte[] imageData = m_ScreenshotTaker.SaveScreenshot(null);
 
         m_ScreenshotTaker.DisableCamera();
         m_ScreenshotTaker.DisableSCTDLogo();

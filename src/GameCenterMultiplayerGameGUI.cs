@@ -547,7 +547,7 @@ public class GameCenterMultiplayerGameGUI : MonoBehaviour
 				// Game has ended. No penalty.
 				
 				Debug.Log ("Deleting a game that has already ended or is friendly. No penalty.");
-				PopupMessageManager.YesButtonPressed += DoDeleteGame;
+				PopupMessageManager.YesButtonPressed += () => DoDeleteGame();
 				PopupMessageManager.NoButtonPressed +=	CancelDeleteGame;
 				
 				PopupMessageManager.ShowPopup(I18nManager.GetTranslatedString("Popup.DeleteGame"),false,true,true,true);

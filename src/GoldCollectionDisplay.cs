@@ -50,7 +50,6 @@ public class GoldCollectionDisplay : MonoBehaviour
 
 	public void FinishImmediately()
 	{
-		StopAllCoroutines();
 		gameObject.SetActive(false);
 	}
 }

@@ -55,7 +55,6 @@ public class KnightTrainedCollectionDisplay : MonoBehaviour
 
 	public void FinishImmediately()
 	{
-		StopAllCoroutines();
 		gameObject.SetActive(false);
 	}
 }
