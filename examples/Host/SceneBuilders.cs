@@ -3,6 +3,6 @@ public static class SceneBuilders
 {
 	public static void RegisterAll()
 	{
-		StartScenes.Register();
+		// StartScenes.Register();
 	}
 }
