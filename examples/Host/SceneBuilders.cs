@@ -4,5 +4,6 @@ public static class SceneBuilders
 	public static void RegisterAll()
 	{
 		StartScenes.Register();
+		GameplayScenes.Register();
 	}
 }
