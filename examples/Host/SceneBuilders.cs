@@ -4,6 +4,7 @@ public static class SceneBuilders
 	public static void RegisterAll()
 	{
 		// StartScenes.Register();
+		GameplayScenes.Register();
 		MultiplayerScenes.Register();
 	}
 }
