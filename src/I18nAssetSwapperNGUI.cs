@@ -27,6 +27,7 @@ public class I18nAssetSwapperNGUI : MonoBehaviour
   void Awake()
   {
     m_Instance = this;
+    _UpdateFontsToLanguage(I18nManager.StaticLanguage);
   }
 
   public static void UpdateFontsToLanguage(I18nLanguage a_Language)

@@ -79,7 +79,7 @@ public class adv_DialogueDialogueInterface : adv_DialogueNodeInterface {
 	protected override void PopulateFunctions() {
         base.PopulateFunctions();
         
-        if (m_DlgInterface != null) {
+        if (this.m_InterfaceObject != null) {
             adv_DialogueManager tempInterface = (adv_DialogueManager)this.m_InterfaceObject;
         
             //#####VOID ACTION FUNCTIONS#####//
