@@ -220,6 +220,7 @@ public class SuperWeaponManager : MonoBehaviour
 
             // Set the progress to 0
             SetCurrentProgress( 0.0f );
+            DisableButton();
 
             // Invoke the activated event
             SuperWeaponActivatedEvent();

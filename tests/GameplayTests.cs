@@ -16,6 +16,8 @@ public class GameplayTests
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType))
 					f.SetValue(null, null);
 		UInGUI.CurrentBuildMode = UInGUI._BuildMode.PointNBuild;
+		TutorialHelper.SkipSinglePlayerTutorial = true;
+		TutorialManager.m_IsShowingTutorial = false;
 		GameplayScenes.Register();
 	}
 
@@ -104,5 +106,129 @@ public class GameplayTests
 		Assert.Equal(3f, Time.timeScale);
 		EngineHost.Click(ff);
 		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void P8_LeaksCostLivesAndBreakTheGate()
+	{
+		LoadLevel();
+		GameObject gate = Find("Gate");
+		Assert.True(Find("Gate/DoorFull").activeSelf);
+		EngineHost.Click(Find("SpawnButton"));
+		// No towers: both creeps of the first wave walk the 40 units of path and score.
+		Assert.True(EngineHost.RunUntil(() => GameControl.GetPlayerLife() == 8, 600));
+		Assert.True(Find("Gate/DoorBroken").activeSelf);
+		Assert.True(Find("Gate/Bit0").activeSelf);
+		Assert.Equal(14f, SuperWeaponManager.GetCurrentProgress());
+
+		// The next wave comes on its own once the first is cleared; a tower kills its creeps.
+		UnitTower tower = BuildAt("BuildButton2", 1);
+		int goldAfterBuild = GameControl.GetResourceVal(0);
+		Assert.True(EngineHost.RunUntil(() => SpawnManager.GetCurrentWave() == 3, 900));
+		Assert.True(GameControl.GetPlayerLife() >= 5);
+		// Kill rewards on top of the 20 gold for clearing the wave.
+		Assert.True(GameControl.GetResourceVal(0) > goldAfterBuild + 20);
+	}
+
+	[Fact]
+	public void P9_SuperWeaponKillsEveryCreep()
+	{
+		LoadLevel();
+		SuperWeaponManager manager = Find("SuperWeapon").GetComponent<SuperWeaponManager>();
+		manager.m_ProgressRequired = 14;
+		EngineHost.Click(Find("SpawnButton"));
+		Assert.True(EngineHost.RunUntil(() => manager.IsReadyToUse(), 600));
+		Assert.True(Find("SuperWeapon/SuperWeaponButton").GetComponent<UIButtonColor>().enabled);
+		Assert.True(EngineHost.RunUntil(() => UnitCreep.s_Active.Count == 2, 300));
+		EngineHost.Click(Find("SuperWeapon/SuperWeaponButton"));
+		EngineHost.Step();
+		Assert.Empty(UnitCreep.s_Active);
+		Assert.Equal(0f, SuperWeaponManager.GetCurrentProgress());
+		Assert.True(SuperWeaponManager.HasWeaponBeenUsed);
+		Assert.False(Find("SuperWeapon/SuperWeaponButton").GetComponent<UIButtonColor>().enabled);
+	}
+
+	[Fact]
+	public void P12_CameraOrbitZoomAndReset()
+	{
+		LoadLevel();
+		Transform cam = Camera.main.transform;
+		Vector3 start = cam.position;
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 100), phase = TouchPhase.Began });
+		EngineHost.Step();
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(200, 100), phase = TouchPhase.Moved });
+		EngineHost.Step();
+		Input.SetTouches();
+		EngineHost.RunFrames(3);
+		Assert.True((cam.position - start).magnitude > 1f);
+		Assert.True(cam.GetComponent<CameraControl>().RotateTotalMovement > 1f);
+
+		Vector3 beforeZoom = cam.position;
+		float distance = (cam.position - Find("CameraTarget").transform.position).magnitude;
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 100), phase = TouchPhase.Began }, new Touch { fingerId = 1, position = new Vector2(150, 100), phase = TouchPhase.Began });
+		EngineHost.Step();
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(50, 100), phase = TouchPhase.Moved }, new Touch { fingerId = 1, position = new Vector2(250, 100), phase = TouchPhase.Moved });
+		EngineHost.Step();
+		Input.SetTouches();
+		EngineHost.RunFrames(3);
+		Assert.True((cam.position - Find("CameraTarget").transform.position).magnitude < distance);
+
+		CameraControl.m_CameraResetPosition = CameraControl.CameraResetPosition.TopDown;
+		EngineHost.Click(Find("ResetCameraButton"));
+		Assert.Equal(Find("TopDownPreset").transform.position, cam.position);
+	}
+
+	[Fact]
+	public void P17_SinglePlayerTutorial()
+	{
+		TutorialHelper.SkipSinglePlayerTutorial = false;
+		LoadLevel();
+		Assert.True(TutorialManager.m_IsShowingTutorial);
+		Assert.True(Find("Tutorial/TutorialStage0/Step0").activeInHierarchy);
+		// Tower picking is locked and the Ballista and Crossbow buttons greyed.
+		Assert.False(Find("BuildButton2").collider.enabled);
+		Assert.NotEqual(Color.white, Find("BuildButton2/Icon").GetComponent<UISlicedSprite>().color);
+
+		EngineHost.Click(Find("Tutorial/TutorialStage0/Step0/TutorialNext0"));
+		Assert.True(Find("Tutorial/TutorialStage0/Step1").activeInHierarchy);
+		Assert.True(Find("BuildButton2").collider.enabled);
+		Assert.True(Find("Tutorial/TutorialStage0/Step1/Highlight2").activeSelf);
+		Assert.False(Find("Tutorial/TutorialStage0/Step1/Highlight3").activeSelf);
+
+		EngineHost.Click(Find("Tutorial/TutorialStage0/Step1/TutorialNext1"));
+		Assert.True(Find("Tutorial/TutorialStage1").activeInHierarchy);
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 100), phase = TouchPhase.Began });
+		EngineHost.Step();
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(300, 100), phase = TouchPhase.Moved });
+		EngineHost.Step();
+		Input.SetTouches();
+		Assert.True(EngineHost.RunUntil(() => !TutorialManager.m_IsShowingTutorial, 120));
+		Assert.True(TutorialHelper.SinglePlayerTutorialHasBeenViewed);
+
+		// Viewed: the next level starts without it.
+		LoadLevel();
+		Assert.False(TutorialManager.m_IsShowingTutorial);
+		Assert.Null(EngineHost.Find("Tutorial"));
+	}
+
+	[Fact]
+	public void P18_TeslaShotAndChainLightning()
+	{
+		LoadLevel();
+		UnitTower mystic = TowerPrefabManager.GetTowerOfType(SiegecraftTowerType.Mystic);
+		Platform platform = BuildManager.buildManager.platforms[0];
+		UnitTower tower = BuildManager.BuildTower(mystic, platform, platform.GetNodeFromIndex(5));
+		EngineHost.Click(Find("SpawnButton"));
+		Assert.True(EngineHost.RunUntil(() => UnitCreep.s_Active.Count > 0 && UnitCreep.s_Active[0].HP < UnitCreep.s_Active[0].GetFullHP(), 300));
+		TeslaShootObject bolt = UnityEngine.Object.FindObjectOfType(typeof(TeslaShootObject)) as TeslaShootObject;
+		Assert.NotNull(bolt);
+		Assert.Equal(tower.transform.position, bolt.transform.position);
+		Assert.True(bolt.transform.localScale.x > 0.5f);
+
+		TeslaLightningManager.CreateLightning(Vector3.zero, new Vector3(0, 0, 12), 0.5f);
+		Transform chain = Find("TeslaLightningManager/LightningParent").transform;
+		Assert.Equal(3, chain.childCount);
+		EngineHost.RunSeconds(0.7f);
+		Assert.Null(EngineHost.Find("TeslaLightningManager/LightningParent"));
 	}
 }

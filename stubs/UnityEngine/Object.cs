@@ -83,7 +83,14 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : null;
 		}
 
-		public static Object[] FindObjectsOfType(Type a_Type) { return World.FindAll(a_Type).ToArray(); }
+		// Like Unity, the array's runtime type is the asked type, so `as T[]` works.
+		public static Object[] FindObjectsOfType(Type a_Type)
+		{
+			List<Object> all = World.FindAll(a_Type);
+			Object[] typed = (Object[])Array.CreateInstance(a_Type, all.Count);
+			all.CopyTo(typed);
+			return typed;
+		}
 	}
 
 	// Unity's Instantiate: copies the serialized fields of every component and redirects references inside the copy.

@@ -109,6 +109,9 @@ public static class GameplayScenes
 		cameraObject.transform.position = new Vector3(0, 30, -30);
 		cameraObject.transform.rotation = Quaternion.Euler(45, 0, 0);
 		CameraControl cameraControl = cameraObject.AddComponent<CameraControl>();
+		scrOrbitCameraTouchController orbit = cameraObject.AddComponent<scrOrbitCameraTouchController>();
+		orbit.gameCamera = camera;
+		orbit.target = Obj("CameraTarget", null).transform;
 		cameraControl.m_Camera = camera;
 		Transform iso = Obj("IsometricPreset", null).transform;
 		iso.position = new Vector3(0, 30, -30);
@@ -159,10 +162,26 @@ public static class GameplayScenes
 		buildManager.platforms = new Platform[] { platform };
 		buildManager.m_Indicator = Obj("BuildIndicator", null);
 
-		BuildHUD(towers);
+		GameObject arrow = Obj("PathArrow", null);
+		gameControl.m_ArrowPointer3D = arrow.AddComponent<ArrowPointer3D>();
+		gameControl.m_ArrowPointer3D.m_RotaterTransform = Obj("Rotater", arrow).transform;
+
+		GameObject gate = Obj("Gate", null);
+		GateDestroyer gateDestroyer = gate.AddComponent<GateDestroyer>();
+		gateDestroyer.m_DoorFull = Obj("DoorFull", gate);
+		gateDestroyer.m_DoorBroken = Obj("DoorBroken", gate);
+		gateDestroyer.m_DoorBrokenBits = new GameObject[] { Obj("Bit0", gate), Obj("Bit1", gate) };
+
+		TeslaLightningManager lightning = Add<TeslaLightningManager>("TeslaLightningManager", null);
+		lightning.m_LightningPieces = new GameObject[] { EngineHost.NewPrefab("LightningPiece0"), EngineHost.NewPrefab("LightningPiece1") };
+		lightning.m_LightningLength = 5;
+
+		Add<AndroidBackButtonManager>("AndroidBackButtonManager", null);
+
+		BuildHUD(cameraControl);
 	}
 
-	static void BuildHUD(UnitTower[] a_Towers)
+	static void BuildHUD(CameraControl a_CameraControl)
 	{
 		GameObject root = Obj("UI Root", null);
 		GameObject hud = Obj("HUD", root);
@@ -183,6 +202,55 @@ public static class GameplayScenes
 			gui.m_BuildButtons[i] = template;
 		}
 		Button("SpawnButton", hud, hud, "OnSpawnButton");
+
+		GameObject superWeapon = Obj("SuperWeapon", hud);
+		SuperWeaponManager superWeaponManager = superWeapon.AddComponent<SuperWeaponManager>();
+		superWeaponManager.m_ProgressSlider = Add<UISlider>("Progress", superWeapon);
+		GameObject superButton = Button("SuperWeaponButton", superWeapon, superWeapon, "ActivateSuperWeapon");
+		superWeaponManager.m_ButtonColors = new UIButtonColor[] { superButton.AddComponent<UIButtonColor>() };
+
+		// The first-level tutorial: tower picking locked while the build buttons are explained,
+		// the Ballista button highlighted, then a camera turn.
+		TutorialFadeOutButtonsManager fader = hud.AddComponent<TutorialFadeOutButtonsManager>();
+		fader.m_ButtonsToFade = new ButtonToFade[gui.m_BuildButtons.Length];
+		for (int i = 0; i < gui.m_BuildButtons.Length; i++)
+		{
+			ButtonToFade fade = gui.m_BuildButtons[i].gameObject.AddComponent<ButtonToFade>();
+			fade.m_UIButton = gui.m_BuildButtons[i].gameObject.AddComponent<UIButton>();
+			fader.m_ButtonsToFade[i] = fade;
+		}
+		GameObject tutorial = Obj("Tutorial", root);
+		SinglePlayerTutorialManager tutorialManager = tutorial.AddComponent<SinglePlayerTutorialManager>();
+		GameObject stage0 = Obj("TutorialStage0", tutorial);
+		stage0.AddComponent<TutorialInstructionSteps>();
+		GameObject step0 = Obj("Step0", stage0);
+		step0.AddComponent<TutorialEnableDisableTowerSelection>().m_EnableTowerSelection = false;
+		TutorialFadeOutButtons fadeOut = step0.AddComponent<TutorialFadeOutButtons>();
+		fadeOut.m_Manager = fader;
+		fadeOut.m_FadeOut = true;
+		fadeOut.m_ButtonsToAffect = new UIButton[] { fader.m_ButtonsToFade[2].m_UIButton, fader.m_ButtonsToFade[3].m_UIButton };
+		Button("TutorialNext0", step0, stage0, "OnNextButtonPressed");
+		GameObject step1 = Obj("Step1", stage0);
+		step1.AddComponent<TutorialEnableDisableTowerSelection>().m_EnableTowerSelection = true;
+		TutorialFadeOutButtons fadeIn = step1.AddComponent<TutorialFadeOutButtons>();
+		fadeIn.m_Manager = fader;
+		fadeIn.m_ButtonsToAffect = new UIButton[0];
+		TutorialEnableForTowerPosition highlight = step1.AddComponent<TutorialEnableForTowerPosition>();
+		highlight.m_TowerPositions = new GameObject[gui.m_BuildButtons.Length];
+		for (int i = 0; i < highlight.m_TowerPositions.Length; i++)
+			highlight.m_TowerPositions[i] = Obj("Highlight" + i, step1);
+		Button("TutorialNext1", step1, stage0, "OnNextButtonPressed");
+		GameObject stage1 = Obj("TutorialStage1", tutorial);
+		stage1.AddComponent<TutorialInstructionSteps>();
+		TutorialCallFunctionCamera turn = Add<TutorialCallFunctionCamera>("TurnCamera", stage1);
+		turn.m_CameraControl = a_CameraControl;
+		turn.m_CameraMotion = TutorialCallFunctionCamera.CameraMotion.Rotate;
+		turn.m_TargetGameObject = stage1;
+		turn.m_FireAfterAmount = 10;
+		Button("TutorialSkip", tutorial, tutorial, "OnSkipTutorial");
+		tutorialManager.m_TutorialStages = new GameObject[] { stage0, stage1 };
+		stage0.SetActive(false);
+		stage1.SetActive(false);
 
 		GameObject wallButton = Button("WallButton", hud, hud, "OnBuildButton");
 		ButtonWallTemplate wall = wallButton.AddComponent<ButtonWallTemplate>();
