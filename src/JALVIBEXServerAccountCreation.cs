@@ -130,7 +130,7 @@ public class JALVIBEXServerAccountCreation : MonoBehaviour {
 			m_ClonedAddedFriends.Clear();
 
 			foreach(JALVIBEXServerFriendRequest friendReq in a_FriendRequests) {
-				if(friendReq.m_Status == FriendRequestStatus.ApprovedRequest) {
+				if(friendReq.m_Status == FriendRequestStatus.AcceptedRequest) {
 					UILabel label = CloneAddedFriendLabel();
 					label.transform.parent = m_AddedFriendsGrid.transform;
 					label.transform.localPosition = Vector3.zero;

@@ -96,6 +96,7 @@ public class JALVIBEXServerCommunication
 
     private static bool IsResultOk( string result )
     {
+        eMessage = string.Empty;
         if( result.Length < 4 )
         {
             Debug.LogError("Invalid server result!!! Result = [" + result + "]");
@@ -1265,6 +1266,7 @@ public class JALVIBEXServerCommunication
 			GameData gld = new GameData();
 			gld.m_GameID = split[5+(i*dataPerLine)];
 			gld.m_Version = split[6+(i*dataPerLine)];
+			gld.GameStatusString = split[7+(i*dataPerLine)];
 			gameData[i] = gld;
 		}
 

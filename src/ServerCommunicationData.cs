@@ -23,6 +23,7 @@ public class GameData
 	}
 	public Action m_Action = Action.Update;
 	public string ActionString { get { return m_ActionStrings[(int)m_Action]; } }
+	public static class SubmitAction { public const Action New = Action.Create; }
 	static string[] m_ActionStrings = { "C", "U", "F", "R" };
 
 	public enum Status

@@ -6,6 +6,8 @@ public static class StandInServer
 	public static bool Verbose;
 	public static int TcpPort { get { return s_Game == null ? -1 : s_Game.Port; } }
 	public static int HttpPort { get { return s_Inventory == null ? -1 : s_Inventory.Port; } }
+	public static GameServerState GameState { get { return s_Game == null ? null : s_Game.State; } }
+	public static InventoryServer Inventory { get { return s_Inventory; } }
 
 	static GameServer s_Game;
 	static InventoryServer s_Inventory;
