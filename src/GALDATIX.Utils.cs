@@ -1,0 +1,4 @@
+// Named by a using; nothing in it is used.
+namespace GALDATIX.Utils
+{
+}
