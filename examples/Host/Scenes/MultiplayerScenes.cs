@@ -206,6 +206,7 @@ public static class MultiplayerScenes
 		wanderer.m_UnitRotationTransform = wanderer.m_UnitTransform;
 		wanderer.m_Waypoints = new Transform[] { Child(a_Parent, a_Name + "Waypoint1").transform, Child(a_Parent, a_Name + "Waypoint2").transform };
 		wanderer.m_Waypoints[1].localPosition = new Vector3(1, 0, 1);
+		wanderer.m_InvalidWaypointConnections = new List<TransformPair>();
 		wanderer.m_CountLabel = Add<UILabel>(wanderer.gameObject, "Count");
 		return wanderer;
 	}
@@ -381,15 +382,51 @@ public static class MultiplayerScenes
 		AsyncTowerSelectScreenManager towerSelect = go.AddComponent<AsyncTowerSelectScreenManager>();
 		towerSelect.m_AsyncManager = a_Manager;
 		towerSelect.m_ScrollingGrid = Add<UIGrid>(go, "Grid");
-		towerSelect.m_TowerSelectionPrefab = GameplayScenes.TowerSelectionPrefab();
+		towerSelect.m_TowerSelectionPrefab = TowerSelectionPrefab();
 		towerSelect.m_TowerTypesToShow = new List<UnitTower>(GameplayScenes.TowerPrefabs());
 		towerSelect.m_TowerTypesToAlwaysAdd = new UnitTower[0];
-		towerSelect.m_ChosenTowerIcons = GameplayScenes.ChosenTowerIcons(go, 6);
+		towerSelect.m_ChosenTowerIcons = new TowerSelectIcon[6];
+		for (int i = 0; i < towerSelect.m_ChosenTowerIcons.Length; i++)
+		{
+			TowerSelectIcon icon = Add<TowerSelectIcon>(go, "ChosenTower" + (i + 1));
+			icon.m_TowerIcon = Add<UISprite>(icon.gameObject, "Icon");
+			icon.m_CostLabel = Add<UILabel>(icon.gameObject, "Cost");
+			icon.m_SelectButtonParent = Button(icon.gameObject, "ChosenTower" + (i + 1) + "Button", icon.gameObject, "SelectedTowerSlot");
+			towerSelect.m_ChosenTowerIcons[i] = icon;
+		}
 		towerSelect.m_NextWidgets = new UIWidget[] { Button(go, "AsyncTowerNextButton", go, "NextOnClick").AddComponent<UISprite>() };
 		Button(go, "AsyncTowerBackButton", go, "BackOnClick");
 		towerSelect.m_FadeColor = Color.grey;
 		go.SetActive(false);
 		return towerSelect;
+	}
+
+	// One entry of the tower list: "ChooseTowerButton" picks it, "CancelTowerButton" gives it back.
+	static TowerSelection TowerSelectionPrefab()
+	{
+		GameObject prefab = EngineHost.NewPrefab("AsyncTowerSelection");
+		TowerSelection selection = prefab.AddComponent<TowerSelection>();
+		selection.m_TowerNameLabel = Add<UILabel>(prefab, "Name");
+		selection.m_TowerDescriptionLabel = Add<UILabel>(prefab, "Description");
+		selection.m_TowerCostLabel = Add<UILabel>(prefab, "Cost");
+		selection.m_TowerIconSprite = Add<UISprite>(prefab, "Icon");
+		selection.m_TowerModelSprite = Add<UISprite>(prefab, "Model");
+		selection.m_TowerLockedSpriteParent = Child(prefab, "Locked");
+		selection.m_AllWidgetsToFade = new UIWidget[] { selection.m_TowerIconSprite, selection.m_TowerModelSprite };
+		selection.m_ChooseButtonParent = Child(prefab, "Choose");
+		Button(selection.m_ChooseButtonParent, "ChooseTowerButton", prefab, "TowerSelected");
+		selection.m_CancelButtonParent = Child(prefab, "Cancel");
+		Button(selection.m_CancelButtonParent, "CancelTowerButton", prefab, "TowerDeselected");
+		selection.m_LockedButtonParent = Child(prefab, "LockedButton");
+		selection.m_IconParentBuff = Child(prefab, "Buff");
+		selection.m_IconParentGround = Child(prefab, "Ground");
+		selection.m_IconParentAir = Child(prefab, "Air");
+		selection.m_IconParentSlow = Child(prefab, "Slow");
+		selection.m_IconParentStun = Child(prefab, "Stun");
+		selection.m_IconParentSplash = Child(prefab, "Splash");
+		selection.m_IconParentAoE = Child(prefab, "AoE");
+		selection.m_IconPositions = new Transform[] { Child(prefab, "IconPosition1").transform, Child(prefab, "IconPosition2").transform };
+		return selection;
 	}
 
 	static void BuildAsyncPopups(GameObject a_Gui)
