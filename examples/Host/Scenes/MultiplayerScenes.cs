@@ -11,6 +11,7 @@ public static class MultiplayerScenes
 		EngineHost.RegisterScene(Constants.SCENE_ASYNC_2PLAYER, () => BuildAsyncBoard(2));
 		EngineHost.RegisterScene(Constants.SCENE_ASYNC_3PLAYER, () => BuildAsyncBoard(3));
 		EngineHost.RegisterScene(Constants.SCENE_ASYNC_4PLAYER, () => BuildAsyncBoard(4));
+		EngineHost.RegisterScene(ZONE_LEVEL, BuildProvinceLevel);
 	}
 
 	#region helpers
@@ -61,6 +62,13 @@ public static class MultiplayerScenes
 		button.normalSprite = "button";
 		button.pressedSprite = "button_down";
 		return button;
+	}
+
+	// A label whose text is set through I18nUILabelPrefixSuffix.
+	static I18nUILabelPrefixSuffix PrefixSuffixLabel(GameObject a_GameObject)
+	{
+		a_GameObject.AddComponent<UILabel>();
+		return a_GameObject.AddComponent<I18nUILabelPrefixSuffix>();
 	}
 
 	static MeshRenderer Renderer(GameObject a_Parent, string a_Name)
@@ -252,8 +260,8 @@ public static class MultiplayerScenes
 		helper.m_BottomPiecesOffset = Child(gui, "BottomPieces");
 		helper.m_BottomPiecesOffset.transform.localPosition = new Vector3(0, -100, 0);
 		helper.m_LoopAudioSource = gui.AddComponent<AudioSource>();
-		helper.m_ProvincesDefendedLabel = Add<I18nUILabelPrefixSuffix>(gui, "ProvincesDefended");
-		helper.m_CommandsGivenLabel = Add<I18nUILabelPrefixSuffix>(gui, "CommandsGiven");
+		helper.m_ProvincesDefendedLabel = PrefixSuffixLabel(Child(gui, "ProvincesDefended"));
+		helper.m_CommandsGivenLabel = PrefixSuffixLabel(Child(gui, "CommandsGiven"));
 		helper.m_HotseatPlayerNameEntry = Add<HotseatPlayerNameEntry>(gui, "HotseatPlayerNameEntry");
 
 		helper.m_PlayerData = new PlayerWrapper[a_NumPlayers];
@@ -349,16 +357,16 @@ public static class MultiplayerScenes
 
 		buttons.m_UpgradeGoldMineActionsParent = Child(b, "UpgradeGoldMineActions");
 		buttons.m_UpgradeGoldMineLevelButton = Button(buttons.m_UpgradeGoldMineActionsParent, "GoldMineLevelButton", b, "OnGoldMineUpgradeLevelSelected");
-		buttons.m_UpgradeGoldMineLevel = buttons.m_UpgradeGoldMineLevelButton.AddComponent<I18nUILabelPrefixSuffix>();
+		buttons.m_UpgradeGoldMineLevel = PrefixSuffixLabel(buttons.m_UpgradeGoldMineLevelButton);
 		buttons.m_UpgradeGoldMineGlobalButton = Button(buttons.m_UpgradeGoldMineActionsParent, "GoldMineGlobalButton", b, "OnGoldMineGlobalUpgradeSelected");
 		buttons.m_UpgradeGoldMineGlobalLabel = buttons.m_UpgradeGoldMineGlobalButton.AddComponent<UILabel>();
 		buttons.m_UpgradeGoldMineBackButton = Button(buttons.m_UpgradeGoldMineActionsParent, "GoldMineBackButton", b, "OnUpgradeGoldMineBackSelected");
 
 		buttons.m_UpgradeBarracksActionsParent = Child(b, "UpgradeBarracksActions");
 		buttons.m_UpgradeBarracksStrengthButton = Button(buttons.m_UpgradeBarracksActionsParent, "BarracksStrengthButton", b, "OnBarracksUpgradeStrengthSelected");
-		buttons.m_UpgradeBarracksStrength = buttons.m_UpgradeBarracksStrengthButton.AddComponent<I18nUILabelPrefixSuffix>();
+		buttons.m_UpgradeBarracksStrength = PrefixSuffixLabel(buttons.m_UpgradeBarracksStrengthButton);
 		buttons.m_UpgradeBarracksCapacityButton = Button(buttons.m_UpgradeBarracksActionsParent, "BarracksCapacityButton", b, "OnBarracksUpgradeCapacitySelected");
-		buttons.m_UpgradeBarracksCapacity = buttons.m_UpgradeBarracksCapacityButton.AddComponent<I18nUILabelPrefixSuffix>();
+		buttons.m_UpgradeBarracksCapacity = PrefixSuffixLabel(buttons.m_UpgradeBarracksCapacityButton);
 		buttons.m_UpgradeBarracksBackButton = Button(buttons.m_UpgradeBarracksActionsParent, "BarracksBackButton", b, "OnUpgradeBarracksBackSelected");
 
 		buttons.m_AttackActionsParent = Child(b, "AttackActions");
@@ -391,6 +399,8 @@ public static class MultiplayerScenes
 			TowerSelectIcon icon = Add<TowerSelectIcon>(go, "ChosenTower" + (i + 1));
 			icon.m_TowerIcon = Add<UISprite>(icon.gameObject, "Icon");
 			icon.m_CostLabel = Add<UILabel>(icon.gameObject, "Cost");
+			icon.m_SelectedParticleSystem = Add<ParticleSystem>(icon.gameObject, "Selected");
+			icon.m_DeselectedParticleSystem = Add<ParticleSystem>(icon.gameObject, "Deselected");
 			icon.m_SelectButtonParent = Button(icon.gameObject, "ChosenTower" + (i + 1) + "Button", icon.gameObject, "SelectedTowerSlot");
 			towerSelect.m_ChosenTowerIcons[i] = icon;
 		}
@@ -468,6 +478,79 @@ public static class MultiplayerScenes
 			Button(parent, a_Name + "No", a_Manager, "OnNoButtonPressed");
 		}
 		return parent;
+	}
+	#endregion
+
+	#region province level
+	// A province's defence: the campaign's tower-defence level with the async pieces (catapult attack panel,
+	// view-only switch, knight prefabs, async score screen whose "AsyncContinueButton" returns to the board).
+	public static void BuildProvinceLevel()
+	{
+		GameplayScenes.BuildLevel();
+		if (UnityEngine.Object.FindObjectOfType(typeof(StatTracker)) == null)
+		{
+			new GameObject("StatTracker").AddComponent<StatTracker>();
+		}
+
+		GameObject root = new GameObject("AsyncLevel");
+		root.SetActive(false);
+		Add<HideLoadingScreen>(root, "HideLoadingScreen");
+
+		AsyncKnightPrefabManager knights = Add<AsyncKnightPrefabManager>(root, "AsyncKnightPrefabManager");
+		knights.m_Player1KnightUnitPrefab = GameplayScenes.CreepPrefab("Player1Knight", 10, 6);
+		knights.m_Player2KnightUnitPrefab = GameplayScenes.CreepPrefab("Player2Knight", 10, 6);
+		knights.m_Player3KnightUnitPrefab = GameplayScenes.CreepPrefab("Player3Knight", 10, 6);
+		knights.m_Player4KnightUnitPrefab = GameplayScenes.CreepPrefab("Player4Knight", 10, 6);
+
+		AsyncCatapultAttackPanelManager catapults = Add<AsyncCatapultAttackPanelManager>(root, "AsyncCatapultAttackPanel");
+		catapults.m_Root = Child(catapults.gameObject, "Root");
+		catapults.m_Collider = Child(catapults.gameObject, "Collider");
+		catapults.m_PopupBodyLabel = Add<UILabel>(catapults.m_Root, "Body");
+		Button(catapults.m_Root, "ContinueAttackButton", catapults.gameObject, "ContinueAttackPressed");
+		GameObject catapultPrefab = EngineHost.NewPrefab("AsyncCatapult");
+		catapults.m_AsyncCatapultPrefab = catapultPrefab.AddComponent<AsyncLevelCatapult>();
+		catapults.m_AsyncCatapultPrefab.m_CatapultLaunchPosition = Child(catapultPrefab, "Launch").transform;
+		catapults.m_AsyncCatapultPrefab.m_Animation = catapultPrefab.AddComponent<Animation>();
+		GameObject projectile = EngineHost.NewPrefab("CatapultProjectile");
+		Child(projectile, "Rotator");
+		catapults.m_CatapultProjectilePrefab = projectile;
+		catapults.m_TowerDestroyedParticleEffectPrefab = EngineHost.NewPrefab("TowerDestroyedEffect");
+		catapults.m_CatapultMoveSpeed = 20;
+		catapults.m_CatapultProjectileSpeed = 20;
+
+		AsyncMultiplayerViewOnlyZone viewOnly = Add<AsyncMultiplayerViewOnlyZone>(root, "AsyncViewOnly");
+		viewOnly.m_GameObjectsToEnable = new GameObject[] { Button(viewOnly.gameObject, "ReturnToAsyncGameButton", viewOnly.gameObject, "OnReturnToAsyncGame") };
+		viewOnly.m_GameObjectsToDisable = new GameObject[0];
+		viewOnly.m_GameObjectsToEnable[0].SetActive(false);
+
+		AsyncScoreScreenManager score = Add<AsyncScoreScreenManager>(root, "AsyncScoreScreen");
+		GameObject go = score.gameObject;
+		score.m_Root = Child(go, "Root");
+		score.m_TweenTargets = new UITweener[0];
+		score.m_VictoryParent = Child(score.m_Root, "Victory");
+		score.m_FailureParent = Child(score.m_Root, "Failure");
+		score.m_EnemiesKilledText = PrefixSuffixLabel(Child(score.m_Root, "EnemiesKilled"));
+		score.m_TowersBuildText = PrefixSuffixLabel(Child(score.m_Root, "TowersBuilt"));
+		score.m_LivesRemainingText = PrefixSuffixLabel(Child(score.m_Root, "LivesRemaining"));
+		score.m_GoldRemainingText = PrefixSuffixLabel(Child(score.m_Root, "GoldRemaining"));
+		score.m_TowersUpgradedText = PrefixSuffixLabel(Child(score.m_Root, "TowersUpgraded"));
+		score.m_RoundMultiplierText = PrefixSuffixLabel(Child(score.m_Root, "RoundMultiplier"));
+		score.m_TotalScoreLabel = PrefixSuffixLabel(Child(score.m_Root, "TotalScore"));
+		score.m_ContinueButtonParent = Child(score.m_Root, "Continue");
+		score.m_ButtonWidgets = new UIWidget[] { Button(score.m_ContinueButtonParent, "AsyncContinueButton", go, "ContinueOnClick").AddComponent<UISprite>() };
+		score.m_ScreenshotTaker = Add<ScreenshotTaker>(go, "ScreenshotTaker");
+		score.m_VideoParent = Child(score.m_Root, "Video");
+		score.m_VideoScreenshotImage = Add<UITexture>(score.m_VideoParent, "Screenshot");
+		score.m_ScoreParent = Child(score.m_Root, "Score");
+		score.m_SocialParent = Child(score.m_Root, "Social");
+		score.m_FacebookButtonParent = Child(score.m_SocialParent, "Facebook");
+		score.m_FacebookLoadingParent = Child(score.m_SocialParent, "FacebookLoading");
+		score.m_FacebookCompleteParent = Child(score.m_SocialParent, "FacebookComplete");
+		score.m_TwitterButtonParent = Child(score.m_SocialParent, "Twitter");
+		score.m_TwitterLoadingParent = Child(score.m_SocialParent, "TwitterLoading");
+		score.m_TwitterCompleteParent = Child(score.m_SocialParent, "TwitterComplete");
+
+		root.SetActive(true);
 	}
 	#endregion
 
