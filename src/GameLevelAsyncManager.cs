@@ -208,8 +208,6 @@ public class GameLevelAsyncManager : MonoBehaviour
 	public static void ReturnToHotseatAsyncGame()
 	{
 		AddScoresForDefending();
-		m_AsyncGameData.m_IsViewingEyeInTheSky = false;
-
 		SaveGame();
 
 		LoadBoard(m_AsyncGameData.m_Players.Length);
@@ -589,8 +587,12 @@ public class GameLevelAsyncManager : MonoBehaviour
 		if(m_AsyncGameData.m_StartedDefense)
 		{
 			// Back from a defence level (or a view): carry on with this turn.
+			if(!m_AsyncGameData.m_IsViewingEyeInTheSky)
+			{
+				UpdateZoneDefended();
+			}
 			m_AsyncGameData.m_IsViewingEyeInTheSky = false;
-			UpdateZoneDefended();
+			m_AsyncGameData.m_CurrentZoneBeingPlayed = -1;
 			StartDefendingZones();
 		}
 		else if(IsGameOver(m_AsyncGameData))

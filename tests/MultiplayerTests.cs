@@ -6,24 +6,33 @@ using Xunit;
 // Jobs M1-M11: the hotseat multiplayer board, its lobby, its popups and its saved games.
 public class MultiplayerTests
 {
-	static bool s_Registered;
+	const string BOARD2 = "scAsync2Player";
+	static int s_LastLives;
 
 	public MultiplayerTests()
 	{
 		EngineHost.Reset();
 		EngineHost.Quiet = true;
-		if (!s_Registered)
-		{
-			SceneBuilders.RegisterAll();
-			s_Registered = true;
-		}
+		SceneBuilders.RegisterAll();
 		GameLevelAsyncManager.m_AsyncGameData = null;
 		GameLevelAsyncManager.m_CurrentGCMatch = null;
 		GameLevelAsyncManager.m_CurrentJALVIBEXGame = null;
 		GameLevelAsyncManager.m_DoHotseatGame = false;
 		GameLevelAsyncManager.m_NumRoundsForGame = 0;
 		MultiplayerTutorialManager.m_ShouldShowMultiplayerTutorial = false;
-		Time.timeScale = 1.0f;
+		TutorialManager.m_IsShowingTutorial = false;
+		PopupMessageManager.HidePopup();
+		// Zones of an earlier test's world never got OnDisable, so they are still subscribed.
+		foreach (Type type in new Type[] { typeof(GameLevelAsyncManager), typeof(ZoneStats), typeof(ZoneActionButtons) })
+		{
+			foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+			{
+				if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+				{
+					field.SetValue(null, null);
+				}
+			}
+		}
 	}
 
 	#region helpers
@@ -37,24 +46,32 @@ public class MultiplayerTests
 		Assert.True(go != null, "no object " + a_Name);
 		Assert.True(go.activeInHierarchy, a_Name + " is not shown");
 		EngineHost.Click(go);
-		EngineHost.RunFrames(2);
+		EngineHost.Step();
 	}
 
-	// The main menu up, with the multiplayer lobby in it.
+	static bool IsShown(string a_Name)
+	{
+		GameObject go = EngineHost.Find(a_Name);
+		return go != null && go.activeInHierarchy;
+	}
+
+	// The main menu with its multiplayer lobby.
 	static void OpenMainMenu()
 	{
 		EngineHost.LoadScene(Constants.SCENE_PRE_MAIN_MENU);
-		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU, 600));
-		EngineHost.RunFrames(10);
-	}
-
-	static void WaitForBoard(string a_Scene)
-	{
-		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == a_Scene && Board != null, 900), "board " + a_Scene + " not loaded");
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU && IsShown("MultiplayerButton"), 600));
 		EngineHost.RunFrames(5);
 	}
 
-	static void NewHotseatGameFromLobby(string a_PlayersCheckbox)
+	// Waits for a board other than a_Old (the board is reloaded between turns and after each defence).
+	static GameLevelAsyncManager WaitForBoard(GameLevelAsyncManager a_Old, string a_Scene = BOARD2)
+	{
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == a_Scene && Board != null && Board != a_Old, 900), a_Scene + " not loaded");
+		EngineHost.RunFrames(5);
+		return Board;
+	}
+
+	static void StartHotseatGameFromLobby(string a_PlayersCheckbox)
 	{
 		OpenMainMenu();
 		Click("MultiplayerButton");
@@ -63,31 +80,36 @@ public class MultiplayerTests
 		Click("StartGameButton");
 	}
 
-	// The start of a turn: view the replay of last round, read the summary, start defending.
+	// The start of a turn: watch last round's replay, read the summary, start defending.
 	static void ReplayLastRound()
 	{
 		Click("ViewActionsPopupOK");
-		Assert.True(EngineHost.RunUntil(() => Board.m_CurrentPhase == MultiplayerPhase.ReadyToDefendZones, 3000));
-		if (EngineHost.Find("RoundSummaryPopup").activeInHierarchy)
+		Assert.True(EngineHost.RunUntil(() => Board.m_CurrentPhase == MultiplayerPhase.ReadyToDefendZones || IsShown("RoundSummaryPopup"), 3000));
+		if (IsShown("RoundSummaryPopup"))
 		{
 			Click("RoundSummaryPopupOK");
 		}
 		Click("TimeToDefendPopupOK");
-		Assert.Equal(MultiplayerPhase.DefendingZones, Board.m_CurrentPhase);
 	}
 
-	// Tap a province to defend it, pick the first tower if asked, play its level out through the score screen.
+	// Tap a province: pick a tower if it has none, play its level and leave through the score screen.
 	static void DefendZone(string a_Zone)
 	{
+		GameLevelAsyncManager board = Board;
 		Click(a_Zone);
-		if (EngineHost.Find("AsyncTowerSelect").activeInHierarchy)
+		if (IsShown("AsyncTowerSelect"))
 		{
-			GameplayScenesHelpers.PickFirstTower();
+			Click("ChooseTowerButton");
 			Click("AsyncTowerNextButton");
 		}
-		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MultiplayerScenes.ZONE_LEVEL, 900));
-		GameplayScenesHelpers.FinishLevelAndContinue();
-		WaitForBoard(Constants.SCENE_ASYNC_2PLAYER);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MultiplayerScenes.ZONE_LEVEL && UnityEngine.Object.FindObjectOfType(typeof(AsyncScoreScreenManager)) != null, 900));
+		EngineHost.RunFrames(10);
+		s_LastLives = GameControl.GetPlayerLife();
+		// What GameCompletePanelManager does at the end of the level.
+		((AsyncScoreScreenManager)UnityEngine.Object.FindObjectOfType(typeof(AsyncScoreScreenManager))).ShowScoreScreen(true);
+		Assert.True(EngineHost.RunUntil(() => IsShown("AsyncContinueButton"), 300));
+		Click("AsyncContinueButton");
+		WaitForBoard(board);
 	}
 
 	static void ChooseAction(string a_Zone, params string[] a_Buttons)
@@ -103,7 +125,7 @@ public class MultiplayerTests
 	{
 		Click(a_From);
 		Click("AttackButton");
-		if (EngineHost.Find("TimeToAttackTargetPopup").activeInHierarchy)
+		if (IsShown("TimeToAttackTargetPopup"))
 		{
 			Click("TimeToAttackTargetPopupOK");
 		}
@@ -117,13 +139,388 @@ public class MultiplayerTests
 
 	static void EndTurn()
 	{
+		GameLevelAsyncManager board = Board;
 		Click("EndTurnButton");
-		WaitForBoard(Constants.SCENE_ASYNC_2PLAYER);
+		WaitForBoard(board);
+	}
+
+	static MultiplayerZone ZoneObject(string a_Name)
+	{
+		return EngineHost.Find(a_Name).GetComponent<MultiplayerZone>();
 	}
 
 	static AsyncZoneData Zone(string a_Name)
 	{
-		return EngineHost.Find(a_Name).GetComponent<MultiplayerZone>().LiveRoundZoneData;
+		return ZoneObject(a_Name).LiveRoundZoneData;
+	}
+
+	// Round 0 of a new 2-player game: player 1 defends and attacks the lizards next door with 2 knights,
+	// player 2 defends and starts a gold mine.
+	static void PlayRoundZero()
+	{
+		StartHotseatGameFromLobby("2PlayersCheckbox");
+		WaitForBoard(null);
+		ReplayLastRound();
+		DefendZone("Start1");
+		Attack("Start1", "Lizards1", 2);
+		EndTurn();
+		ReplayLastRound();
+		DefendZone("Start2");
+		ChooseAction("Start2", "BuildButton", "BuildGoldMineButton");
+		EndTurn();
 	}
 	#endregion
+
+	[Fact]
+	public void M1_MultiplayerLobbyList()
+	{
+		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(1, 2);
+		WaitForBoard(null);
+		GameLevelAsyncManager.ReturnToHotseatAsyncGame();
+		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(2, 3);
+		WaitForBoard(null, "scAsync3Player");
+		GameLevelAsyncManager.ReturnToHotseatAsyncGame();
+		EngineHost.RunFrames(5);
+
+		OpenMainMenu();
+		Click("MultiplayerButton");
+		EngineHost.RunFrames(3);
+
+		GameCenterMultiplayerGameGUI[] rows = (GameCenterMultiplayerGameGUI[])UnityEngine.Object.FindObjectsOfType(typeof(GameCenterMultiplayerGameGUI));
+		Assert.Equal(2, rows.Length);
+		Assert.True(IsShown("00_HotSeat"));
+		foreach (GameCenterMultiplayerGameGUI row in rows)
+		{
+			Assert.True(row.GameIsHotseat);
+			Assert.Equal("1", row.m_RoundNumLabel.text);
+			Assert.StartsWith("Player 1's", row.m_CurrentTurnLabel.text);
+			Assert.Equal(row.HotseatGameID == 2, row.m_3PlayerVS.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void M2_NewHotseatGame()
+	{
+		StartHotseatGameFromLobby("3PlayersCheckbox");
+		GameLevelAsyncManager board = WaitForBoard(null, "scAsync3Player");
+
+		Assert.True(Data.m_GameIsHotseat);
+		Assert.Equal(3, Data.m_Players.Length);
+		Assert.Equal(AsyncGameData.STARTING_KNIGHTS, Data.m_Players[2].m_Knights);
+		Assert.Equal(2, Zone("Start3").m_OwnerID);
+		Assert.Equal(ZoneObject("Start3").m_StartingSheepCountFor10Rounds, Zone("Start3").m_NumSheep);
+		Assert.Equal(-1, Zone("Lizards1").m_OwnerID);
+		Assert.NotNull(Data.GetPostProcessedZoneDataArrayForRound(-1));
+		Assert.NotNull(Data.GetPreProcessedZoneDataArrayForRound(-1));
+		Assert.Equal(0, Data.GameRound);
+		Assert.Equal(MultiplayerPhase.ReadyToViewActions, board.m_CurrentPhase);
+		Assert.True(IsShown("ViewActionsPopup"));
+	}
+
+	[Fact]
+	public void M3_ResumeDeleteAndTutorial()
+	{
+		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(7, 2);
+		WaitForBoard(null);
+		Data.m_Players[1].m_Score = 123;
+		GameLevelAsyncManager.ReturnToHotseatAsyncGame();
+		EngineHost.RunFrames(5);
+		GameLevelAsyncManager.m_AsyncGameData = null;
+
+		OpenMainMenu();
+		Click("MultiplayerButton");
+		EngineHost.RunFrames(3);
+		Click("LoadGameButton");
+		WaitForBoard(null);
+		Assert.Equal(123, Data.m_Players[1].m_Score);
+		Assert.Equal("HOTSEAT7", Data.m_GameID);
+
+		OpenMainMenu();
+		Click("MultiplayerButton");
+		EngineHost.RunFrames(3);
+		Click("DeleteGameButton");
+		Click("PopupYesButton");
+		EngineHost.RunFrames(3);
+		Assert.Empty(GameLevelAsyncManager.GetAllPossibleHotseatGames());
+		Assert.False(IsShown("PopupMessage"));
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(GameCenterMultiplayerGameGUI)));
+
+		Click("MultiplayerTutorialButton");
+		GameLevelAsyncManager board = WaitForBoard(null);
+		Assert.True(MultiplayerTutorialManager.m_ShouldShowMultiplayerTutorial);
+		Assert.False(Data.m_GameIsHotseat);
+		Assert.Equal(0, board.GetCurrentDevicePlayerIndex());
+		Assert.True(IsShown("MultiplayerTutorialStage1"));
+	}
+
+	[Fact]
+	public void M4_ReplayLastRound()
+	{
+		PlayRoundZero();
+
+		Click("ViewActionsPopupOK");
+		Assert.Equal(MultiplayerPhase.ShowingDefense, Board.m_CurrentPhase);
+		Assert.True(EngineHost.RunUntil(() => Board.m_CurrentPhase == MultiplayerPhase.ShowingActions, 600));
+		EngineHost.RunFrames(10);
+		Assert.True(ZoneObject("Start1").m_3DKnight.activeSelf);
+		Assert.Equal(I18nManager.GetTranslatedString("Attack"), ZoneObject("Start1").m_ChosenActionLabel.text);
+		Assert.True(EngineHost.RunUntil(() => IsShown("RoundSummaryPopup"), 900));
+		Assert.True(Zone("Start1").m_HasActionBeenDisplayed);
+		Assert.Contains(Data.m_Players[0].m_Score.ToString(), EngineHost.Find("RoundSummaryPopup/Text").GetComponent<UILabel>().text);
+		Click("RoundSummaryPopupOK");
+		Assert.Equal(MultiplayerPhase.ReadyToDefendZones, Board.m_CurrentPhase);
+		Assert.True(IsShown("TimeToDefendPopup"));
+	}
+
+	[Fact]
+	public void M5_DefendAZone()
+	{
+		StartHotseatGameFromLobby("2PlayersCheckbox");
+		WaitForBoard(null);
+		ReplayLastRound();
+		Assert.True(IsShown("Start1DefendButton"));
+		Assert.False(IsShown("Start2DefendButton"));
+
+		Click("Start1");
+		Assert.True(IsShown("AsyncTowerSelect"));
+		Click("ChooseTowerButton");
+		Click("AsyncTowerNextButton");
+		Assert.Equal(0, Data.m_CurrentZoneBeingPlayed);
+		Assert.Equal(SiegecraftTowerType.Wall, Data.m_ZoneData[0].SelectedTowerType1);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MultiplayerScenes.ZONE_LEVEL, 600));
+
+		EngineHost.RunFrames(10);
+		int lives = GameControl.GetPlayerLife();
+		((AsyncScoreScreenManager)UnityEngine.Object.FindObjectOfType(typeof(AsyncScoreScreenManager))).ShowScoreScreen(true);
+		Assert.True(EngineHost.RunUntil(() => IsShown("AsyncContinueButton"), 300));
+		Click("AsyncContinueButton");
+		GameLevelAsyncManager board = WaitForBoard(null);
+
+		Assert.True(Zone("Start1").m_HasBeenDefended);
+		Assert.Equal(lives, Zone("Start1").m_NumSheep);
+		Assert.Equal(0, Zone("Start1").m_CurrentSpawnWave);
+		Assert.True(Data.m_Players[0].m_Score > 0);
+		Assert.Equal(MultiplayerPhase.ChoosingActions, board.m_CurrentPhase);
+	}
+
+	[Fact]
+	public void M6_CatapultAttackPanel()
+	{
+		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(1, 2);
+		WaitForBoard(null);
+		Data.m_ExtraCatapultsAttacking[1] = 1;
+		EngineHost.LoadScene(MultiplayerScenes.ZONE_LEVEL);
+		EngineHost.RunFrames(2);
+		BuildManager.buildManager.AsyncUnitTowersBuilt.AddRange(BuildSomeTowers(4));
+
+		AsyncCatapultAttackPanelManager panel = (AsyncCatapultAttackPanelManager)UnityEngine.Object.FindObjectOfType(typeof(AsyncCatapultAttackPanelManager));
+		Assert.True(EngineHost.RunUntil(() => panel.m_Root.activeSelf, 60));
+		int before = BuildManager.buildManager.AsyncUnitTowersBuilt.Count;
+		for (int i = 0; i < 10 && panel.m_Root.activeSelf; i++)
+		{
+			Click("ContinueAttackButton");
+			EngineHost.RunUntil(() => panel.m_Root.activeSelf || !panel.m_Collider.activeSelf, 900);
+		}
+		int destroyed = before - BuildManager.buildManager.AsyncUnitTowersBuilt.Count;
+		Assert.InRange(destroyed, 1, 3);
+		Assert.False(panel.m_Collider.activeSelf);
+	}
+
+	static List<UnitTower> BuildSomeTowers(int a_Count)
+	{
+		List<UnitTower> towers = new List<UnitTower>();
+		for (int i = 0; i < a_Count; i++)
+		{
+			GameObject go = new GameObject("Tower" + i);
+			go.transform.position = new Vector3(i * 2, 0, 0);
+			towers.Add(go.AddComponent<UnitTower>());
+		}
+		return towers;
+	}
+
+	[Fact]
+	public void M7_ZoneActions()
+	{
+		StartHotseatGameFromLobby("2PlayersCheckbox");
+		WaitForBoard(null);
+		ReplayLastRound();
+		DefendZone("Start1");
+
+		Attack("Start1", "Lizards1", 2);
+		AsyncActionData attack = Zone("Start1").m_ChosenAction;
+		Assert.Equal(MultiplayerAction.Attack, attack.m_Action);
+		Assert.Equal(ZoneObject("Lizards1").m_ZoneIndex, attack.m_RegionTarget);
+		Assert.Equal(2, attack.NumKnights);
+		Assert.Equal(1, Data.GetNumFreeKnightsForPlayer(0));
+		Assert.True(IsShown("ArrowToLizards1"));
+		Assert.Equal("1 / 1", AsyncReferenceHelper.m_Instance.m_CommandsGivenLabel.Text);
+
+		Click("CancelActionButton");
+		Assert.Equal(MultiplayerAction.None, Zone("Start1").m_ChosenAction.m_Action);
+		Assert.Equal(3, Data.GetNumFreeKnightsForPlayer(0));
+
+		Click("BuildButton");
+		Click("BuildBarracksButton");
+		Assert.Equal(MultiplayerAction.Build, Zone("Start1").m_ChosenAction.m_Action);
+		Assert.Equal(MultiplayerBuildOption.Barracks, Zone("Start1").m_ChosenAction.BuildOption);
+		Assert.Equal(Board.m_NumTurnsToBuildBarracks, Zone("Start1").m_ChosenAction.BuildTimeRemaining);
+
+		Click("Start2");
+		Assert.True(IsShown("NoDirigiblesAvailable"));
+		Click("Start2");
+		Click("Start1");
+		Click("ViewProvinceRightButton");
+		Assert.True(Data.m_IsViewingEyeInTheSky);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MultiplayerScenes.ZONE_LEVEL, 600));
+		EngineHost.RunFrames(5);
+		Click("ReturnToAsyncGameButton");
+		WaitForBoard(null);
+		Assert.False(Data.m_IsViewingEyeInTheSky);
+		Assert.Equal(MultiplayerAction.Build, Zone("Start1").m_ChosenAction.m_Action);
+	}
+
+	[Fact]
+	public void M8_EndTurnAndResolveRound()
+	{
+		PlayRoundZero();
+
+		Assert.Equal(1, Data.GameRound);
+		Assert.Equal(0, Data.m_CurrentPlayerIndex);
+		Assert.NotNull(Data.GetPreProcessedZoneDataArrayForRound(0));
+		Assert.Equal(MultiplayerAction.Attack, Data.GetPostProcessedZoneDataForRound(0, 0).m_ChosenAction.m_Action);
+		// 2 knights beat 1 lizard: the province is taken and the survivor comes back.
+		Assert.Equal(0, Zone("Lizards1").m_OwnerID);
+		Assert.Equal(2, Data.m_Players[0].m_Knights);
+		// The gold mine has one more turn to go and carries on.
+		Assert.Equal(MultiplayerAction.Build, Zone("Start2").m_ChosenAction.m_Action);
+		Assert.Equal(Board.m_NumTurnsToBuildGoldMine - 1, Zone("Start2").m_ChosenAction.BuildTimeRemaining);
+
+		AsyncGameData saved = new AsyncGameData();
+		saved.m_GameIsHotseat = true;
+		saved.LoadFromBytes(Convert.FromBase64String(PlayerPrefs.GetString(Constants.PLAYER_PREFS_HOTSEAT_MULTIPLAYER_GAME_SAVE + "1")), false);
+		Assert.Equal(2, saved.m_GameTurn);
+		Assert.Equal(0, saved.m_ZoneData[ZoneObject("Lizards1").m_ZoneIndex].m_OwnerID);
+	}
+
+	[Fact]
+	public void M9_ScoreScreenAndGameOver()
+	{
+		StartHotseatGameFromLobby("2PlayersCheckbox");
+		WaitForBoard(null);
+		Data.m_NumRounds = 1;
+		ReplayLastRound();
+		DefendZone("Start1");
+		ChooseAction("Start1", "MineButton");
+		EndTurn();
+		ReplayLastRound();
+		DefendZone("Start2");
+		ChooseAction("Start2", "MineButton");
+		EndTurn();
+
+		AsyncGameOverPanel panel = AsyncReferenceHelper.m_Instance.m_GameOverPanel;
+		Assert.Equal(MultiplayerPhase.GameIsOver, Board.m_CurrentPhase);
+		Assert.True(Data.m_HasShownGameOverActions);
+		Assert.True(panel.m_Root.activeSelf);
+		Assert.Equal("Player 1 won!", panel.m_WinnersNameLabels[0].text);
+		Assert.Equal(Data.m_Players[0].m_Score.ToString(), AsyncReferenceHelper.m_Instance.m_PlayerData[0].m_DetailedPlayerScoreLabel.text);
+		Assert.Equal("1", AsyncReferenceHelper.m_Instance.m_PlayerData[0].m_SimplePlayerRankLabel.text);
+		Assert.Equal(AsyncPlayerColours.PlayerColours[1].m_RegionGlowColor, ZoneObject("Start2").m_ZoneColourMeshRenderer.materials[0].color);
+		Assert.Equal(GameLevelAsyncManager.GetScoreForZoneDefense(1, 0, 10, 2, 1, 5, 100), (int)((30 + 20 + 25 + 300 + 5) * 0.5f));
+	}
+
+	[Fact]
+	public void M10_Popups()
+	{
+		OpenMainMenu();
+		int yes = 0;
+		PopupMessageManager.YesButtonPressed += () => { yes++; PopupMessageManager.HidePopup(); };
+		PopupMessageManager.ShowPopup("Delete?", false);
+		Assert.True(IsShown("PopupYesButton"));
+		Assert.False(IsShown("PopupOKButton"));
+		PopupMessageManager popup = (PopupMessageManager)UnityEngine.Object.FindObjectOfType(typeof(PopupMessageManager));
+		Assert.Equal("Delete?", popup.m_BodyLabel.text);
+		Click("PopupYesButton");
+		Assert.Equal(1, yes);
+		Assert.False(IsShown("PopupMessage"));
+
+		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(1, 2);
+		WaitForBoard(null);
+		int cancelled = 0;
+		AsyncPopupMessageManager.ShowCancelBuildingPopupParent("Cancel?", () => cancelled++);
+		Assert.True(IsShown("CancelBuildingPopup"));
+		Click("CancelBuildingPopupYes");
+		Assert.Equal(1, cancelled);
+		Assert.False(IsShown("CancelBuildingPopup"));
+	}
+
+	[Fact]
+	public void M11_AsyncGameDataRoundTrip()
+	{
+		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(3, 4);
+		WaitForBoard(null, "scAsync4Player");
+		Data.m_Players[3].m_HotSeatPlayerName = "Dora";
+		Data.m_ZoneData[1].m_ChosenAction.m_Action = MultiplayerAction.Attack;
+		Data.m_ZoneData[1].m_ChosenAction.m_RegionTarget = 2;
+		Data.m_ZoneData[1].m_ChosenAction.NumKnights = 3;
+		Data.m_EyeInTheSkyData.Add(new AsyncEyeInTheSkyData { m_OwnerID = 0, m_RegionID = 5, m_StartingRound = 0 });
+
+		AsyncGameData copy = new AsyncGameData();
+		copy.m_GameIsHotseat = true;
+		copy.LoadFromBytes(Data.SaveToBytes(), false);
+		Assert.True(copy.m_LoadedSuccessfully);
+		Assert.Equal("HOTSEAT3", copy.m_GameID);
+		Assert.Equal("Dora", copy.m_Players[3].m_HotSeatPlayerName);
+		Assert.Equal(3, copy.m_ZoneData[1].m_ChosenAction.NumKnights);
+		Assert.Equal(Data.m_ZoneData[0].m_NumSheep, copy.m_ZoneData[0].m_NumSheep);
+		Assert.Equal(-1, copy.m_ZoneData[1].m_OwnerID);
+		Assert.Equal(-1, copy.GetPostProcessedZoneDataArrayForRound(-1)[0].m_ChosenAction.m_RegionTarget);
+		Assert.Equal(5, copy.m_EyeInTheSkyData[0].m_RegionID);
+		Assert.True(copy.EyeInTheSkyIsInRegion(0, 5));
+
+		// The hotseat flag is not stored: read without it, the names shift the rest of the stream.
+		AsyncGameData wrong = new AsyncGameData();
+		wrong.LoadFromBytes(Data.SaveToBytes(), false);
+		Assert.False(wrong.m_LoadedSuccessfully && wrong.m_ZoneData.Length == copy.m_ZoneData.Length && wrong.m_ZoneData[0].m_NumSheep == copy.m_ZoneData[0].m_NumSheep);
+	}
+
+	// Two rounds of a 2-player hotseat game from the lobby, then the game comes back from its saved bytes.
+	[Fact]
+	public void Hotseat_TwoRoundsFromTheLobby()
+	{
+		PlayRoundZero();
+
+		// Round 1: player 1 defends both provinces, trains and mines; player 2 keeps building.
+		ReplayLastRound();
+		DefendZone("Start1");
+		DefendZone("Lizards1");
+		ChooseAction("Start1", "TrainButton");
+		ChooseAction("Lizards1", "MineButton");
+		int lizards1Gold = Zone("Lizards1").m_NumGold;
+		EndTurn();
+		ReplayLastRound();
+		DefendZone("Start2");
+		Assert.True(IsShown("EndTurnButton"));
+		EndTurn();
+
+		// Back in the lobby later: the saved game is resumed from its bytes.
+		GameLevelAsyncManager.m_AsyncGameData = null;
+		OpenMainMenu();
+		Click("MultiplayerButton");
+		EngineHost.RunFrames(3);
+		Assert.Equal("3", ((GameCenterMultiplayerGameGUI)UnityEngine.Object.FindObjectOfType(typeof(GameCenterMultiplayerGameGUI))).m_RoundNumLabel.text);
+		Click("LoadGameButton");
+		GameLevelAsyncManager board = WaitForBoard(null);
+
+		Assert.Equal(2, Data.GameRound);
+		Assert.Equal(0, Data.m_CurrentPlayerIndex);
+		Assert.Equal(0, Zone("Lizards1").m_OwnerID);
+		Assert.True(Zone("Start2").HasGoldMine);
+		Assert.Equal(MultiplayerAction.None, Zone("Start2").m_ChosenAction.m_Action);
+		Assert.Equal(3, Data.m_Players[0].m_Knights);
+		Assert.Equal(lizards1Gold + board.m_GoldToGainOnMine, Zone("Lizards1").m_NumGold);
+		Assert.Equal(s_LastLives, Zone("Start2").m_NumSheep);
+		Assert.True(Data.m_Players[1].m_Score >= Constants.SCORE_ASYNC_BUILDING_COMPLETE);
+		Assert.Equal(MultiplayerPhase.ReadyToViewActions, board.m_CurrentPhase);
+		Assert.Equal("3 / 10", AsyncReferenceHelper.m_Instance.m_CurrentRoundLabel.text);
+	}
 }

@@ -71,6 +71,14 @@ public static class MultiplayerScenes
 		return a_GameObject.AddComponent<I18nUILabelPrefixSuffix>();
 	}
 
+	static AudioClip Clip(string a_Name, float a_Length)
+	{
+		AudioClip clip = new AudioClip();
+		clip.name = a_Name;
+		clip.length = a_Length;
+		return clip;
+	}
+
 	static MeshRenderer Renderer(GameObject a_Parent, string a_Name)
 	{
 		MeshRenderer meshRenderer = Add<MeshRenderer>(a_Parent, a_Name);
@@ -260,6 +268,16 @@ public static class MultiplayerScenes
 		helper.m_BottomPiecesOffset = Child(gui, "BottomPieces");
 		helper.m_BottomPiecesOffset.transform.localPosition = new Vector3(0, -100, 0);
 		helper.m_LoopAudioSource = gui.AddComponent<AudioSource>();
+		helper.m_AudioBattleLoop = Clip("BattleLoop", 4);
+		helper.m_AudioBuilding = Clip("Building", 1);
+		helper.m_AudioAttacking = Clip("Attacking", 1);
+		helper.m_AudioMining = Clip("Mining", 1);
+		helper.m_AudioKnightTrained = Clip("KnightTrained", 1);
+		helper.m_AudioBattleLost = Clip("BattleLost", 1);
+		helper.m_AudioBattleWon = Clip("BattleWon", 1);
+		helper.m_AudioDirigible = Clip("Dirigible", 1);
+		helper.m_AudioSheepLost = Clip("SheepLost", 1);
+		helper.m_AudioLizardGrow = Clip("LizardGrow", 1);
 		helper.m_ProvincesDefendedLabel = PrefixSuffixLabel(Child(gui, "ProvincesDefended"));
 		helper.m_CommandsGivenLabel = PrefixSuffixLabel(Child(gui, "CommandsGiven"));
 		helper.m_HotseatPlayerNameEntry = Add<HotseatPlayerNameEntry>(gui, "HotseatPlayerNameEntry");
@@ -564,6 +582,7 @@ public static class MultiplayerScenes
 		bool wasActive = go.activeSelf;
 		go.SetActive(false);
 		GameCenterMultiplayerCustomGUI lobby = go.AddComponent<GameCenterMultiplayerCustomGUI>();
+		Add<ResetMultiplayerGameData>(go, "ResetMultiplayerGameData");
 
 		Button(a_Parent, "MultiplayerButton", go, "MultiplayerPressed");
 		lobby.m_GUIParent = Child(go, "GUI");
