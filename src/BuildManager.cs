@@ -136,6 +136,13 @@ public class BuildManager : MonoBehaviour
 		return data.ToArray();
 	}
 
+	// The zone's towers for an async game, in the same per-node format.
+	public static void PopulateAsyncTowerDataFromCurrentLayout(AsyncZoneData a_ZoneData)
+	{
+		if (a_ZoneData != null)
+			a_ZoneData.m_ZoneTowerData = PopulateIntTowerDataArrayFromCurrentLayout();
+	}
+
 	// Rebuilds a layout written by PopulateIntTowerDataArrayFromCurrentLayout, at once and without cost.
 	// The towers are flagged so the stat tracker does not count them as newly built.
 	public static void RestoreTowerLayout(int[] a_Data)
