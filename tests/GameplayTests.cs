@@ -231,4 +231,42 @@ public class GameplayTests
 		EngineHost.RunSeconds(0.7f);
 		Assert.Null(EngineHost.Find("TeslaLightningManager/LightningParent"));
 	}
+
+	[Fact]
+	public void P10_PauseMenuAndOptions()
+	{
+		LoadLevel();
+		EngineHost.Click(Find("SpawnButton"));
+		UInGUI gui = Find("HUD").GetComponent<UInGUI>();
+
+		// One tap sends OnPress and OnClick: the game pauses once, and the next tap resumes it.
+		EngineHost.Click(Find("PauseButton"));
+		Assert.True(gui.IsGamePaused);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(Find("PauseButton/Play").activeSelf);
+		float gameTime = Time.time;
+		EngineHost.RunFrames(5);
+		Assert.Equal(gameTime, Time.time);
+		EngineHost.Click(Find("PauseButton"));
+		Assert.Equal(1f, Time.timeScale);
+
+		EngineHost.Step();
+		EngineHost.Click(Find("InGameMenuButton"));
+		Assert.True(gui.IsMenuOpen);
+		Assert.Equal(0f, Time.timeScale);
+		EngineHost.Step();
+		EngineHost.Click(Find("InGameMenu/Options/CameraTop"));
+		Assert.Equal(CameraControl.CameraResetPosition.TopDown, CameraControl.m_CameraResetPosition);
+		EngineHost.Click(Find("InGameMenu/Options/PointNBuild"));
+		Assert.Equal(UInGUI._BuildMode.TowerNPosition, UInGUI.CurrentBuildMode);
+		Assert.True(Find("InGameMenu/Options/TowerNPosition").activeSelf);
+		EngineHost.Click(Find("InGameMenu/Options/AlwaysShowGrid"));
+		Assert.True(GameControl.AlwaysShowGridMask);
+
+		EngineHost.Step();
+		EngineHost.Click(Find("InGameMenu/ResumeButton"));
+		Assert.False(gui.IsMenuOpen);
+		Assert.False(Find("InGameMenu").activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+	}
 }

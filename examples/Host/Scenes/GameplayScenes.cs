@@ -260,6 +260,17 @@ public static class GameplayScenes
 		wall.m_ImageButton = wallButton.AddComponent<UIImageButton>();
 		wall.m_ImageButton.target = wall.m_Background;
 
+		GameObject pauseButton = Button("PauseButton", hud, null, null);
+		PauseButton pause = pauseButton.AddComponent<PauseButton>();
+		pause.m_UINGuiManager = gui;
+		pause.m_PlaySprite = Add<UISprite>("Play", pauseButton);
+		pause.m_PauseSprite = Add<UISprite>("Pause", pauseButton);
+
+		GameObject menuButton = Button("InGameMenuButton", hud, null, null);
+		InGameMenuButton menu = menuButton.AddComponent<InGameMenuButton>();
+		menu.m_UINGuiManager = gui;
+		menu.m_Widgets = new UIWidget[] { Add<UISprite>("Icon", menuButton) };
+
 		GameObject ffButton = Button("FastForwardButton", hud, null, null);
 		FastForwardButton ff = ffButton.AddComponent<FastForwardButton>();
 		ff.m_UINGuiManager = gui;
@@ -285,5 +296,6 @@ public static class GameplayScenes
 		options.m_AlwaysShowGridCheckbox = grid.AddComponent<UICheckbox>();
 		options.m_AlwaysShowGridCheckbox.eventReceiver = options.gameObject;
 		options.m_AlwaysShowGridCheckbox.functionName = "OnCheckedAlwaysShowGrid";
+		Button("ResumeButton", gui.m_InGameMenu, menuButton, "ToggleGamePaused");
 	}
 }
