@@ -269,4 +269,145 @@ public class GameplayTests
 		Assert.False(Find("InGameMenu").activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 	}
+
+	[Fact]
+	public void P19_EffectsRunOnTheGameClock()
+	{
+		LoadLevel();
+		GameObject effectObject = new GameObject("HitEffect");
+		scrParticleEffect effect = effectObject.AddComponent<scrParticleEffect>();
+		GameObject emitterObject = new GameObject("Sparks");
+		emitterObject.transform.parent = effectObject.transform;
+		GameObject prop = new GameObject("Crater");
+		prop.transform.parent = effectObject.transform;
+		prop.SetActive(false);
+		effect.emittersOneShot = new ParticleEmitter[] { emitterObject.AddComponent<ParticleEmitter>() };
+		effect.emittersOneShotDelay = new float[] { 0.2f };
+		effect.emittersTimed = new ParticleEmitter[0];
+		effect.emittersTimedDelay = effect.emittersTimedLength = new float[0];
+		effect.groundSplatters = new scrGroundSplatter[0];
+		effect.groundSplattersDelay = new float[0];
+		effect.groundSplattersPersist = new bool[0];
+		effect.propObjects = new GameObject[] { prop };
+		effect.propObjectsDelay = new float[] { 0.1f };
+		effect.propObjectsLength = new float[] { 0.3f };
+		effect.sfxIndex = new int[0];
+		effect.sfxDelay = new float[0];
+		EngineHost.Step();
+
+		effect.TriggerEffect(effectObject);
+		EngineHost.RunSeconds(0.15f);
+		Assert.True(prop.activeSelf);
+		Assert.True(effect.emittersOneShotDelay[0] > 0);
+		EngineHost.RunSeconds(0.1f);
+		Assert.True(effect.emittersOneShotDelay[0] < 0);
+		Assert.True(effect.emittersOneShot[0].particleCount > 0);
+		// Paused, the effect waits; resumed, it ends and resets to its authored delays.
+		scrTimeKeeper.Instance.PauseTime();
+		EngineHost.RunSeconds(1f);
+		Assert.True(prop.activeSelf);
+		scrTimeKeeper.Instance.ResumeTime();
+		EngineHost.RunSeconds(0.5f);
+		Assert.False(prop.activeSelf);
+		Assert.Equal(0.2f, effect.emittersOneShotDelay[0]);
+		Assert.Equal(0.1f, effect.propObjectsDelay[0]);
+
+		// A score floater rises, fades and is destroyed; its hidden template stays.
+		GameObject template = new GameObject("Floater");
+		template.AddComponent<UILabel>();
+		scrTextFloater floaterTemplate = template.AddComponent<scrTextFloater>();
+		Assert.False(template.activeSelf);
+		floaterTemplate.NewScoreFloater(Vector3.zero, 1500, Camera.main);
+		scrTextFloater floater = UnityEngine.Object.FindObjectsOfType(typeof(scrTextFloater)).Cast<scrTextFloater>().Single();
+		Assert.Equal("1,500", floater.textField.text);
+		float startY = floater.transform.position.y;
+		EngineHost.RunSeconds(0.75f);
+		Assert.True(floater.transform.position.y > startY);
+		Assert.True(floater.textField.color.a < 1f);
+		EngineHost.RunSeconds(0.5f);
+		Assert.True(floater == null);
+		Assert.NotNull(EngineHost.Find("Floater"));
+	}
+
+	[Fact]
+	public void P20_MeshCombineAndScreenshot()
+	{
+		LoadLevel();
+		GameObject root = new GameObject("Scenery");
+		MeshFilter[] filters = new MeshFilter[2];
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject rock = new GameObject("Rock" + i);
+			rock.transform.parent = root.transform;
+			filters[i] = rock.AddComponent<MeshFilter>();
+			Mesh mesh = new Mesh();
+			mesh.name = "Rock" + i;
+			mesh.vertices = new Vector3[] { Vector3.zero, Vector3.right, Vector3.up };
+			mesh.uv = new Vector2[] { Vector2.zero, Vector2.right, Vector2.one };
+			mesh.triangles = new int[] { 0, 1, 2 };
+			filters[i].sharedMesh = mesh;
+			Material material = new Material(Shader.Find("Diffuse"));
+			material.mainTexture = new Texture2D(64, 64);
+			rock.AddComponent<MeshRenderer>().sharedMaterial = material;
+		}
+		MeshCombiner combiner = root.AddComponent<MeshCombiner>();
+		combiner.m_CombineRoots = new GameObject[] { root };
+		combiner.m_CombinedMatLow = new Material(Shader.Find("Diffuse"));
+		combiner.m_CombinedMatHigh = new Material(Shader.Find("Diffuse"));
+		combiner.CloneAndAtlasMeshes();
+		Material combined = filters[0].renderer.sharedMaterial;
+		Assert.Same(combined, filters[1].renderer.sharedMaterial);
+		Assert.NotNull(combined.mainTexture);
+		// Each mesh's uvs now point into its own part of the atlas.
+		Assert.True(filters[0].sharedMesh.uv[2].x <= 1f && filters[0].sharedMesh.uv[2] != filters[1].sharedMesh.uv[2]);
+		Assert.StartsWith("jalvibex_", filters[0].sharedMesh.name);
+
+		GameObject shots = new GameObject("Screenshots");
+		ScreenshotTaker taker = shots.AddComponent<ScreenshotTaker>();
+		taker.m_SSCamera = Camera.main;
+		string path = System.IO.Path.Combine(Application.persistentDataPath, "shot.png");
+		byte[] png = taker.SaveScreenshot(path);
+		Assert.True(System.IO.File.Exists(path));
+		Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, png.Take(4).ToArray());
+	}
+
+	[Fact]
+	public void P21_MusicSwitchesAfterFadesAndSoundsFollowSettings()
+	{
+		GameObject music = new GameObject("Music");
+		LevelMusicManager mm = music.AddComponent<LevelMusicManager>();
+		mm.menuMusic = new AudioClip();
+		mm.actionMusic = new AudioClip[] { new AudioClip(), new AudioClip() };
+		mm.fadeDuration = 0.5f;
+		scrAudioSequencer sequencer = music.AddComponent<scrAudioSequencer>();
+		sequencer.mm = mm;
+		sequencer.m_SpecialSounds = new AudioSource[0];
+		EngineHost.Step();
+
+		sequencer.PlayThemeMusic();
+		EngineHost.RunFrames(2);
+		Assert.Equal(LevelMusicManager.TAG_MENU, mm.audioTag);
+		Assert.Same(mm.menuMusic, mm.m_MusicSource.clip);
+		EngineHost.RunSeconds(0.6f);
+		sequencer.PlayLevelMusic();
+		EngineHost.RunSeconds(0.25f);
+		Assert.Same(mm.menuMusic, mm.m_MusicSource.clip);
+		Assert.True(mm.m_MusicSource.volume < 1f);
+		EngineHost.RunSeconds(0.4f);
+		Assert.Same(mm.actionMusic[0], mm.m_MusicSource.clip);
+		Assert.True(mm.m_MusicSource.isPlaying);
+
+		GameObject sfxObject = new GameObject("SFX");
+		scrAudioMute sfx = sfxObject.AddComponent<scrAudioMute>();
+		sfx.sources = new AudioSource[] { sfxObject.AddComponent<AudioSource>(), sfxObject.AddComponent<AudioSource>() };
+		sfx.clips = new AudioClip[] { new AudioClip(), new AudioClip() };
+		sfx.volumes = new float[] { 1f, 0.5f };
+		EngineHost.Step();
+		sfx.PlaySFX(1);
+		Assert.Equal(0.5f, sfx.sources[0].volume);
+		AudioHelper.SFXVolume = 0.4f;
+		Assert.Equal(0.4f, sfx.sources[0].volume, 3);
+		AudioHelper.SFXIsMuted = true;
+		Assert.True(sfx.sources[1].mute);
+	}
 }
