@@ -10,7 +10,6 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		public float length;
-		public float frameRate = 30f;
 		public WrapMode wrapMode;
 	}
 
@@ -32,7 +31,6 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		[NonSerialized] Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
 
@@ -56,10 +54,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { foreach (AnimationState s in m_States.Values) if (s.enabled) return true; return false; } }
-		public bool IsPlaying(string a_Name) { AnimationState s; return m_States.TryGetValue(a_Name, out s) && s.enabled; }
-
-		public void AddClip(AnimationClip a_Clip, string a_Name) { this[a_Name].clip = a_Clip; }
-		public AnimationClip GetClip(string a_Name) { AnimationState s; return m_States.TryGetValue(a_Name, out s) ? s.clip : null; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string a_Name)
@@ -77,11 +71,9 @@ namespace UnityEngine
 		public void CrossFade(string a_Name, float a_FadeLength) { Play(a_Name); }
 		public AnimationState CrossFadeQueued(string a_Name) { return this[a_Name]; }
 		public AnimationState CrossFadeQueued(string a_Name, float a_FadeLength) { return this[a_Name]; }
-		public AnimationState PlayQueued(string a_Name) { return this[a_Name]; }
 
 		public void Stop() { foreach (AnimationState s in m_States.Values) { s.enabled = false; s.time = 0f; } }
 		public void Stop(string a_Name) { AnimationState s; if (m_States.TryGetValue(a_Name, out s)) { s.enabled = false; s.time = 0f; } }
-		public void Sample() { }
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_States.Values).GetEnumerator(); }
 	}

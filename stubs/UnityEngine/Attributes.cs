@@ -26,10 +26,4 @@ namespace UnityEngine
 		public RequireComponent(Type a_Type, Type a_Type2) { m_Type0 = a_Type; m_Type1 = a_Type2; }
 		public RequireComponent(Type a_Type, Type a_Type2, Type a_Type3) { m_Type0 = a_Type; m_Type1 = a_Type2; m_Type2 = a_Type3; }
 	}
-
-	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-	public sealed class ContextMenu : Attribute
-	{
-		public ContextMenu(string a_Name) { }
-	}
 }

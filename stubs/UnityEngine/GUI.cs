@@ -27,14 +27,9 @@ namespace UnityEngine
 	public class GUI
 	{
 		public static Color color = Color.white;
-		public static int depth;
-		public static bool enabled = true;
-		public static GUISkin skin;
 
 		public static void Label(Rect a_Position, string a_Text) { }
 		public static void Label(Rect a_Position, string a_Text, GUIStyle a_Style) { }
-		public static void Box(Rect a_Position, string a_Text) { }
-		public static void DrawTexture(Rect a_Position, Texture a_Image) { }
 		public static bool Button(Rect a_Position, string a_Text) { return false; }
 		public static bool Button(Rect a_Position, string a_Text, GUIStyle a_Style) { return false; }
 	}
@@ -42,23 +37,18 @@ namespace UnityEngine
 	public class GUILayout
 	{
 		public static void Label(string a_Text, params GUILayoutOption[] a_Options) { }
+		public static void Label(Texture a_Image, params GUILayoutOption[] a_Options) { }
 		public static bool Button(string a_Text, params GUILayoutOption[] a_Options) { return false; }
 		public static void BeginHorizontal(params GUILayoutOption[] a_Options) { }
 		public static void EndHorizontal() { }
 		public static void BeginVertical(params GUILayoutOption[] a_Options) { }
 		public static void EndVertical() { }
-		public static void Space(float a_Pixels) { }
-		public static void FlexibleSpace() { }
-		public static GUILayoutOption Width(float a_Width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float a_Height) { return new GUILayoutOption(); }
 	}
 
 	public sealed class Gizmos
 	{
 		public static Color color = Color.white;
 		public static void DrawSphere(Vector3 a_Center, float a_Radius) { }
-		public static void DrawWireSphere(Vector3 a_Center, float a_Radius) { }
-		public static void DrawLine(Vector3 a_From, Vector3 a_To) { }
 	}
 
 	public class GUIElement : Behaviour { }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's maths value types: vectors, quaternions (Euler in ZXY order), colours, Mathf, Rect, Matrix4x4, Bounds, Ray.
 using System;
 using System.Globalization;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -12,8 +13,6 @@ namespace UnityEngine
 
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
-		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
@@ -21,9 +20,6 @@ namespace UnityEngine
 		public void Normalize() { this = normalized; }
 
 		public static float Distance(Vector2 a_A, Vector2 a_B) { return (a_A - a_B).magnitude; }
-		public static float Dot(Vector2 a_A, Vector2 a_B) { return a_A.x * a_B.x + a_A.y * a_B.y; }
-		public static Vector2 Lerp(Vector2 a_A, Vector2 a_B, float a_T) { a_T = Mathf.Clamp01(a_T); return a_A + (a_B - a_A) * a_T; }
-		public static Vector2 Scale(Vector2 a_A, Vector2 a_B) { return new Vector2(a_A.x * a_B.x, a_A.y * a_B.y); }
 
 		public static Vector2 operator +(Vector2 a_A, Vector2 a_B) { return new Vector2(a_A.x + a_B.x, a_A.y + a_B.y); }
 		public static Vector2 operator -(Vector2 a_A, Vector2 a_B) { return new Vector2(a_A.x - a_B.x, a_A.y - a_B.y); }
@@ -47,20 +43,12 @@ namespace UnityEngine
 		public Vector3(float a_X, float a_Y, float a_Z) { x = a_X; y = a_Y; z = a_Z; }
 		public Vector3(float a_X, float a_Y) { x = a_X; y = a_Y; z = 0f; }
 
-		public float this[int a_I]
-		{
-			get { return a_I == 0 ? x : a_I == 1 ? y : a_I == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
-			set { if (a_I == 0) x = value; else if (a_I == 1) y = value; else if (a_I == 2) z = value; else throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
-		}
-
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -78,8 +66,6 @@ namespace UnityEngine
 		public static Vector3 Lerp(Vector3 a_A, Vector3 a_B, float a_T) { a_T = Mathf.Clamp01(a_T); return new Vector3(a_A.x + (a_B.x - a_A.x) * a_T, a_A.y + (a_B.y - a_A.y) * a_T, a_A.z + (a_B.z - a_A.z) * a_T); }
 		public static Vector3 Min(Vector3 a_A, Vector3 a_B) { return new Vector3(Mathf.Min(a_A.x, a_B.x), Mathf.Min(a_A.y, a_B.y), Mathf.Min(a_A.z, a_B.z)); }
 		public static Vector3 Max(Vector3 a_A, Vector3 a_B) { return new Vector3(Mathf.Max(a_A.x, a_B.x), Mathf.Max(a_A.y, a_B.y), Mathf.Max(a_A.z, a_B.z)); }
-		public static Vector3 Project(Vector3 a_V, Vector3 a_N) { float d = Dot(a_N, a_N); return d < Mathf.Epsilon ? zero : a_N * (Dot(a_V, a_N) / d); }
-		public static Vector3 ClampMagnitude(Vector3 a_V, float a_Max) { return a_V.sqrMagnitude > a_Max * a_Max ? a_V.normalized * a_Max : a_V; }
 		public static float Angle(Vector3 a_From, Vector3 a_To)
 		{
 			return (float)Math.Acos(Mathf.Clamp(Dot(a_From.normalized, a_To.normalized), -1f, 1f)) * Mathf.Rad2Deg;
@@ -89,16 +75,6 @@ namespace UnityEngine
 			Vector3 d = a_Target - a_Current;
 			float m = d.magnitude;
 			return m <= a_MaxDelta || m == 0f ? a_Target : a_Current + d / m * a_MaxDelta;
-		}
-		public static Vector3 Slerp(Vector3 a_A, Vector3 a_B, float a_T)
-		{
-			a_T = Mathf.Clamp01(a_T);
-			float la = a_A.magnitude, lb = a_B.magnitude;
-			Vector3 axis = Cross(a_A, a_B);
-			if (la < 1e-6f || lb < 1e-6f || axis.sqrMagnitude < 1e-12f)
-				return Lerp(a_A, a_B, a_T);
-			Vector3 dir = Quaternion.AngleAxis(Angle(a_A, a_B) * a_T, axis) * (a_A / la);
-			return dir * Mathf.Lerp(la, lb, a_T);
 		}
 
 		public static Vector3 operator +(Vector3 a_A, Vector3 a_B) { return new Vector3(a_A.x + a_B.x, a_A.y + a_B.y, a_A.z + a_B.z); }
@@ -122,7 +98,6 @@ namespace UnityEngine
 		public Vector4(float a_X, float a_Y, float a_Z) { x = a_X; y = a_Y; z = a_Z; w = 0f; }
 
 		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
-		public static Vector4 one { get { return new Vector4(1f, 1f, 1f, 1f); } }
 
 		public static Vector4 operator +(Vector4 a_A, Vector4 a_B) { return new Vector4(a_A.x + a_B.x, a_A.y + a_B.y, a_A.z + a_B.z, a_A.w + a_B.w); }
 		public static Vector4 operator -(Vector4 a_A, Vector4 a_B) { return new Vector4(a_A.x - a_B.x, a_A.y - a_B.y, a_A.z - a_B.z, a_A.w - a_B.w); }
@@ -175,7 +150,9 @@ namespace UnityEngine
 		static float Deg(double a_Rad)
 		{
 			float d = (float)(a_Rad * 180.0 / Math.PI) % 360f;
-			return d < 0f ? d + 360f : d;
+			if (d < 0f)
+				d += 360f;
+			return d > 359.999f ? 0f : d;
 		}
 
 		public static Quaternion AngleAxis(float a_Angle, Vector3 a_Axis)
@@ -211,33 +188,11 @@ namespace UnityEngine
 			Vector3 r = Vector3.Cross(a_Up, f);
 			if (r.sqrMagnitude < 1e-10f)
 				return FromToRotation(Vector3.forward, f);
-			r.Normalize();
-			Vector3 u = Vector3.Cross(f, r);
-			// rotation matrix with columns r, u, f
-			float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
-			float tr = m00 + m11 + m22;
-			Quaternion q;
-			if (tr > 0f)
-			{
-				float s = Mathf.Sqrt(tr + 1f) * 2f;
-				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-			}
-			else if (m00 > m11 && m00 > m22)
-			{
-				float s = Mathf.Sqrt(1f + m00 - m11 - m22) * 2f;
-				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-			}
-			else if (m11 > m22)
-			{
-				float s = Mathf.Sqrt(1f + m11 - m00 - m22) * 2f;
-				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-			}
-			else
-			{
-				float s = Mathf.Sqrt(1f + m22 - m00 - m11) * 2f;
-				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-			}
-			return Normalize(q);
+			// turn forward onto f, then roll about f until up lies in the plane of f and a_Up
+			Quaternion q = FromToRotation(Vector3.forward, f);
+			Vector3 u = q * Vector3.up, want = Vector3.Cross(f, r.normalized);
+			float roll = Vector3.Angle(u, want) * (Vector3.Dot(Vector3.Cross(u, want), f) < 0f ? -1f : 1f);
+			return AngleAxis(roll, f) * q;
 		}
 
 		static Quaternion Normalize(Quaternion a_Q)
@@ -271,12 +226,6 @@ namespace UnityEngine
 			double th = Math.Acos(d), sn = Math.Sin(th);
 			float wa = (float)(Math.Sin((1.0 - a_T) * th) / sn), wb = (float)(Math.Sin(a_T * th) / sn);
 			return new Quaternion(a_A.x * wa + a_B.x * wb, a_A.y * wa + a_B.y * wb, a_A.z * wa + a_B.z * wb, a_A.w * wa + a_B.w * wb);
-		}
-
-		public static Quaternion RotateTowards(Quaternion a_From, Quaternion a_To, float a_MaxDegrees)
-		{
-			float angle = Angle(a_From, a_To);
-			return angle == 0f ? a_To : Slerp(a_From, a_To, Mathf.Min(1f, a_MaxDegrees / angle));
 		}
 
 		public static Quaternion operator *(Quaternion a_A, Quaternion a_B)
@@ -352,7 +301,6 @@ namespace UnityEngine
 		static byte B(float a_F) { return (byte)Mathf.Clamp(Mathf.RoundToInt(a_F * 255f), 0, 255); }
 		public static implicit operator Color32(Color a_C) { return new Color32(B(a_C.r), B(a_C.g), B(a_C.b), B(a_C.a)); }
 		public static implicit operator Color(Color32 a_C) { return new Color(a_C.r / 255f, a_C.g / 255f, a_C.b / 255f, a_C.a / 255f); }
-		public static Color32 Lerp(Color32 a_A, Color32 a_B, float a_T) { return Color.Lerp(a_A, a_B, a_T); }
 		public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
 	}
 
@@ -370,16 +318,9 @@ namespace UnityEngine
 
 		public static float Sin(float a_F) { return (float)Math.Sin(a_F); }
 		public static float Cos(float a_F) { return (float)Math.Cos(a_F); }
-		public static float Tan(float a_F) { return (float)Math.Tan(a_F); }
-		public static float Asin(float a_F) { return (float)Math.Asin(a_F); }
-		public static float Acos(float a_F) { return (float)Math.Acos(a_F); }
-		public static float Atan(float a_F) { return (float)Math.Atan(a_F); }
 		public static float Atan2(float a_Y, float a_X) { return (float)Math.Atan2(a_Y, a_X); }
 		public static float Sqrt(float a_F) { return (float)Math.Sqrt(a_F); }
 		public static float Pow(float a_F, float a_P) { return (float)Math.Pow(a_F, a_P); }
-		public static float Exp(float a_P) { return (float)Math.Exp(a_P); }
-		public static float Log(float a_F) { return (float)Math.Log(a_F); }
-		public static float Log10(float a_F) { return (float)Math.Log10(a_F); }
 		public static float Abs(float a_F) { return Math.Abs(a_F); }
 		public static int Abs(int a_I) { return Math.Abs(a_I); }
 		public static float Sign(float a_F) { return a_F >= 0f ? 1f : -1f; }
@@ -398,23 +339,16 @@ namespace UnityEngine
 		public static int RoundToInt(float a_F) { return (int)Math.Round(a_F); }
 		public static float Floor(float a_F) { return (float)Math.Floor(a_F); }
 		public static int FloorToInt(float a_F) { return (int)Math.Floor(a_F); }
-		public static float Ceil(float a_F) { return (float)Math.Ceiling(a_F); }
 		public static int CeilToInt(float a_F) { return (int)Math.Ceiling(a_F); }
 
 		public static float Clamp(float a_V, float a_Min, float a_Max) { return a_V < a_Min ? a_Min : a_V > a_Max ? a_Max : a_V; }
 		public static int Clamp(int a_V, int a_Min, int a_Max) { return a_V < a_Min ? a_Min : a_V > a_Max ? a_Max : a_V; }
 		public static float Clamp01(float a_V) { return a_V < 0f ? 0f : a_V > 1f ? 1f : a_V; }
 		public static float Lerp(float a_A, float a_B, float a_T) { return a_A + (a_B - a_A) * Clamp01(a_T); }
-		public static float InverseLerp(float a_A, float a_B, float a_V) { return a_A == a_B ? 0f : Clamp01((a_V - a_A) / (a_B - a_A)); }
-		public static float LerpAngle(float a_A, float a_B, float a_T) { return a_A + DeltaAngle(a_A, a_B) * Clamp01(a_T); }
-		public static float DeltaAngle(float a_Current, float a_Target) { float d = Repeat(a_Target - a_Current, 360f); return d > 180f ? d - 360f : d; }
-		public static float SmoothStep(float a_From, float a_To, float a_T) { a_T = Clamp01(a_T); a_T = -2f * a_T * a_T * a_T + 3f * a_T * a_T; return a_To * a_T + a_From * (1f - a_T); }
 		public static float Repeat(float a_T, float a_Length) { return Clamp(a_T - Floor(a_T / a_Length) * a_Length, 0f, a_Length); }
 		public static float PingPong(float a_T, float a_Length) { a_T = Repeat(a_T, a_Length * 2f); return a_Length - Abs(a_T - a_Length); }
 		public static bool Approximately(float a_A, float a_B) { return Abs(a_B - a_A) < Max(1E-06f * Max(Abs(a_A), Abs(a_B)), Epsilon * 8f); }
 		public static float MoveTowards(float a_Current, float a_Target, float a_MaxDelta) { return Abs(a_Target - a_Current) <= a_MaxDelta ? a_Target : a_Current + Sign(a_Target - a_Current) * a_MaxDelta; }
-		public static bool IsPowerOfTwo(int a_V) { return a_V > 0 && (a_V & (a_V - 1)) == 0; }
-		public static int NextPowerOfTwo(int a_V) { int p = 1; while (p < a_V) p <<= 1; return p; }
 	}
 
 	public struct Rect
@@ -422,8 +356,6 @@ namespace UnityEngine
 		public float x, y, width, height;
 
 		public Rect(float a_X, float a_Y, float a_Width, float a_Height) { x = a_X; y = a_Y; width = a_Width; height = a_Height; }
-
-		public static Rect MinMaxRect(float a_XMin, float a_YMin, float a_XMax, float a_YMax) { return new Rect(a_XMin, a_YMin, a_XMax - a_XMin, a_YMax - a_YMin); }
 
 		public float xMin { get { return x; } set { float m = xMax; x = value; width = m - x; } }
 		public float yMin { get { return y; } set { float m = yMax; y = value; height = m - y; } }
@@ -442,40 +374,18 @@ namespace UnityEngine
 
 		public float this[int a_Row, int a_Column] { get { return this[a_Row + a_Column * 4]; } set { this[a_Row + a_Column * 4] = value; } }
 
-		// column-major, as Unity
+		// column-major, as Unity: the fields are laid out in that order
 		public float this[int a_I]
 		{
-			get
-			{
-				switch (a_I)
-				{
-					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-				}
-				throw new IndexOutOfRangeException("Invalid matrix index!");
-			}
-			set
-			{
-				switch (a_I)
-				{
-					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
+			get { if (a_I < 0 || a_I > 15) throw new IndexOutOfRangeException("Invalid matrix index!"); return Unsafe.Add(ref m00, a_I); }
+			set { if (a_I < 0 || a_I > 15) throw new IndexOutOfRangeException("Invalid matrix index!"); Unsafe.Add(ref m00, a_I) = value; }
 		}
 
 		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 		public static Matrix4x4 identity { get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; } }
 
 		public Vector4 GetColumn(int a_I) { return new Vector4(this[0, a_I], this[1, a_I], this[2, a_I], this[3, a_I]); }
-		public Vector4 GetRow(int a_I) { return new Vector4(this[a_I, 0], this[a_I, 1], this[a_I, 2], this[a_I, 3]); }
 		public void SetColumn(int a_I, Vector4 a_V) { this[0, a_I] = a_V.x; this[1, a_I] = a_V.y; this[2, a_I] = a_V.z; this[3, a_I] = a_V.w; }
-		public void SetRow(int a_I, Vector4 a_V) { this[a_I, 0] = a_V.x; this[a_I, 1] = a_V.y; this[a_I, 2] = a_V.z; this[a_I, 3] = a_V.w; }
 
 		public static Matrix4x4 TRS(Vector3 a_Pos, Quaternion a_Rot, Vector3 a_Scale)
 		{
@@ -487,9 +397,6 @@ namespace UnityEngine
 			m.SetColumn(3, new Vector4(a_Pos.x, a_Pos.y, a_Pos.z, 1f));
 			return m;
 		}
-		public static Matrix4x4 Scale(Vector3 a_S) { return TRS(Vector3.zero, Quaternion.identity, a_S); }
-
-		public Matrix4x4 transpose { get { Matrix4x4 t = new Matrix4x4(); for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) t[r, c] = this[c, r]; return t; } }
 
 		public Matrix4x4 inverse
 		{
@@ -572,16 +479,10 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 a_Min, Vector3 a_Max) { extents = (a_Max - a_Min) * 0.5f; center = a_Min + extents; }
 		public void Encapsulate(Vector3 a_P) { SetMinMax(Vector3.Min(min, a_P), Vector3.Max(max, a_P)); }
 		public void Encapsulate(Bounds a_B) { Encapsulate(a_B.min); Encapsulate(a_B.max); }
-		public void Expand(float a_Amount) { extents += new Vector3(a_Amount, a_Amount, a_Amount) * 0.5f; }
 		public bool Contains(Vector3 a_P)
 		{
 			Vector3 lo = min, hi = max;
 			return a_P.x >= lo.x && a_P.y >= lo.y && a_P.z >= lo.z && a_P.x <= hi.x && a_P.y <= hi.y && a_P.z <= hi.z;
-		}
-		public bool Intersects(Bounds a_B)
-		{
-			Vector3 lo = min, hi = max, blo = a_B.min, bhi = a_B.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
 		}
 	}
 
@@ -603,7 +504,6 @@ namespace UnityEngine
 		public Collider collider;
 
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.GetComponent<Rigidbody>(); } }
 	}
 
 	public struct LayerMask
@@ -616,6 +516,5 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int a_Value) { LayerMask m; m.value = a_Value; return m; }
 
 		public static int NameToLayer(string a_Name) { int i = Array.IndexOf(s_Names, a_Name); return string.IsNullOrEmpty(a_Name) ? -1 : i; }
-		public static string LayerToName(int a_Layer) { return a_Layer >= 0 && a_Layer < s_Names.Length ? s_Names[a_Layer] : ""; }
 	}
 }

@@ -30,9 +30,7 @@ namespace UnityEngine
 		public float startSize = 1f;
 		public float startSpeed = 5f;
 		public float startLifetime = 5f;
-		public float startDelay;
 		public float emissionRate = 10f;
-		public float playbackSpeed = 1f;
 		[NonSerialized] State m_State;
 		[NonSerialized] float m_PlayTime;
 		[NonSerialized] float m_Time;
@@ -141,8 +139,6 @@ namespace UnityEngine
 			for (int i = 0; i < a_Size && i < a_Particles.Length; i++)
 				m_Particles.Add(a_Particles[i]);
 		}
-
-		public bool IsAlive() { return isPlaying || m_Particles.Count > 0; }
 
 		List<ParticleSystem> Children()
 		{

@@ -8,7 +8,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
@@ -47,8 +46,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public bool isKinematic;
-		public bool useGravity = true;
-		public float mass = 1f;
 	}
 
 	public sealed class Physics
@@ -59,6 +56,5 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 a_Origin, Vector3 a_Direction, out RaycastHit a_Hit, float a_Distance = Mathf.Infinity, int a_LayerMask = kDefaultRaycastLayers) { a_Hit = new RaycastHit(); return false; }
 		public static bool Raycast(Ray a_Ray, float a_Distance = Mathf.Infinity, int a_LayerMask = kDefaultRaycastLayers) { return false; }
 		public static bool Raycast(Ray a_Ray, out RaycastHit a_Hit, float a_Distance = Mathf.Infinity, int a_LayerMask = kDefaultRaycastLayers) { a_Hit = new RaycastHit(); return false; }
-		public static RaycastHit[] RaycastAll(Ray a_Ray, float a_Distance = Mathf.Infinity, int a_LayerMask = kDefaultRaycastLayers) { return new RaycastHit[0]; }
 	}
 }

@@ -15,14 +15,11 @@ namespace UnityEngine
 		public float farClipPlane = 1000f;
 		public int cullingMask = -1;
 		public float depth;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
 
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-		public Rect pixelRect { get { return new Rect(rect.x * pixelWidth, rect.y * pixelHeight, rect.width * pixelWidth, rect.height * pixelHeight); } }
 		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
 		// the first enabled camera of an active object tagged "MainCamera"
@@ -58,7 +55,7 @@ namespace UnityEngine
 		// half extents of the view at distance a_Z along the forward axis
 		Vector2 HalfView(float a_Z)
 		{
-			float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * a_Z;
+			float h = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * a_Z;
 			return new Vector2(h * aspect, h);
 		}
 
@@ -81,7 +78,6 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 a_P) { Vector3 v = WorldToViewportPoint(a_P); return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 a_P) { return ViewportToWorldPoint(ScreenToViewportPoint(a_P)); }
 		public Vector3 ScreenToViewportPoint(Vector3 a_P) { return new Vector3(a_P.x / pixelWidth, a_P.y / pixelHeight, a_P.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 a_V) { return new Vector3(a_V.x * pixelWidth, a_V.y * pixelHeight, a_V.z); }
 
 		public Ray ViewportPointToRay(Vector3 a_V)
 		{
@@ -94,13 +90,10 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public bool castShadows = true;
-		public bool receiveShadows = true;
 		Material[] m_Materials = new Material[0];
 		[NonSerialized] Material m_Instance;
 		[NonSerialized] bool m_AllInstanced;
 
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
 		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); m_AllInstanced = false; } }
@@ -155,9 +148,6 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-
-		public int maximumLOD = -1;
-		public bool isSupported { get { return true; } }
 
 		Shader() { }
 
@@ -225,7 +215,6 @@ namespace UnityEngine
 	{
 		Color[] m_Pixels;
 		public TextureFormat format = TextureFormat.ARGB32;
-		public int mipmapCount = 1;
 
 		Texture2D() : this(2, 2) { }
 		public Texture2D(int a_Width, int a_Height) : this(a_Width, a_Height, TextureFormat.ARGB32, true) { }
@@ -428,8 +417,6 @@ namespace UnityEngine
 				n[i].Normalize();
 			m_Normals = n;
 		}
-
-		public void Optimize() { }
 
 		public void CombineMeshes(CombineInstance[] a_Combine) { CombineMeshes(a_Combine, true, true); }
 		public void CombineMeshes(CombineInstance[] a_Combine, bool a_MergeSubMeshes) { CombineMeshes(a_Combine, a_MergeSubMeshes, true); }
