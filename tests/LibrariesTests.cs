@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class LibrariesTests
+{
+	public LibrariesTests()
+	{
+		EngineHost.Reset();
+		EngineHost.Quiet = true;
+		EngineHost.FrameStep = 1f / 30f;
+	}
+
+	// Stands for the scene object whose handler a script calls by name.
+	public class Receiver : MonoBehaviour
+	{
+		public List<string> m_Calls = new List<string>();
+
+		void OnSlid() { m_Calls.Add("OnSlid"); }
+		void OnNextButtonPressed() { m_Calls.Add("OnNextButtonPressed"); }
+	}
+
+	// An object whose components get their inspector values before Awake, as a scene's do.
+	static GameObject Inactive(string a_Name)
+	{
+		GameObject go = new GameObject(a_Name);
+		go.SetActive(false);
+		return go;
+	}
+
+	[Fact]
+	public void U1_BarGraphFpsAndVersionLabel()
+	{
+		new GameObject("TimeKeeper").AddComponent<scrTimeKeeper>().b_autoStart = true;
+		GameObject hud = Inactive("FpsHud");
+		scrFpsHud fps = hud.AddComponent<scrFpsHud>();
+		fps.label = hud.AddComponent<UILabel>();
+		hud.SetActive(true);
+		try
+		{
+			float[] steps = { 1f / 60f, 1f / 20f, 1f / 5f };
+			string[] texts = { "60.00 FPS", "20.00 FPS", "5.00 FPS" };
+			Color[] colours = { Color.white, Color.grey, Color.magenta };
+			for (int i = 0; i < steps.Length; i++)
+			{
+				EngineHost.FrameStep = steps[i];
+				EngineHost.RunSeconds(1.6f);
+				Assert.Equal(texts[i], fps.label.text);
+				Assert.Equal(colours[i], fps.label.color);
+			}
+		}
+		finally
+		{
+			EngineHost.FrameStep = 1f / 30f;
+		}
+
+		// The version label keeps itself across a level load.
+		GameObject version = new GameObject("VersionLabel");
+		version.AddComponent<VersionLabel>();
+		EngineHost.Step();
+		GameplayScenes.Register();
+		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
+		Assert.False(version == null);
+		Assert.True(fps == null);
+	}
+
+	[Fact]
+	public void U2_ButtonStateAndSlideCalls()
+	{
+		Receiver receiver = new GameObject("Target").AddComponent<Receiver>();
+		GameObject button = new GameObject("Button");
+		button.AddComponent<BoxCollider>();
+		UIButtonState state = button.AddComponent<UIButtonState>();
+		CallFunctionOnSlide slide = button.AddComponent<CallFunctionOnSlide>();
+		slide.m_Target = receiver.gameObject;
+		slide.m_FunctionToCall = "OnSlid";
+		EngineHost.Step();
+
+		// Hovered, pressed, released while still over it, then left.
+		button.SendMessage("OnHover", true);
+		EngineHost.Press(button, true);
+		Assert.Equal(ButtonState.ACTIVE, state.m_State);
+		EngineHost.Press(button, false);
+		Assert.Equal(ButtonState.OVER, state.m_State);
+		button.SendMessage("OnHover", false);
+		Assert.Equal(ButtonState.NORMAL, state.m_State);
+
+		// A sideways drag of 5 calls the function once; an upward drag first switches it off until the next press.
+		EngineHost.Press(button, true);
+		for (int i = 0; i < 3; i++)
+			button.SendMessage("OnDrag", new Vector2(3f, 0f));
+		EngineHost.Press(button, true);
+		button.SendMessage("OnDrag", new Vector2(0f, 6f));
+		button.SendMessage("OnDrag", new Vector2(6f, 0f));
+		Assert.Equal(new[] { "OnSlid" }, receiver.m_Calls);
+
+		// Tutorial steps: one calls its function when shown, one once the camera has panned far enough.
+		GameObject step = Inactive("TutorialStep");
+		TutorialCallFunctionOnEnable onEnable = step.AddComponent<TutorialCallFunctionOnEnable>();
+		onEnable.m_Target = receiver.gameObject;
+		onEnable.m_FunctionToCall = "OnNextButtonPressed";
+		step.SetActive(true);
+		Assert.Equal(2, receiver.m_Calls.Count);
+
+		GameObject cameraObject = Inactive("Main Camera");
+		CameraControl control = cameraObject.AddComponent<CameraControl>();
+		control.m_Camera = cameraObject.AddComponent<Camera>();
+		TutorialCallFunctionCamera panStep = cameraObject.AddComponent<TutorialCallFunctionCamera>();
+		panStep.m_CameraControl = control;
+		panStep.m_CameraMotion = TutorialCallFunctionCamera.CameraMotion.Pan;
+		panStep.m_TargetGameObject = receiver.gameObject;
+		panStep.m_FireAfterAmount = 2f;
+		cameraObject.SetActive(true);
+		for (int i = 0; i < 5; i++)
+		{
+			cameraObject.transform.position += new Vector3(0.75f, 0f, 0f);
+			EngineHost.Step();
+		}
+		Assert.Equal(new[] { "OnSlid", "OnNextButtonPressed", "OnNextButtonPressed" }, receiver.m_Calls);
+	}
+}
