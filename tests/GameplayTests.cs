@@ -343,7 +343,7 @@ public class GameplayTests
 			Mesh mesh = new Mesh();
 			mesh.name = "Rock" + i;
 			mesh.vertices = new Vector3[] { Vector3.zero, Vector3.right, Vector3.up };
-			mesh.uv = new Vector2[] { Vector2.zero, Vector2.right, Vector2.one };
+			mesh.uv = new Vector2[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1) };
 			mesh.triangles = new int[] { 0, 1, 2 };
 			filters[i].sharedMesh = mesh;
 			Material material = new Material(Shader.Find("Diffuse"));
