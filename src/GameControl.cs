@@ -31,6 +31,7 @@ public class GameControl : MonoBehaviour
 	public int[] startingResources = new int[] { 100, 0 };
 	public PathTD m_AsyncCatapultPath;
 	public ArrowPointer3D m_ArrowPointer3D;
+	public WaveNumberPopup m_WaveNumberPopup;
 
 	private int m_PlayerLife;
 	private int m_RoundStartPlayerLife;
@@ -142,6 +143,8 @@ public class GameControl : MonoBehaviour
 			return;
 		if (gameState == _GameState.Idle)
 			gameState = _GameState.Started;
+		if (m_WaveNumberPopup != null)
+			m_WaveNumberPopup.Show(a_Wave, SpawnManager.GetTotalWave());
 		if (m_ArrowPointer3D != null && SpawnManager.spawnManager.defaultPath != null)
 			m_ArrowPointer3D.Show(SpawnManager.spawnManager.defaultPath);
 	}

@@ -88,6 +88,14 @@ public class GameplayTests
 		EngineHost.Click(Find("SpawnButton"));
 		Assert.Equal(_GameState.Started, GameControl.gameState);
 		Assert.Equal(1, SpawnManager.GetCurrentWave());
+		// The wave popup counts from one and goes on a tap; the arrow points down the path.
+		Assert.True(Find("WavePopup").activeSelf);
+		Assert.Equal("1", Find("WavePopup").GetComponent<UILabel>().text);
+		Assert.True(Find("PathArrow").activeSelf);
+		Input.SetMouse(Vector3.zero, true);
+		EngineHost.Step();
+		Input.SetMouse(Vector3.zero, false);
+		Assert.False(Find("WavePopup").activeSelf);
 		EngineHost.RunSeconds(0.6f);
 		Assert.Single(UnitCreep.s_Active);
 		EngineHost.RunSeconds(1.0f);
@@ -409,5 +417,43 @@ public class GameplayTests
 		Assert.Equal(0.4f, sfx.sources[0].volume, 3);
 		AudioHelper.SFXIsMuted = true;
 		Assert.True(sfx.sources[1].mute);
+	}
+
+	[Fact]
+	public void ExperienceThresholdsUnlockTowersAndItems()
+	{
+		GameplayScenes.AddCampaignManagers(null);
+		int from = 0, to = 0;
+		System.Collections.Generic.List<SiegecraftTowerType> towers = null;
+		System.Collections.Generic.List<ItemType> items = null;
+		Action<int, int, System.Collections.Generic.List<SiegecraftTowerType>, System.Collections.Generic.List<ItemType>> onLevelUp = (a, b, t, i) => { from = a; to = b; towers = t; items = i; };
+		ExperienceManager.PlayerLeveledUp += onLevelUp;
+		try
+		{
+			Assert.Equal(1, ExperienceManager.CurrentLevel);
+			Assert.True(ExperienceManager.IsTowerTypeUnlocked(SiegecraftTowerType.Ballista));
+			Assert.False(ExperienceManager.IsTowerTypeUnlocked(SiegecraftTowerType.PotOfOil));
+			ExperienceManager.CurrentExperience = 99;
+			Assert.Equal(0, to);
+			// 350 passes the 100 and 300 totals but not 600: two levels at once.
+			ExperienceManager.CurrentExperience = 350;
+			Assert.Equal(1, from);
+			Assert.Equal(3, to);
+			Assert.Equal(new[] { SiegecraftTowerType.PotOfOil, SiegecraftTowerType.Catapult }, towers);
+			Assert.Equal(new[] { ItemType.HoneyPot, ItemType.FireWall }, items);
+			Assert.True(ExperienceManager.IsTowerTypeUnlocked(SiegecraftTowerType.Catapult));
+			Assert.False(ExperienceManager.IsTowerTypeUnlocked(SiegecraftTowerType.Mystic));
+			Assert.True(ExperienceManager.IsItemTypeUnlocked(ItemType.FireWall));
+			Assert.Equal(100f, ExperienceManager.GetMinExperienceForLevel(2));
+			Assert.Equal(300f, ExperienceManager.GetMaxExperienceForLevel(2));
+			// Past the last threshold the level stops at the top.
+			ExperienceManager.CurrentExperience = 5000;
+			Assert.Equal(4, ExperienceManager.CurrentLevel);
+			Assert.True(ExperienceManager.IsTowerTypeUnlocked(SiegecraftTowerType.Mystic));
+		}
+		finally
+		{
+			ExperienceManager.PlayerLeveledUp -= onLevelUp;
+		}
 	}
 }

@@ -178,10 +178,10 @@ public static class GameplayScenes
 
 		Add<AndroidBackButtonManager>("AndroidBackButtonManager", null);
 
-		BuildHUD(cameraControl);
+		BuildHUD(cameraControl, gameControl);
 	}
 
-	static void BuildHUD(CameraControl a_CameraControl)
+	static void BuildHUD(CameraControl a_CameraControl, GameControl a_GameControl)
 	{
 		GameObject root = Obj("UI Root", null);
 		GameObject hud = Obj("HUD", root);
@@ -202,6 +202,11 @@ public static class GameplayScenes
 			gui.m_BuildButtons[i] = template;
 		}
 		Button("SpawnButton", hud, hud, "OnSpawnButton");
+		GameObject popup = Obj("WavePopup", hud);
+		popup.AddComponent<UILabel>();
+		a_GameControl.m_WaveNumberPopup = popup.AddComponent<WaveNumberPopup>();
+		a_GameControl.m_WaveNumberPopup.m_WaveNumberLabel = popup.AddComponent<I18nUILabelPrefixSuffix>();
+		popup.SetActive(false);
 
 		GameObject superWeapon = Obj("SuperWeapon", hud);
 		SuperWeaponManager superWeaponManager = superWeapon.AddComponent<SuperWeaponManager>();
@@ -297,5 +302,21 @@ public static class GameplayScenes
 		options.m_AlwaysShowGridCheckbox.eventReceiver = options.gameObject;
 		options.m_AlwaysShowGridCheckbox.functionName = "OnCheckedAlwaysShowGrid";
 		Button("ResumeButton", gui.m_InGameMenu, menuButton, "ToggleGamePaused");
+	}
+
+	// The experience table and the tower prefabs the menus and the score screen look up.
+	public static void AddCampaignManagers(GameObject a_Parent)
+	{
+		GameObject managers = Obj("CampaignManagers", a_Parent);
+		ExperienceManager experience = managers.AddComponent<ExperienceManager>();
+		experience.m_AlwaysUnlockedTowers = new SiegecraftTowerType[] { SiegecraftTowerType.Wall, SiegecraftTowerType.Crossbow, SiegecraftTowerType.Ballista };
+		experience.m_AlwaysUnlockedItems = new ItemType[0];
+		experience.m_LevelUnlockables = new LevelUnlockables[]
+		{
+			new LevelUnlockables { m_ExperienceNeededToUnlock = 100, m_UnlockedTowers = new SiegecraftTowerType[] { SiegecraftTowerType.PotOfOil }, m_UnlockedItems = new ItemType[] { ItemType.HoneyPot } },
+			new LevelUnlockables { m_ExperienceNeededToUnlock = 200, m_UnlockedTowers = new SiegecraftTowerType[] { SiegecraftTowerType.Catapult }, m_UnlockedItems = new ItemType[] { ItemType.FireWall } },
+			new LevelUnlockables { m_ExperienceNeededToUnlock = 300, m_UnlockedTowers = new SiegecraftTowerType[] { SiegecraftTowerType.Mystic }, m_UnlockedItems = new ItemType[0] },
+		};
+		managers.AddComponent<TowerPrefabManager>().m_TowerPrefabs = TowerPrefabs();
 	}
 }
