@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// An NGUI label showing a value between a translated prefix and suffix, e.g. "Wave " + 3 + " of 10".
+/// An NGUI label showing a value between a translated prefix and suffix, e.g. "Wave 3".
 /// </summary>
 public class I18nUILabelPrefixSuffix : I18nBaseText
 {
@@ -47,6 +47,7 @@ public class I18nUILabelPrefixSuffix : I18nBaseText
 		{
 			m_Label = GetComponent<UILabel>();
 		}
-		m_Label.text = I18nManager.GetTranslatedString(m_PrefixTag) + m_Text + I18nManager.GetTranslatedString(m_SuffixTag);
+		// Words joined by spaces, as the game's callers join translated words and numbers.
+		m_Label.text = string.Join(" ", System.Array.FindAll(new string[] { I18nManager.GetTranslatedString(m_PrefixTag), m_Text, I18nManager.GetTranslatedString(m_SuffixTag) }, a_Part => a_Part != string.Empty));
 	}
 }

@@ -5,5 +5,6 @@ public static class SceneBuilders
 	{
 		// StartScenes.Register();
 		GameplayScenes.Register();
+		DialogueScenes.Register();
 	}
 }
