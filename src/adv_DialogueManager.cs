@@ -121,6 +121,8 @@ public class adv_DialogueManager : MonoBehaviour
 			if (clip != null)
 			{
 				m_VoiceSource.clip = clip;
+				m_VoiceSource.volume = AudioHelper.SFXVolume;
+				m_VoiceSource.mute = AudioHelper.SFXIsMuted;
 				m_VoiceSource.Play();
 			}
 		}
