@@ -79,7 +79,11 @@ public class I18nManager
 		m_Table = new Dictionary<string, Dictionary<string, string>>();
 		m_LanguageNames = new Dictionary<string, string>();
 
-		using (Stream stream = typeof(I18nManager).Assembly.GetManifestResourceStream(TABLE_RESOURCE))
+		Stream stream = typeof(I18nManager).Assembly.GetManifestResourceStream(TABLE_RESOURCE);
+		if (stream == null)
+		{
+			throw new InvalidOperationException("The string table " + TABLE_RESOURCE + " is not embedded (EmbeddedResource in Assembly-CSharp.csproj).");
+		}
 		using (StreamReader reader = new StreamReader(stream, System.Text.Encoding.UTF8))
 		{
 			string[] locales = reader.ReadLine().Split('\t');
