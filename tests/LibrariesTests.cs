@@ -31,6 +31,24 @@ public class LibrariesTests
 	[Fact]
 	public void U1_BarGraphFpsAndVersionLabel()
 	{
+		// The bar shows the value's place in its range, clamped, with "value/max" when detailed.
+		GameObject bar = Inactive("PowerBar");
+		scrGui_BarGraph graph = bar.AddComponent<scrGui_BarGraph>();
+		graph.guiBar = new GameObject("Slider").AddComponent<UISlider>();
+		graph.valueLabel = new GameObject("Value").AddComponent<UILabel>();
+		graph.rangeMin = 100f;
+		graph.rangeMax = 300f;
+		graph.initValue = 150f;
+		graph.detailed = true;
+		bar.SetActive(true);
+		Assert.Equal(0.25f, graph.guiBar.sliderValue);
+		graph.CurrValue = 400f;
+		Assert.Equal(1f, graph.guiBar.sliderValue);
+		Assert.Equal("300/300", graph.valueLabel.text);
+		graph.Disable();
+		Assert.False(graph.guiBar.gameObject.activeSelf);
+
+		// The FPS readout: real frames a second every half second, white from 30, grey from 10, else magenta.
 		new GameObject("TimeKeeper").AddComponent<scrTimeKeeper>().b_autoStart = true;
 		GameObject hud = Inactive("FpsHud");
 		scrFpsHud fps = hud.AddComponent<scrFpsHud>();
