@@ -6,7 +6,7 @@ public class GameCenterSinglePlayerPhoto : MonoBehaviour
 		
 	public void SetTextureImage(GameCenterPlayer a_Player)
 	{
-		if (JALVIBEXQuality.CurrentQualityLevel == JALVIBEXQuality.E_QualityLevel.E_QualityLevel_Low)
+		if (JALVIBEXQuality.CurrentQualityLevel == JALVIBEXQualityLevel.Low)
 		{
 			Debug.Log("Not setting your friends texture image because you are on low quality settings!");
 			return;
