@@ -6,5 +6,6 @@ public static class SceneBuilders
 		// StartScenes.Register();
 		GameplayScenes.Register();
 		ServicesScenes.Register();
+		DialogueScenes.Register();
 	}
 }
