@@ -5,6 +5,7 @@ public static class SceneBuilders
 	{
 		// StartScenes.Register();
 		GameplayScenes.Register();
+		ServicesScenes.Register();
 		DialogueScenes.Register();
 	}
 }
