@@ -319,4 +319,17 @@ public class DialogueTests
 		Assert.Equal("turns", I18nManager.GetTranslatedString("Turns", TextCase.LowerCase));
 		Assert.Equal("Barracks Capacity", I18nManager.GetTranslatedString("Multiplayer.BarracksCapacity", TextCase.CamelCase));
 	}
+
+	[Fact]
+	public void SavedLanguageIsTakenAtStartElseTheDeviceLanguage()
+	{
+		System.Reflection.FieldInfo instance = typeof(I18nManager).GetField("m_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		I18nManager.Instance.SetLanguage(new I18nLanguage("Korean", "ko"));
+		instance.SetValue(null, null);
+		Assert.Equal("Korean (ko)", I18nManager.StaticLanguage.ToString());
+
+		PlayerPrefs.DeleteAll();
+		instance.SetValue(null, null);
+		Assert.Equal("English (en)", I18nManager.StaticLanguage.ToString());
+	}
 }
