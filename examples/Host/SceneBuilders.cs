@@ -5,6 +5,8 @@ public static class SceneBuilders
 	{
 		// StartScenes.Register();
 		GameplayScenes.Register();
+		ServicesScenes.Register();
+		DialogueScenes.Register();
 		MultiplayerScenes.Register();
 	}
 }
