@@ -127,3 +127,117 @@ public class ServicesTests
 		Assert.Equal(frames + 1, Kamcord.m_FramesCaptured);
 	}
 }
+
+// The store: GFInventory (src) against the stand-in inventory web API (stubs/Server) in this process, and the hosting page for credit orders.
+public class ServicesStoreTests : IDisposable
+{
+	GFInventory m_Inventory;
+
+	public ServicesStoreTests()
+	{
+		EngineHost.Reset();
+		EngineHost.Quiet = true;
+		StandInServer.Start(-1, 0);
+		ServicesScenes.m_InventoryURL = "http://127.0.0.1:" + StandInServer.HttpPort + "/";
+		ServicesScenes.Register();
+		EngineHost.LoadScene(ServicesScenes.SCENE_STORE);
+		m_Inventory = GFInventory.instance;
+		WaitFor(() => m_Inventory.initialised);
+	}
+
+	public void Dispose()
+	{
+		WebStorePage.m_Paid = false;
+		StandInServer.Stop();
+	}
+
+	static void WaitFor(Func<bool> a_Condition)
+	{
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+		while (!a_Condition())
+		{
+			Assert.True(watch.ElapsedMilliseconds < 5000, "no answer");
+			EngineHost.Step();
+		}
+	}
+
+	static InventoryServer.Account ServerAccount
+	{
+		get { return StandInServer.Inventory.Accounts[string.Empty]; }
+	}
+
+	GFInventoryCall Complete(GFInventoryCall a_Call)
+	{
+		Assert.NotNull(a_Call);
+		WaitFor(() => a_Call.completed);
+		return a_Call;
+	}
+
+	[Fact]
+	public void G9_StoreLoadAndCoins()
+	{
+		Assert.Equal(StandInServer.Inventory.Products.Count, m_Inventory.products.Count);
+		GFProduct honey = m_Inventory.products.Find(p => p.name == "Honey Pot");
+		Assert.Equal(100, honey.gamecoins);
+		Assert.Equal(0, m_Inventory.gamecoins);
+
+		// Award, buy and use, as TestInventory's buttons do: client and server agree after each.
+		Assert.False(Complete(m_Inventory.AwardGameCoins(250)).error);
+		Assert.Equal(250, ServerAccount.Coins);
+		Assert.False(Complete(m_Inventory.BuyItemWithGameCoins(honey)).error);
+		Assert.Equal(150, m_Inventory.gamecoins);
+		Assert.Equal(150, ServerAccount.Coins);
+		Assert.Equal(1, m_Inventory.GetAmountInInventory(honey));
+		Assert.False(Complete(m_Inventory.UseItem(honey)).error);
+		Assert.Equal(0, m_Inventory.GetAmountInInventory(honey));
+		Assert.Equal(0, ServerAccount.Items[honey.id]);
+
+		// Not enough coins: no call at all.
+		Assert.Null(m_Inventory.BuyItemWithGameCoins(honey, 2));
+
+		// The debug GUI draws over the loaded store without error.
+		m_Inventory.GetComponent<TestInventory>().OnGUI();
+	}
+
+	[Fact]
+	public void G9_BadCoinHashIsRefused()
+	{
+		m_Inventory.hashSecret = "not the server's secret";
+		GFInventoryCall call = Complete(m_Inventory.AwardGameCoins(1000));
+		Assert.True(call.error);
+		Assert.Equal(0, ServerAccount.Coins);
+
+		// The server's count stands: a refresh takes the local award back.
+		bool refreshed = false;
+		m_Inventory.StartCoroutine(Refresh(() => refreshed = true));
+		WaitFor(() => refreshed);
+		Assert.Equal(0, m_Inventory.gamecoins);
+	}
+
+	System.Collections.IEnumerator Refresh(Action a_Done)
+	{
+		yield return m_Inventory.StartCoroutine(m_Inventory.RefreshInventory());
+		a_Done();
+	}
+
+	[Fact]
+	public void G10_BuyWithCreditsUnpaid()
+	{
+		GFProduct gold = m_Inventory.products.Find(p => p.gamecoins < 0);
+		GFProduct honey = m_Inventory.products.Find(p => p.name == "Honey Pot");
+
+		// The page answers unpaid on the next frame: nothing is granted.
+		m_Inventory.BuyItemWithCredits(gold);
+		m_Inventory.BuyItemWithCredits(honey);
+		EngineHost.RunFrames(2);
+		Assert.Equal(2, EngineHost.Log.FindAll(l => l.Contains("-> CreditsPurchaseFail")).Count);
+		Assert.Equal(0, m_Inventory.gamecoins);
+		Assert.Equal(0, m_Inventory.GetAmountInInventory(honey));
+
+		// Only a paid answer grants the pack.
+		WebStorePage.m_Paid = true;
+		m_Inventory.BuyItemWithCredits(gold);
+		EngineHost.RunFrames(2);
+		Assert.Equal(-gold.gamecoins, m_Inventory.gamecoins);
+	}
+}
