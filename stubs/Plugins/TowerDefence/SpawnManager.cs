@@ -105,8 +105,6 @@ public class SpawnManager : MonoBehaviour
 			onWaveStartSpawnE(index);
 		if (spawnMode == _SpawnMode.Continuous || spawnMode == _SpawnMode.SkippableContinuous)
 			StartCoroutine(SpawnAfter(timeBetweenWaves));
-		if (m_Pending[index] == 0)
-			CheckCleared(index);
 	}
 
 	private IEnumerator SpawnAfter(float delay)
@@ -136,10 +134,14 @@ public class SpawnManager : MonoBehaviour
 	private void OnCreepRemoved(UnitCreep creep)
 	{
 		if (spawnManager == this && m_Active.ContainsKey(creep.waveID))
-		{
 			m_Active[creep.waveID]--;
-			CheckCleared(creep.waveID);
-		}
+	}
+
+	// A wave counts as cleared in the frame after its last creep went, once every listener has seen that creep.
+	void Update()
+	{
+		foreach (int wave in new List<int>(m_Active.Keys))
+			CheckCleared(wave);
 	}
 
 	private void CheckCleared(int index)
