@@ -73,6 +73,35 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void G4_FriendPhotosOnLevelSelect()
+	{
+		JALVIBEXQuality.CurrentQualityLevel = JALVIBEXQualityLevel.High;
+		LevelSelectionPerfectIcons.m_CurrentNumFriendsInLevelSelect = 0;
+		GameCenterBinding.authenticateLocalPlayer();
+		for (int i = 0; i < 3; i++)
+			GameCenterBinding.AddPlayer("G:" + (10 + i), "Friend" + i, true);
+		System.Collections.Generic.List<GameCenterPlayer> friends = null;
+		GameCenterManager.playerDataLoaded += p => friends = p;
+		GameCenterBinding.retrieveFriends(true, true);
+		EngineHost.Step();
+		Assert.Equal(3, friends.Count);
+
+		GameObject prefab = EngineHost.NewPrefab("GCPhoto");
+		GameCenterSinglePlayerPhoto photoPrefab = prefab.AddComponent<GameCenterSinglePlayerPhoto>();
+		photoPrefab.m_UITexture = prefab.AddComponent<UITexture>();
+		int[] shown = new int[3];
+		for (int level = 0; level < 3; level++)
+		{
+			LevelSelectionPerfectIcons icons = Make.Object<LevelSelectionPerfectIcons>("Level" + level, l => l.m_GCPhotoPrefab = photoPrefab);
+			icons.ShowFriendsOnThisLevel(friends);
+			shown[level] = icons.GetComponentsInChildren<GameCenterSinglePlayerPhoto>().Length;
+			Assert.All(icons.GetComponentsInChildren<GameCenterSinglePlayerPhoto>(), p => Assert.NotNull(p.m_UITexture.mainTexture));
+		}
+		// At most two a level, five in all.
+		Assert.Equal(new[] { 2, 2, 1 }, shown);
+	}
+
+	[Fact]
 	public void G6_GoogleGamesButtonNameAndAchievements()
 	{
 		LoadMenuServices();
