@@ -14,6 +14,10 @@ public class MultiplayerTests
 		EngineHost.Reset();
 		EngineHost.Quiet = true;
 		SceneBuilders.RegisterAll();
+		if (typeof(SceneBuilders).Assembly.GetType("StartScenes") == null)
+		{
+			RegisterStartScenesForTests();
+		}
 		GameLevelAsyncManager.m_AsyncGameData = null;
 		GameLevelAsyncManager.m_CurrentGCMatch = null;
 		GameLevelAsyncManager.m_CurrentJALVIBEXGame = null;
@@ -36,6 +40,20 @@ public class MultiplayerTests
 	}
 
 	#region helpers
+	// Until the host has its start scenes: the persistent objects with the popup, the blank scene and a main menu with the lobby.
+	static void RegisterStartScenesForTests()
+	{
+		EngineHost.RegisterScene(Constants.SCENE_PRE_MAIN_MENU, () =>
+		{
+			GameObject persistent = new GameObject("Persistent");
+			persistent.AddComponent<PersistentScript>();
+			MultiplayerScenes.AddPopupMessageManager(persistent);
+			new GameObject("LoadMainMenu").AddComponent<LoadMainMenu>();
+		});
+		EngineHost.RegisterScene(Constants.SCENE_BLANK, () => new GameObject("BlankScene").AddComponent<BlankSceneScript>());
+		EngineHost.RegisterScene(Constants.SCENE_MAIN_MENU, () => MultiplayerScenes.AddLobby(new GameObject("MainMenu")));
+	}
+
 	static AsyncGameData Data { get { return GameLevelAsyncManager.m_AsyncGameData; } }
 
 	static GameLevelAsyncManager Board { get { return UnityEngine.Object.FindObjectOfType(typeof(GameLevelAsyncManager)) as GameLevelAsyncManager; } }
@@ -193,7 +211,7 @@ public class MultiplayerTests
 		{
 			Assert.True(row.GameIsHotseat);
 			Assert.Equal("1", row.m_RoundNumLabel.text);
-			Assert.StartsWith("Player 1's", row.m_CurrentTurnLabel.text);
+			Assert.StartsWith(I18nManager.GetTranslatedString("Player") + " 1's", row.m_CurrentTurnLabel.text);
 			Assert.Equal(row.HotseatGameID == 2, row.m_3PlayerVS.activeSelf);
 		}
 	}
@@ -421,7 +439,7 @@ public class MultiplayerTests
 		Assert.Equal(MultiplayerPhase.GameIsOver, Board.m_CurrentPhase);
 		Assert.True(Data.m_HasShownGameOverActions);
 		Assert.True(panel.m_Root.activeSelf);
-		Assert.Equal("Player 1 won!", panel.m_WinnersNameLabels[0].text);
+		Assert.Equal(I18nManager.GetTranslatedString("Player") + " 1 won!", panel.m_WinnersNameLabels[0].text);
 		Assert.Equal(Data.m_Players[0].m_Score.ToString(), AsyncReferenceHelper.m_Instance.m_PlayerData[0].m_DetailedPlayerScoreLabel.text);
 		Assert.Equal("1", AsyncReferenceHelper.m_Instance.m_PlayerData[0].m_SimplePlayerRankLabel.text);
 		Assert.Equal(AsyncPlayerColours.PlayerColours[1].m_RegionGlowColor, ZoneObject("Start2").m_ZoneColourMeshRenderer.materials[0].color);
