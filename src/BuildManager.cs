@@ -15,6 +15,10 @@ public class BuildManager : MonoBehaviour
 	void Awake()
 	{
 		buildManager = this;
+		if (TowerSelectScreenManager.Towers != null && TowerSelectScreenManager.Towers.Length > 0)
+		{
+			towers = TowerSelectScreenManager.Towers;
+		}
 		UnitTower wall = TowerPrefabManager.GetWallTowerPrefab();
 		if (wall != null)
 		{

@@ -60,7 +60,37 @@ public class GameControl : MonoBehaviour
 
 	void Start()
 	{
+		if (LevelSelectScreenManager.m_LevelToLoad != null && SpawnManager.spawnManager != null)
+			SpawnManager.spawnManager.endless = LevelSelectScreenManager.m_LevelToLoad.m_IsEndless;
+		if (SiegecraftTDGameSave.m_DoLoadFromSave)
+			LoadFromSave();
 		RaiseResourceChanged();
+	}
+
+	// Puts the level back as the game save left it at the end of a wave.
+	void LoadFromSave()
+	{
+		SiegecraftTDGameSave.m_DoLoadFromSave = false;
+		SiegecraftTDGameSave save = SiegecraftTDGameSave.LoadGame();
+		if (save == null)
+			return;
+		if (save.m_CurrentLives >= 0)
+			m_PlayerLife = save.m_CurrentLives;
+		ResourceManager.Init(save.m_CurrentResources);
+		SpawnManager.SetCurrentWave(save.m_CurrentWave);
+		SuperWeaponManager.SetCurrentProgress(save.m_CurrentSuperWeaponPower);
+		SuperWeaponManager.HasWeaponBeenUsed = save.m_HasUsedSuperPower;
+		BuildManager.RestoreTowerLayout(save.m_TowerData);
+		if (StatTracker.m_Instance != null)
+		{
+			// The score reads only the counts, so the earlier kills, builds and losses come back as placeholders.
+			StatTracker.m_Instance.m_UnitsKilled.AddRange(new UnitCreep[save.m_NumUnitsKilledProgress]);
+			StatTracker.m_Instance.m_TowersBuilt.AddRange(new UnitTower[save.m_NumTowersBuiltProgress]);
+			StatTracker.m_Instance.m_TowersDestroyed.AddRange(new UnitTower[save.m_NumTowersDestroyedProgress]);
+			StatTracker.m_Instance.m_NumTowerUpgrades = save.m_NumTowersUpgradedProgress;
+		}
+		if (onSaveGameLoadedE != null)
+			onSaveGameLoadedE();
 	}
 
 	public static int GetPlayerLife()
@@ -154,13 +184,16 @@ public class GameControl : MonoBehaviour
 		if (gameControl != this || gameState == _GameState.Ended)
 			return;
 		Wave wave = SpawnManager.spawnManager.waves[Mathf.Min(a_Wave, SpawnManager.spawnManager.waves.Length - 1)];
-		float multiplier = 1f;
+		LevelLoadData level = LevelSelectScreenManager.m_LevelToLoad;
+		float multiplier = level == null ? 1f : (LevelSelectScreenManager.m_IsLevelHard ? level.m_HardModeWaveGoldMultiplier : level.m_EasyModeWaveGoldMultiplier);
 		int[] gain = new int[wave.resourceGain.Length];
 		for (int i = 0; i < gain.Length; i++)
 			gain[i] = Mathf.RoundToInt(wave.resourceGain[i] * multiplier);
 		GainResource(gain);
 		if (SpawnManager.AllWavesCleared())
 			GameOver(true);
+		else
+			SiegecraftTDGameSave.SaveGame();
 	}
 
 	void GameOver(bool a_Won)
@@ -168,6 +201,7 @@ public class GameControl : MonoBehaviour
 		if (gameState == _GameState.Ended)
 			return;
 		gameState = _GameState.Ended;
+		SiegecraftTDGameSave.ClearGameSave();
 		if (onGameOverE != null)
 			onGameOverE(a_Won);
 	}

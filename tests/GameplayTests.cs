@@ -18,7 +18,62 @@ public class GameplayTests
 		UInGUI.CurrentBuildMode = UInGUI._BuildMode.PointNBuild;
 		TutorialHelper.SkipSinglePlayerTutorial = true;
 		TutorialManager.m_IsShowingTutorial = false;
+		LevelSelectScreenManager.m_LevelToLoad = null;
+		LevelSelectScreenManager.m_IsLevelHard = false;
+		TowerSelectScreenManager.Towers = null;
+		ItemSelectScreenManager.Items = null;
+		SiegecraftTDGameSave.m_DoLoadFromSave = false;
+		SiegecraftTDGameSave.ClearGameSave();
+		EngineHost.RegisterScene(MENU_SCENE, BuildMenu);
 		GameplayScenes.Register();
+	}
+
+	const string MENU_SCENE = "GameplayMenuTest";
+	static GameplayScenes.MenuParts s_Menu;
+
+	// The campaign part of the main menu as the menu scene holds it, with the music, popup and
+	// main-menu manager around it.
+	static void BuildMenu()
+	{
+		GameObject music = new GameObject("Music");
+		LevelMusicManager mm = music.AddComponent<LevelMusicManager>();
+		mm.actionMusic = new[] { new AudioClip() };
+		scrAudioSequencer sequencer = music.AddComponent<scrAudioSequencer>();
+		sequencer.mm = mm;
+		sequencer.m_SpecialSounds = new[] { music.AddComponent<AudioSource>() };
+		new GameObject("TimeKeeper").AddComponent<scrTimeKeeper>().b_autoStart = true;
+		GameObject root = new GameObject("UI Root");
+		GameplayScenes.Fill(new GameObject("Popup").AddComponent<PopupMessageManager>());
+		s_Menu = GameplayScenes.AddLevelSelect(root);
+		s_Menu.m_LevelSelectParent.SetActive(false);
+		MainMenuScreenManager main = new GameObject("MainMenu").AddComponent<MainMenuScreenManager>();
+		main.m_3DCamera = new GameObject("MenuCamera").AddComponent<Camera>();
+		main.m_LevelSelectParent = s_Menu.m_LevelSelectParent;
+		main.m_SettingsScreenManager = s_Menu.m_SettingsScreenManager;
+		main.m_TowerSelectScreenManager = s_Menu.m_TowerSelectScreenManager;
+		main.m_ItemSelectScreenManager = s_Menu.m_ItemSelectScreenManager;
+	}
+
+	static void Play()
+	{
+		EngineHost.LoadScene(MENU_SCENE);
+		EngineHost.RunFrames(2);
+		SecurePlayerPrefsiCloud.SetString("PlayerHasClickedPlay", "yes");
+		EngineHost.Find("MainMenu").SendMessage("PlayOnClick");
+		EngineHost.RunFrames(2);
+	}
+
+	static LevelLoadData Level(int a_Index)
+	{
+		return Find("Level" + a_Index + "/LevelButton").GetComponent<LevelSelection>().m_LevelLoadData;
+	}
+
+	static GameObject Child(GameObject a_Parent, string a_Name)
+	{
+		for (int i = 0; i < a_Parent.transform.childCount; i++)
+			if (a_Parent.transform.GetChild(i).name == a_Name)
+				return a_Parent.transform.GetChild(i).gameObject;
+		throw new Exception("no child " + a_Name);
 	}
 
 	static GameObject Find(string a_Path)
@@ -455,5 +510,261 @@ public class GameplayTests
 		{
 			ExperienceManager.PlayerLeveledUp -= onLevelUp;
 		}
+	}
+
+	[Fact]
+	public void P1_LevelMapUnlocksAndPerfectIcons()
+	{
+		EngineHost.LoadScene(MENU_SCENE);
+		Level(1).LevelIsComplete = true;
+		Level(1).LevelIsCompletePerfectEasy = true;
+		Play();
+		Assert.True(Find("LevelSelect").activeSelf);
+		Assert.True(Find("Level1").activeSelf);
+		Assert.True(Find("Level1Icons/EasyPerfect").activeSelf);
+		Assert.False(Find("Level1Icons/HardPerfect").activeSelf);
+		// Level 2 is open and new: its path fades in step by step, once.
+		Assert.True(Find("Level2").activeSelf);
+		Assert.True(Level(2).LevelHasBeenSeen);
+		Assert.False(Find("Level2Path/Step1").activeSelf);
+		EngineHost.RunSeconds(1.5f);
+		Assert.True(Find("Level2Path/Step1").activeSelf);
+		Assert.False(Find("Level3").activeSelf);
+		Assert.False(Find("Level3Icons/LevelName").activeSelf);
+	}
+
+	[Fact]
+	public void P2_PickALevel()
+	{
+		Play();
+		EngineHost.Click(Find("Level1/LevelButton"));
+		Assert.True(Find("Difficulty").activeSelf);
+		EngineHost.Click(Find("Difficulty/HardButton"));
+		Assert.Same(Level(1), LevelSelectScreenManager.m_LevelToLoad);
+		Assert.True(LevelSelectScreenManager.m_IsLevelHard);
+		Assert.False(Find("LevelSelect").activeSelf);
+		Assert.True(Find("TowerSelect").activeSelf);
+	}
+
+	static void OpenTowerScreen()
+	{
+		Play();
+		EngineHost.Click(Find("Level1/LevelButton"));
+		EngineHost.Click(Find("Difficulty/EasyButton"));
+		EngineHost.Step();
+	}
+
+	static GameObject TowerCard(string a_Name)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(TowerSelection)).Cast<TowerSelection>().Single(t => t.Tower.UnitName == a_Name).gameObject;
+	}
+
+	[Fact]
+	public void P3_ChooseTowers()
+	{
+		OpenTowerScreen();
+		TowerSelectScreenManager screen = s_Menu.m_TowerSelectScreenManager;
+		Color nextColour = screen.m_NextWidgets[0].color;
+		Assert.NotEqual(Color.white, nextColour);
+		// Locked until the player levels up.
+		Assert.True(Child(TowerCard("Catapult"), "Locked").activeSelf);
+		Assert.False(Child(TowerCard("Crossbow"), "Locked").activeSelf);
+		EngineHost.Click(Child(TowerCard("Catapult"), "ChooseButton"));
+		Assert.True(screen.m_ChosenTowerIcons[0].IsEmpty);
+
+		EngineHost.Click(Child(TowerCard("Crossbow"), "ChooseButton"));
+		EngineHost.Click(Child(TowerCard("Ballista"), "ChooseButton"));
+		Assert.Equal("30", screen.m_ChosenTowerIcons[0].m_CostLabel.text);
+		Assert.Equal("50", screen.m_ChosenTowerIcons[1].m_CostLabel.text);
+		Assert.Equal(Color.white, screen.m_NextWidgets[0].color);
+		// Taking out the first shifts the second left.
+		EngineHost.Click(Find("ChosenTower0/SlotButton"));
+		Assert.Equal("Ballista", screen.m_ChosenTowerIcons[0].SelectedTower.Tower.UnitName);
+		Assert.True(screen.m_ChosenTowerIcons[1].IsEmpty);
+		EngineHost.Click(Find("ChosenTower0/SlotButton"));
+		Assert.Equal(nextColour, screen.m_NextWidgets[0].color);
+	}
+
+	[Fact]
+	public void P4_StartALevelWithTheChosenTowers()
+	{
+		OpenTowerScreen();
+		EngineHost.Click(Find("TowerNextButton"));
+		Assert.True(PopupMessageManager.IsPopupVisible());
+		Assert.Equal(I18nManager.GetTranslatedString("NeedOneTower"), Find("Popup").GetComponent<PopupMessageManager>().m_BodyLabel.text);
+		PopupMessageManager.HidePopup();
+
+		EngineHost.Click(Child(TowerCard("Crossbow"), "ChooseButton"));
+		EngineHost.Click(Child(TowerCard("Ballista"), "ChooseButton"));
+		EngineHost.Click(Find("TowerNextButton"));
+		Assert.Equal(new[] { "Crossbow", "Ballista" }, TowerSelectScreenManager.Towers.Select(t => t.UnitName));
+		Assert.Equal("Level1-1", JALVIBEXApplication.levelToLoadAfterBlank);
+		// The level the blank scene goes on to builds with those towers.
+		LoadLevel();
+		Assert.Equal(new[] { "Crossbow", "Ballista" }, BuildManager.GetTowerList().Select(t => t.UnitName));
+		Assert.Equal("Crossbow", Find("BuildButton2").GetComponent<ButtonTowerTemplate>().MatchingUnitTower.UnitName);
+	}
+
+	[Fact]
+	public void P5_ItemsStayLockedWithoutCheats()
+	{
+		OpenTowerScreen();
+		Find("TowerSelect").SetActive(false);
+		Find("ItemSelect").SetActive(true);
+		EngineHost.Step();
+		ItemSelection item = UnityEngine.Object.FindObjectsOfType(typeof(ItemSelection)).Cast<ItemSelection>().First();
+		Assert.True(Child(item.gameObject, "Locked").activeSelf);
+		EngineHost.Click(Child(item.gameObject, "ChooseButton"));
+		Assert.True(s_Menu.m_ItemSelectScreenManager.m_ChosenItemIcons[0].IsEmpty);
+		EngineHost.Click(Find("ItemNextButton"));
+		Assert.Empty(ItemSelectScreenManager.Items);
+		Assert.Equal("Level1-1", JALVIBEXApplication.levelToLoadAfterBlank);
+	}
+
+	static LevelLoadData FirstLevel()
+	{
+		LevelLoadData level = new LevelLoadData();
+		level.m_SceneToLoad = "Level1-1";
+		level.m_LevelNameTag = "Level.Name1";
+		level.m_LevelID = 1;
+		level.m_LevelIndex = 0;
+		level.m_LevelsRequiredToUnlock = new LevelSelection[0];
+		return level;
+	}
+
+	// Plays the first level until the game-over panel offers Finish, then opens the score screen.
+	static void PlayToScoreScreen(params int[] a_TowerNodes)
+	{
+		LevelSelectScreenManager.m_LevelToLoad = FirstLevel();
+		LoadLevel();
+		foreach (int node in a_TowerNodes)
+			BuildAt("BuildButton2", node);
+		EngineHost.Click(Find("SpawnButton"));
+		Assert.True(EngineHost.RunUntil(() => GameControl.gameState == _GameState.Ended, 3000));
+		EngineHost.Step();
+		Assert.True(Find("FinishButton").activeSelf);
+		EngineHost.Click(Find("FinishButton"));
+		EngineHost.Step();
+	}
+
+	[Fact]
+	public void P13_GameOverAndScore()
+	{
+		// No towers: all nine creeps get through, one life is left and the last wave ends the game won.
+		PlayToScoreScreen();
+		Assert.True(StatTracker.m_Instance.m_GameWon);
+		Assert.True(Find("GameCompletePanel/Victory").activeSelf);
+		Assert.True(Find("ScoreScreen/Root").activeSelf);
+		Assert.Equal(1, GameControl.GetPlayerLife());
+		Assert.Equal(200 + 3 * 22, GameControl.GetResourceVal(0));
+		// 1 life x 25 + 266 gold x 5 + 20 shards x 50, no kills or builds, easy x 1.
+		Assert.Equal(2355, LevelSelectScreenManager.m_LevelToLoad.LevelHighScore);
+		Assert.True(Find("ScoreScreen/HighscoreSprite").activeSelf);
+		Assert.False(Find("ScoreScreen/PerfectSprite").activeSelf);
+		Assert.True(FirstLevel().LevelIsComplete);
+		Assert.False(FirstLevel().LevelIsCompletePerfectEasy);
+		Assert.False(SiegecraftTDGameSave.HasGameSave);
+	}
+
+	[Fact]
+	public void P14_ExperienceFromTheScoreScreen()
+	{
+		int levelTo = 0;
+		Action<int, int, System.Collections.Generic.List<SiegecraftTowerType>, System.Collections.Generic.List<ItemType>> onLevelUp = (a, b, t, i) => levelTo = b;
+		ExperienceManager.PlayerLeveledUp += onLevelUp;
+		try
+		{
+			// Towers on every node hold all waves: a perfect win is worth 105 % of the first threshold.
+			PlayToScoreScreen(0, 1, 2, 3);
+			Assert.Equal(10, GameControl.GetPlayerLife());
+			Assert.True(FirstLevel().LevelIsCompletePerfectEasy);
+			Assert.Equal(105f, ExperienceManager.CurrentExperience, 3);
+			Assert.Equal(2, levelTo);
+			Assert.True(ExperienceManager.IsTowerTypeUnlocked(SiegecraftTowerType.PotOfOil));
+			Assert.True(Find("ScoreScreen/PerfectSprite").activeSelf);
+		}
+		finally
+		{
+			ExperienceManager.PlayerLeveledUp -= onLevelUp;
+		}
+	}
+
+	[Fact]
+	public void P15_ContinueOrReplay()
+	{
+		PlayToScoreScreen();
+		EngineHost.RunSeconds(1.5f);
+		EngineHost.Click(Find("ScoreScreen/ReplayButtonParent/ReplayButton"));
+		Assert.Equal("Level1-1", JALVIBEXApplication.levelToLoadAfterBlank);
+		EngineHost.Click(Find("ScoreScreen/ContinueButtonParent/ContinueButton"));
+		Assert.Equal("scMainMenu", JALVIBEXApplication.levelToLoadAfterBlank);
+		Assert.True(MainMenuScreenManager.m_LoadStraightToLevelSelect);
+		MainMenuScreenManager.m_LoadStraightToLevelSelect = false;
+	}
+
+	[Fact]
+	public void P16_SaveAtWaveEndAndResume()
+	{
+		LevelSelectScreenManager.m_LevelToLoad = FirstLevel();
+		LoadLevel();
+		BuildAt("BuildButton2", 2);
+		EngineHost.Click(Find("SpawnButton"));
+		Assert.True(EngineHost.RunUntil(() => SiegecraftTDGameSave.HasGameSave, 900));
+		int lives = GameControl.GetPlayerLife();
+		int[] resources = GameControl.GetAllResourceVal();
+		int kills = StatTracker.m_Instance.m_UnitsKilled.Count;
+
+		// Back in the menu the resume popup shows the level, wave and lives, and Yes loads the level.
+		EngineHost.LoadScene(MENU_SCENE);
+		EngineHost.RunFrames(2);
+		SecurePlayerPrefsiCloud.SetString("PlayerHasClickedPlay", "yes");
+		Find("MainMenu").SendMessage("PlayOnClick");
+		Assert.True(Find("ResumeGame/ResumePopup").activeSelf);
+		Assert.Equal("1", Find("ResumePopup/WaveNumber").GetComponent<UILabel>().text);
+		Assert.Equal(lives.ToString(), Find("ResumePopup/LivesLeft").GetComponent<UILabel>().text);
+		EngineHost.Click(Find("ResumePopup/ResumeYesButton"));
+		Assert.Equal("Level1-1", JALVIBEXApplication.levelToLoadAfterBlank);
+		Assert.True(SiegecraftTDGameSave.m_DoLoadFromSave);
+		Assert.Equal(new[] { "Ballista", "Crossbow" }, TowerSelectScreenManager.Towers.Select(t => t.UnitName));
+
+		LoadLevel();
+		Assert.False(SiegecraftTDGameSave.m_DoLoadFromSave);
+		Assert.Equal(lives, GameControl.GetPlayerLife());
+		Assert.Equal(resources, GameControl.GetAllResourceVal());
+		Assert.Equal(1, SpawnManager.GetCurrentWave());
+		Assert.Equal(kills, StatTracker.m_Instance.m_UnitsKilled.Count);
+		Assert.Single(StatTracker.m_Instance.m_TowersBuilt);
+		UnitTower tower = UnitTower.s_Built.Single();
+		Assert.Equal(BuildManager.buildManager.platforms[0].GetNodeFromIndex(2).pos, tower.transform.position);
+		EngineHost.Step();
+		Assert.Single(StatTracker.m_Instance.m_TowersBuilt);
+		EngineHost.Click(Find("SpawnButton"));
+		Assert.Equal(2, SpawnManager.GetCurrentWave());
+	}
+
+	[Fact]
+	public void OldSaveInPlayerPrefsMovesToTheFileAndLoads()
+	{
+		string old = "{\"saveTimeOADate\":45000.5,\"currWave\":4,\"currLives\":7,\"towerData\":[-1,10,-1],\"currResources\":[120,3],"
+			+ "\"superWeapon\":35.5,\"hasUsedSuperWeapon\":true,\"numUnitsKilled\":30,\"numTowersBuilt\":2,\"numTowersUpgraded\":1,\"numTowersDestroyed\":0,"
+			+ "\"selectedTowersInt\":[3,2],\"selectedItemsInt\":[],\"lld_Scene\":\"Level1-2\",\"lld_LevelNameTag\":\"Level.Name2\",\"lld_LevelID\":2,\"lld_LevelIndex\":1,"
+			+ "\"lld_EasyHealth\":0.7,\"lld_EasySpeed\":0.9,\"lld_EasyBonus\":1.1,\"lld_HardHealth\":1,\"lld_HardSpeed\":1,\"lld_HardBonus\":1,"
+			+ "\"lld_GPGID\":\"\",\"lld_GCID\":\"\",\"lld_GCGroupID\":\"\",\"lld_GCGroupIndex\":0,\"isHard\":false}";
+		SecurePlayerPrefsiCloud.SetString("SiegecraftTDMidGameSavePprefs", old);
+		Assert.True(SiegecraftTDGameSave.HasGameSave);
+		Assert.Equal(string.Empty, SecurePlayerPrefsiCloud.GetString("SiegecraftTDMidGameSavePprefs", string.Empty, false));
+		SiegecraftTDGameSave save = SiegecraftTDGameSave.LoadGame();
+		Assert.Equal(4, save.m_CurrentWave);
+		Assert.Equal(7, save.m_CurrentLives);
+		Assert.Equal(new[] { 120, 3 }, save.m_CurrentResources);
+		Assert.Equal(new[] { -1, 10, -1 }, save.m_TowerData);
+		Assert.Equal(35.5f, save.m_CurrentSuperWeaponPower);
+		Assert.True(save.m_HasUsedSuperPower);
+		Assert.Equal(new[] { SiegecraftTowerType.Ballista, SiegecraftTowerType.Crossbow }, save.m_SelectedTowersForLevel);
+		Assert.Equal("Level1-2", save.m_LevelLoadData.m_SceneToLoad);
+		Assert.Equal(1, save.m_LevelLoadData.m_HardModeHealthMultiplier);
+		Assert.False(save.m_IsLevelHard);
+		SiegecraftTDGameSave.ClearGameSave();
+		Assert.Null(SiegecraftTDGameSave.LoadGame());
 	}
 }

@@ -13,6 +13,15 @@ public static class GameplayScenes
 			EngineHost.RegisterScene(level, BuildLevel);
 	}
 
+	// The campaign screens of the main menu, for the menu scene's builder to hook up.
+	public class MenuParts
+	{
+		public GameObject m_LevelSelectParent;
+		public TowerSelectScreenManager m_TowerSelectScreenManager;
+		public ItemSelectScreenManager m_ItemSelectScreenManager;
+		public SettingsScreenManager m_SettingsScreenManager;
+	}
+
 	static GameObject Obj(string a_Name, GameObject a_Parent)
 	{
 		GameObject go = new GameObject(a_Name);
@@ -142,8 +151,7 @@ public static class GameplayScenes
 		GameObject creep = CreepPrefab("Lizard", 10, 6);
 
 		GameObject game = Obj("GameControl", null);
-		TowerPrefabManager prefabManager = game.AddComponent<TowerPrefabManager>();
-		prefabManager.m_TowerPrefabs = towers;
+		game.AddComponent<TowerPrefabManager>().m_TowerPrefabs = towers;
 		GameControl gameControl = game.AddComponent<GameControl>();
 		gameControl.playerLife = 10;
 		gameControl.startingResources = new int[] { 200, 20 };
@@ -177,8 +185,58 @@ public static class GameplayScenes
 		lightning.m_LightningLength = 5;
 
 		Add<AndroidBackButtonManager>("AndroidBackButtonManager", null);
+		game.AddComponent<StatTracker>();
+		AddCampaignManagers(null);
 
 		BuildHUD(cameraControl, gameControl);
+		BuildEndOfGame();
+	}
+
+	// Sets every unset reference of a component to a child object holding what the field asks for.
+	public static void Fill(Component a_Component)
+	{
+		foreach (System.Reflection.FieldInfo field in a_Component.GetType().GetFields())
+		{
+			if (field.GetValue(a_Component) as Object != null || field.FieldType.IsValueType || field.FieldType == typeof(string))
+				continue;
+			if (field.FieldType.IsArray)
+			{
+				if (field.GetValue(a_Component) == null)
+					field.SetValue(a_Component, System.Array.CreateInstance(field.FieldType.GetElementType(), 0));
+				continue;
+			}
+			GameObject child = Obj(field.Name.Replace("m_", ""), a_Component.gameObject);
+			if (field.FieldType == typeof(GameObject))
+				field.SetValue(a_Component, child);
+			else if (field.FieldType == typeof(Transform))
+				field.SetValue(a_Component, child.transform);
+			else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+			{
+				if (field.FieldType == typeof(I18nUILabelPrefixSuffix))
+					child.AddComponent<UILabel>();
+				Component added = child.AddComponent(field.FieldType);
+				field.SetValue(a_Component, added);
+				if (added is MonoBehaviour && !field.FieldType.Name.StartsWith("UI") && !field.FieldType.Name.StartsWith("I18n"))
+					Fill(added);
+			}
+		}
+	}
+
+	// The game-over panel with its Finish button, and the score screen behind it.
+	static void BuildEndOfGame()
+	{
+		GameObject root = Obj("EndOfGame", null);
+		Add<EndGameScreenIntro>("EndGameScreenIntro", root).m_EndGameTweens = new UITweener[0];
+		ScoreScreenManager score = Add<ScoreScreenManager>("ScoreScreen", root);
+		score.m_PlayerToClone = Add<SingleLevelGameCenterPlayerDetails>("PlayerRow", score.gameObject);
+		Fill(score);
+		Button("ContinueButton", score.m_ContinueButtonParent, score.gameObject, "ContinueOnClick");
+		Button("ReplayButton", score.m_ReplayButtonParent, score.gameObject, "ReplayOnClick");
+		GameCompletePanelManager panel = Add<GameCompletePanelManager>("GameCompletePanel", root);
+		panel.m_FinishedButtonParent = Button("FinishButton", panel.gameObject, panel.gameObject, "FinishOnClick");
+		panel.m_VictoryParent = Obj("Victory", panel.gameObject);
+		panel.m_FailureParent = Obj("Failure", panel.gameObject);
+		panel.m_ScoreScreenManager = score;
 	}
 
 	static void BuildHUD(CameraControl a_CameraControl, GameControl a_GameControl)
@@ -305,7 +363,7 @@ public static class GameplayScenes
 	}
 
 	// The experience table and the tower prefabs the menus and the score screen look up.
-	public static void AddCampaignManagers(GameObject a_Parent)
+	public static UnitTower[] AddCampaignManagers(GameObject a_Parent)
 	{
 		GameObject managers = Obj("CampaignManagers", a_Parent);
 		ExperienceManager experience = managers.AddComponent<ExperienceManager>();
@@ -317,6 +375,186 @@ public static class GameplayScenes
 			new LevelUnlockables { m_ExperienceNeededToUnlock = 200, m_UnlockedTowers = new SiegecraftTowerType[] { SiegecraftTowerType.Catapult }, m_UnlockedItems = new ItemType[] { ItemType.FireWall } },
 			new LevelUnlockables { m_ExperienceNeededToUnlock = 300, m_UnlockedTowers = new SiegecraftTowerType[] { SiegecraftTowerType.Mystic }, m_UnlockedItems = new ItemType[0] },
 		};
-		managers.AddComponent<TowerPrefabManager>().m_TowerPrefabs = TowerPrefabs();
+		TowerPrefabManager prefabs = managers.AddComponent<TowerPrefabManager>();
+		prefabs.m_TowerPrefabs = TowerPrefabs();
+		return prefabs.m_TowerPrefabs;
+	}
+
+	static LevelSelection LevelButton(int a_Index, GameObject a_Map, LevelSelectScreenManager a_Manager, LevelSelection a_Previous)
+	{
+		GameObject parent = Obj("Level" + (a_Index + 1), a_Map);
+		GameObject button = Button("LevelButton", parent, null, null);
+		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+		message.functionName = "LevelOnClick";
+		LevelSelection level = button.AddComponent<LevelSelection>();
+		level.m_ParentGameobject = parent;
+		level.m_Manager = a_Manager;
+		level.m_CurrentLevelParticlesParent = Obj("CurrentLevelParticles", button);
+		level.m_LevelLoadData = new LevelLoadData();
+		level.m_LevelLoadData.m_SceneToLoad = LEVEL_SCENES[a_Index];
+		level.m_LevelLoadData.m_LevelNameTag = "Level.Name" + (a_Index + 1);
+		level.m_LevelLoadData.m_LevelID = a_Index + 1;
+		level.m_LevelLoadData.m_LevelIndex = a_Index;
+		level.m_LevelLoadData.m_LevelsRequiredToUnlock = a_Previous != null ? new LevelSelection[] { a_Previous } : new LevelSelection[0];
+		LevelSelectionPerfectIcons icons = Add<LevelSelectionPerfectIcons>("Icons", a_Map);
+		icons.m_EasyPerfectParent = Obj("EasyPerfect", icons.gameObject);
+		icons.m_HardPerfectParent = Obj("HardPerfect", icons.gameObject);
+		icons.m_EasyImperfectParent = Obj("EasyImperfect", icons.gameObject);
+		icons.m_HardImperfectParent = Obj("HardImperfect", icons.gameObject);
+		icons.m_LevelNameParent = Obj("LevelName", icons.gameObject);
+		icons.m_LevelNameLabel = icons.m_LevelNameParent.AddComponent<UILabel>();
+		icons.gameObject.name = "Level" + (a_Index + 1) + "Icons";
+		level.m_LevelSelectionIcons = icons;
+		if (a_Previous != null)
+		{
+			LevelSelectionUnlockPath path = Add<LevelSelectionUnlockPath>("Level" + (a_Index + 1) + "Path", a_Map);
+			path.m_MeshRenderers = new MeshRenderer[] { Add<MeshRenderer>("Step0", path.gameObject), Add<MeshRenderer>("Step1", path.gameObject) };
+			path.m_FadeDurationPerStep = 0.2f;
+			path.m_WaitBetweenEachStep = 0.2f;
+			level.m_UnlockPath = path;
+			level.m_PreviousLevel = a_Previous;
+			a_Previous.m_NextLevel = level;
+		}
+		return level;
+	}
+
+	static TowerSelection TowerSelectionPrefab()
+	{
+		GameObject go = EngineHost.NewPrefab("TowerSelection");
+		TowerSelection selection = go.AddComponent<TowerSelection>();
+		selection.m_TowerNameLabel = Add<UILabel>("Name", go);
+		selection.m_TowerDescriptionLabel = Add<UILabel>("Description", go);
+		selection.m_TowerCostLabel = Add<UILabel>("Cost", go);
+		selection.m_TowerIconSprite = Add<UISprite>("Icon", go);
+		selection.m_TowerModelSprite = Add<UISprite>("Model", go);
+		selection.m_TowerLockedSpriteParent = Obj("Locked", go);
+		selection.m_AllWidgetsToFade = new UIWidget[] { selection.m_TowerIconSprite, selection.m_TowerModelSprite };
+		selection.m_ChooseButtonParent = Button("ChooseButton", go, go, "TowerSelected");
+		selection.m_CancelButtonParent = Button("CancelButton", go, go, "TowerDeselected");
+		selection.m_LockedButtonParent = Obj("LockedButton", go);
+		selection.m_IconParentBuff = Obj("IconBuff", go);
+		selection.m_IconParentGround = Obj("IconGround", go);
+		selection.m_IconParentAir = Obj("IconAir", go);
+		selection.m_IconParentSlow = Obj("IconSlow", go);
+		selection.m_IconParentStun = Obj("IconStun", go);
+		selection.m_IconParentSplash = Obj("IconSplash", go);
+		selection.m_IconParentAoE = Obj("IconAoE", go);
+		selection.m_IconPositions = new Transform[] { Obj("IconPos0", go).transform, Obj("IconPos1", go).transform, Obj("IconPos2", go).transform };
+		return selection;
+	}
+
+	static ItemSelection ItemSelectionPrefab()
+	{
+		GameObject go = EngineHost.NewPrefab("ItemSelection");
+		ItemSelection selection = go.AddComponent<ItemSelection>();
+		selection.m_ItemNameLabel = Add<UILabel>("Name", go);
+		selection.m_ItemDescriptionLabel = Add<UILabel>("Description", go);
+		selection.m_CoinCostLabel = Add<UILabel>("CoinCost", go);
+		selection.m_CoinsLabel = Add<UILabel>("Coins", go);
+		selection.m_ItemLockedSpriteParent = Obj("Locked", go);
+		selection.m_ItemPurchaseButton = Button("PurchaseButton", go, go, "PurchaseItem").AddComponent<UIButton>();
+		selection.m_ItemIconSprite = Add<UISprite>("Icon", go);
+		selection.m_ItemSelectionCircle = Add<UIButton>("Circle", go);
+		selection.m_ChooseButton = Button("ChooseButton", go, go, "ItemSelected").AddComponent<UIButton>();
+		selection.m_CancelButton = Button("CancelButton", go, go, "ItemDeselected").AddComponent<UIButton>();
+		return selection;
+	}
+
+	public static MenuParts AddLevelSelect(GameObject a_Parent)
+	{
+		MenuParts parts = new MenuParts();
+
+		UnitTower[] towers = AddCampaignManagers(a_Parent);
+
+		// The map with its levels, and the easy/hard question.
+		parts.m_LevelSelectParent = Obj("LevelSelect", a_Parent);
+		GameObject map = Obj("Map", parts.m_LevelSelectParent);
+		map.AddComponent<LevelSelectCameraControl>();
+		LevelSelectScreenManager manager = parts.m_LevelSelectParent.AddComponent<LevelSelectScreenManager>();
+		manager.m_LevelSelectParent = parts.m_LevelSelectParent;
+		manager.m_DifficultyParent = Obj("Difficulty", a_Parent);
+		Button("EasyButton", manager.m_DifficultyParent, parts.m_LevelSelectParent, "EasyOnClick");
+		Button("HardButton", manager.m_DifficultyParent, parts.m_LevelSelectParent, "HardOnClick");
+		Button("DifficultyBackButton", manager.m_DifficultyParent, parts.m_LevelSelectParent, "DifficultyBackOnClick");
+		LevelSelection previous = null;
+		for (int i = 0; i < LEVEL_SCENES.Length; i++)
+			previous = LevelButton(i, map, manager, previous);
+
+		// The tower screen: the towers to pick from, four slots, next and back.
+		GameObject towerScreen = Obj("TowerSelect", a_Parent);
+		towerScreen.SetActive(false);
+		TowerSelectScreenManager towerSelect = towerScreen.AddComponent<TowerSelectScreenManager>();
+		towerSelect.m_LevelSelectParent = parts.m_LevelSelectParent;
+		towerSelect.m_TowerSelectionPrefab = TowerSelectionPrefab();
+		towerSelect.m_ScrollingGrid = Add<UIGrid>("Grid", towerScreen);
+		towerSelect.m_TowerTypesToShow = new System.Collections.Generic.List<UnitTower> { towers[1], towers[2], towers[3], towers[4], towers[5] };
+		towerSelect.m_TowerTypesToAlwaysAdd = new UnitTower[0];
+		towerSelect.m_ChosenTowerIcons = new TowerSelectIcon[4];
+		for (int i = 0; i < 4; i++)
+		{
+			TowerSelectIcon icon = Add<TowerSelectIcon>("ChosenTower" + i, towerScreen);
+			icon.m_TowerIcon = Add<UISprite>("Icon", icon.gameObject);
+			icon.m_SelectButtonParent = Button("SlotButton", icon.gameObject, icon.gameObject, "SelectedTowerSlot");
+			icon.m_CostLabel = Add<UILabel>("Cost", icon.gameObject);
+			icon.m_SelectedParticleSystem = Add<ParticleSystem>("Selected", icon.gameObject);
+			icon.m_DeselectedParticleSystem = Add<ParticleSystem>("Deselected", icon.gameObject);
+			towerSelect.m_ChosenTowerIcons[i] = icon;
+		}
+		GameObject next = Button("TowerNextButton", towerScreen, towerScreen, "NextOnClick");
+		towerSelect.m_NextWidgets = new UIWidget[] { next.AddComponent<UISprite>() };
+		towerSelect.m_FadeColor = Color.grey;
+		Button("TowerBackButton", towerScreen, towerScreen, "BackOnClick");
+		parts.m_TowerSelectScreenManager = towerSelect;
+		manager.m_TowerSelectScreenManager = towerSelect;
+
+		// The item screen.
+		GameObject itemScreen = Obj("ItemSelect", a_Parent);
+		itemScreen.SetActive(false);
+		ItemSelectScreenManager itemSelect = itemScreen.AddComponent<ItemSelectScreenManager>();
+		itemSelect.m_TowerSelectParent = towerScreen;
+		itemSelect.m_ItemSelectionPrefab = ItemSelectionPrefab();
+		itemSelect.m_ScrollingGrid = Add<UIGrid>("Grid", itemScreen);
+		itemSelect.m_WallDescriptionItem = Obj("WallDescription", itemScreen);
+		itemSelect.m_ItemsToShow = new BaseItem[2];
+		for (int i = 0; i < 2; i++)
+		{
+			BaseItem item = EngineHost.NewPrefab("Item" + i).AddComponent<BaseItem>();
+			item.m_ItemType = (ItemType)i;
+			item.m_Icon = new Texture2D(4, 4);
+			item.m_Icon.name = "ItemIcon" + i;
+			itemSelect.m_ItemsToShow[i] = item;
+		}
+		itemSelect.m_ChosenItemIcons = new ItemSelectIcon[2];
+		for (int i = 0; i < 2; i++)
+		{
+			ItemSelectIcon icon = Add<ItemSelectIcon>("ChosenItem" + i, itemScreen);
+			icon.m_ItemIcon = Add<UISprite>("Icon", icon.gameObject);
+			icon.m_SelectButton = Button("SlotButton", icon.gameObject, icon.gameObject, "SelectedItemSlot").AddComponent<UIButton>();
+			icon.m_CountLabel = Add<UILabel>("Count", icon.gameObject);
+			icon.m_SelectedParticleSystem = Add<ParticleSystem>("Selected", icon.gameObject);
+			icon.m_DeselectedParticleSystem = Add<ParticleSystem>("Deselected", icon.gameObject);
+			itemSelect.m_ChosenItemIcons[i] = icon;
+		}
+		Button("ItemNextButton", itemScreen, itemScreen, "NextOnClick");
+		Button("ItemBackButton", itemScreen, itemScreen, "BackOnClick");
+		towerSelect.m_ItemSelectParent = itemScreen;
+		parts.m_ItemSelectScreenManager = itemSelect;
+
+		// Settings, and the popup that offers to resume a saved game.
+		GameObject settings = Obj("Settings", a_Parent);
+		parts.m_SettingsScreenManager = settings.AddComponent<SettingsScreenManager>();
+		parts.m_SettingsScreenManager.m_SettingsParent = Obj("SettingsPanel", settings);
+		parts.m_SettingsScreenManager.m_SettingsParent.SetActive(false);
+		Button("SettingsBackButton", parts.m_SettingsScreenManager.m_SettingsParent, settings, "BackOnClick");
+
+		GameObject resume = Obj("ResumeGame", a_Parent);
+		ResumeGameManager resumeManager = resume.AddComponent<ResumeGameManager>();
+		resumeManager.m_Parent = Obj("ResumePopup", resume);
+		resumeManager.m_LevelName = Add<UILabel>("LevelName", resumeManager.m_Parent).gameObject.AddComponent<I18nUILabelPrefixSuffix>();
+		resumeManager.m_WaveNumber = Add<UILabel>("WaveNumber", resumeManager.m_Parent).gameObject.AddComponent<I18nUILabelPrefixSuffix>();
+		resumeManager.m_LivesLeft = Add<UILabel>("LivesLeft", resumeManager.m_Parent).gameObject.AddComponent<I18nUILabelPrefixSuffix>();
+		Button("ResumeYesButton", resumeManager.m_Parent, resume, "OnYesButtonPressed");
+		Button("ResumeNoButton", resumeManager.m_Parent, resume, "OnNoButtonPressed");
+		return parts;
 	}
 }

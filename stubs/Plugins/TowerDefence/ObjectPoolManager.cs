@@ -1,56 +1,58 @@
-// Replacement for the tower-defence toolkit's ObjectPoolManager: keeps inactive clones per prefab, spawns and unspawns them.
+// Replacement for the tower-defence toolkit's ObjectPoolManager: one Pool per prefab, spawn and unspawn by ObjectID.
 using UnityEngine;
 using System.Collections.Generic;
 
 public static class ObjectPoolManager
 {
-	private static Dictionary<GameObject, List<GameObject>> s_Free = new Dictionary<GameObject, List<GameObject>>();
-	private static Dictionary<GameObject, GameObject> s_PrefabOf = new Dictionary<GameObject, GameObject>();
+	private static List<Pool> s_Pools = new List<Pool>();
 
 	public static void Init()
 	{
-		s_Free.Clear();
-		s_PrefabOf.Clear();
+		s_Pools.Clear();
 	}
 
 	public static void New(GameObject prefab, int num)
 	{
+		Pool pool = GetPool(prefab);
+		if (pool == null)
+			s_Pools.Add(new Pool(prefab, num, s_Pools.Count));
+		else
+			pool.MatchPopulation(num);
 	}
 
 	public static GameObject Spawn(GameObject prefab, Vector3 pos, Quaternion rot)
 	{
-		List<GameObject> free;
-		if (!s_Free.TryGetValue(prefab, out free))
-			s_Free[prefab] = free = new List<GameObject>();
-		free.RemoveAll(o => o == null);
-		GameObject clone;
-		if (free.Count > 0)
+		Pool pool = GetPool(prefab);
+		if (pool == null)
 		{
-			clone = free[0];
-			free.RemoveAt(0);
-			clone.transform.position = pos;
-			clone.transform.rotation = rot;
-			clone.SetActive(true);
+			pool = new Pool(prefab, 0, s_Pools.Count);
+			s_Pools.Add(pool);
 		}
-		else
-		{
-			clone = (GameObject)Object.Instantiate(prefab, pos, rot);
-			s_PrefabOf[clone] = prefab;
-		}
-		return clone;
+		return pool.Spawn(prefab, pos, rot);
 	}
 
 	public static void Unspawn(GameObject obj)
 	{
 		if (obj == null)
 			return;
-		obj.SetActive(false);
-		GameObject prefab;
-		if (s_PrefabOf.TryGetValue(obj, out prefab))
-			s_Free[prefab].Add(obj);
+		ObjectID id = obj.GetComponent<ObjectID>();
+		if (id != null && id.ID >= 0 && id.ID < s_Pools.Count)
+			s_Pools[id.ID].Unspawn(obj);
+		else
+			obj.SetActive(false);
 	}
 
 	public static void SetMaterial(GameObject obj)
 	{
+	}
+
+	private static Pool GetPool(GameObject prefab)
+	{
+		foreach (Pool p in s_Pools)
+		{
+			if (p.GetPrefab() == prefab)
+				return p;
+		}
+		return null;
 	}
 }
