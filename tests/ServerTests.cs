@@ -144,7 +144,10 @@ public class ServerTests : IDisposable
 
 		Assert.True(JALVIBEXServerCommunication.SubmitScores(new LeaderboardSubmit() { m_Score = 50 }));
 		LogIn("Eb@b.cd");
+		bool scored = false;
+		JALVIBEXServerManager.OnLeaderboardSubmit += (s, l) => scored = l[0].m_Score == 70;
 		JALVIBEXServerCommunication.LeaderboardSubmitAsync(new LeaderboardSubmit() { m_Score = 70 });
+		WaitFor(() => scored);
 		JALVIBEXServerCommunication.LeaderboardListAsync(JALVIBEXServerCommunication.LeaderboardId.Max, LeaderboardRetrievalType.All, "", 10);
 		WaitFor(() => entries != null);
 		Assert.Equal(new[] { "Bob:70:1", "Alice:50:2" }, entries.Select(e => e.m_ScreenName + ":" + e.ScoreInt + ":" + e.m_Rank));
