@@ -186,6 +186,12 @@ public static class GameplayScenes
 
 		Add<AndroidBackButtonManager>("AndroidBackButtonManager", null);
 		game.AddComponent<StatTracker>();
+		VoiceOverManager voice = Add<VoiceOverManager>("VoiceOver", null);
+		voice.gameObject.AddComponent<AudioSource>();
+		voice.m_Victory = new AudioClip[] { new AudioClip() };
+		voice.m_Defeat = new AudioClip[] { new AudioClip() };
+		voice.m_LifeLost = new AudioClip[] { new AudioClip() };
+		voice.m_Ambient = new AudioClip[] { new AudioClip() };
 		AddCampaignManagers(null);
 
 		BuildHUD(cameraControl, gameControl);
@@ -404,6 +410,9 @@ public static class GameplayScenes
 		icons.m_LevelNameParent = Obj("LevelName", icons.gameObject);
 		icons.m_LevelNameLabel = icons.m_LevelNameParent.AddComponent<UILabel>();
 		icons.gameObject.name = "Level" + (a_Index + 1) + "Icons";
+		GameObject photo = EngineHost.NewPrefab("FriendPhoto");
+		icons.m_GCPhotoPrefab = photo.AddComponent<GameCenterSinglePlayerPhoto>();
+		icons.m_GCPhotoPrefab.m_UITexture = photo.AddComponent<UITexture>();
 		level.m_LevelSelectionIcons = icons;
 		if (a_Previous != null)
 		{
