@@ -635,10 +635,18 @@ public class GameplayTests
 	// Plays the first level until the game-over panel offers Finish, then opens the score screen.
 	static void PlayToScoreScreen(params int[] a_TowerNodes)
 	{
-		LevelSelectScreenManager.m_LevelToLoad = FirstLevel();
+		PlayToScoreScreen(null, a_TowerNodes);
+	}
+
+	static void PlayToScoreScreen(Action a_BeforeSpawn, params int[] a_TowerNodes)
+	{
+		if (LevelSelectScreenManager.m_LevelToLoad == null)
+			LevelSelectScreenManager.m_LevelToLoad = FirstLevel();
 		LoadLevel();
 		foreach (int node in a_TowerNodes)
 			BuildAt("BuildButton2", node);
+		if (a_BeforeSpawn != null)
+			a_BeforeSpawn();
 		EngineHost.Click(Find("SpawnButton"));
 		Assert.True(EngineHost.RunUntil(() => GameControl.gameState == _GameState.Ended, 3000));
 		EngineHost.Step();
@@ -766,5 +774,41 @@ public class GameplayTests
 		Assert.False(save.m_IsLevelHard);
 		SiegecraftTDGameSave.ClearGameSave();
 		Assert.Null(SiegecraftTDGameSave.LoadGame());
+	}
+
+	[Fact]
+	public void ScoreDoublesOnHardAndNeverGoesBelowZero()
+	{
+		LevelSelectScreenManager.m_LevelToLoad = FirstLevel();
+		LevelSelectScreenManager.m_IsLevelHard = true;
+		// Three towers built and sold: +100 each for the build, -1000 each for the loss.
+		PlayToScoreScreen(() =>
+		{
+			EngineHost.RunSeconds(1);
+			foreach (UnitTower t in UnitTower.s_Built.ToArray())
+				BuildManager.SellTower(t);
+			EngineHost.Step();
+		}, 0, 1, 2);
+		Assert.Equal(3, StatTracker.m_Instance.m_TowersDestroyed.Count);
+		Assert.Equal(0, LevelSelectScreenManager.m_LevelToLoad.LevelHighScore);
+		Assert.Equal("X2.00", Find("ScoreScreen/DifficultyMultiplierLabel").GetComponent<UILabel>().text);
+		Assert.Equal("-3,000", Find("ScoreScreen/NumTowersSoldScoreLabel").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void WallButtonComparesOnlyTheResourcesBothSidesHave()
+	{
+		LoadLevel();
+		GameObject wallButton = Find("WallButton");
+		BuildManager.buildManager.wallTower.baseStat.costs = new[] { 40, 20, 5 };
+		GameControl.GainResource(new[] { 0, 0 });
+		Assert.True(wallButton.collider.enabled);
+		GameControl.SpendResource(new[] { 0, 1 });
+		Assert.False(wallButton.collider.enabled);
+		GameControl.GainResource(new[] { 0, 1 });
+		Assert.True(wallButton.collider.enabled);
+		BuildManager.buildManager.wallTower = null;
+		GameControl.GainResource(new[] { 1, 0 });
+		Assert.False(wallButton.collider.enabled);
 	}
 }
