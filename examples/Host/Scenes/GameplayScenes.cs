@@ -185,6 +185,7 @@ public static class GameplayScenes
 		lightning.m_LightningLength = 5;
 
 		Add<AndroidBackButtonManager>("AndroidBackButtonManager", null);
+		Add<HideLoadingScreen>("HideLoadingScreen", null);
 		game.AddComponent<StatTracker>();
 		VoiceOverManager voice = Add<VoiceOverManager>("VoiceOver", null);
 		voice.gameObject.AddComponent<AudioSource>();
