@@ -136,4 +136,49 @@ public class LibrariesTests
 		}
 		Assert.Equal(new[] { "OnSlid", "OnNextButtonPressed", "OnNextButtonPressed" }, receiver.m_Calls);
 	}
+
+	[Fact]
+	public void U3_EndOfLevelTweens()
+	{
+		GameObject panel = Inactive("EndGamePanel");
+		TweenPosition slide = panel.AddComponent<TweenPosition>();
+		slide.from = new Vector3(0f, -500f, 0f);
+		slide.to = Vector3.zero;
+		slide.duration = 0.5f;
+		GameObject title = new GameObject("Title");
+		title.transform.parent = panel.transform;
+		UILabel label = title.AddComponent<UILabel>();
+		TweenAlpha fade = title.AddComponent<TweenAlpha>();
+		fade.from = 0f;
+		fade.duration = 1f;
+		EndGameScreenIntro intro = panel.AddComponent<EndGameScreenIntro>();
+		intro.m_EndGameTweens = new UITweener[] { slide, null, fade };
+		panel.SetActive(true);
+		EngineHost.Step();
+		// Awake stops the tweens at their start.
+		Assert.False(slide.enabled || fade.enabled);
+		Assert.Equal(slide.from, panel.transform.localPosition);
+		Assert.Equal(0f, label.alpha);
+
+		// They play on real time while the game is paused; the callback runs when the first one ends.
+		int calls = 0;
+		Time.timeScale = 0f;
+		EndGameScreenIntro.PlayEndGameTweens(() => calls++);
+		EngineHost.RunSeconds(0.25f);
+		Assert.InRange(panel.transform.localPosition.y, -300f, -200f);
+		Assert.Equal(0, calls);
+		EngineHost.RunSeconds(0.3f);
+		Assert.Equal(Vector3.zero, panel.transform.localPosition);
+		Assert.Equal(1, calls);
+		Assert.True(fade.enabled);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(1f, label.alpha);
+		Assert.False(fade.enabled);
+		Assert.Equal(1, calls);
+
+		// Played again, the finished tweens call back on the next frame, once.
+		EndGameScreenIntro.PlayEndGameTweens(() => calls++);
+		EngineHost.RunFrames(3);
+		Assert.Equal(2, calls);
+	}
 }
