@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -180,5 +181,36 @@ public class LibrariesTests
 		EndGameScreenIntro.PlayEndGameTweens(() => calls++);
 		EngineHost.RunFrames(3);
 		Assert.Equal(2, calls);
+	}
+
+	// A save file as JsonFx wrote it loads with its values' own types: whole numbers as int (also where a float
+	// was saved whole), fractions as double, int arrays, null strings as the default; broken text throws.
+	[Fact]
+	public void GameSaveReadsJsonFxTypes()
+	{
+		SiegecraftTDGameSave.GameSaveString = "{\"saveTimeOADate\":41789.5,\"currWave\":7,\"currLives\":12,\"towerData\":[1,4,2],"
+			+ "\"currResources\":[150,5],\"superWeapon\":0.35,\"hasUsedSuperWeapon\":true,\"selectedTowersInt\":[0,2],"
+			+ "\"selectedItemsInt\":[],\"lld_Scene\":\"Level1-2\",\"lld_LevelID\":2,\"lld_EasyHealth\":1,\"lld_HardSpeed\":1.25,"
+			+ "\"lld_GPGID\":null,\"isHard\":false}";
+		SiegecraftTDGameSave save = SiegecraftTDGameSave.LoadGame();
+		Assert.Equal(DateTime.FromOADate(41789.5), save.m_GameSaveTime);
+		Assert.Equal(7, save.m_CurrentWave);
+		Assert.Equal(12, save.m_CurrentLives);
+		Assert.Equal(new[] { 1, 4, 2 }, save.m_TowerData);
+		Assert.Equal(new[] { 150, 5 }, save.m_CurrentResources);
+		Assert.Equal(0.35f, save.m_CurrentSuperWeaponPower);
+		Assert.True(save.m_HasUsedSuperPower);
+		Assert.Equal(2, save.m_SelectedTowersForLevel.Length);
+		Assert.Empty(save.m_SelectedItemsForLevel);
+		Assert.Equal("Level1-2", save.m_LevelLoadData.m_SceneToLoad);
+		Assert.Equal(2, save.m_LevelLoadData.m_LevelID);
+		Assert.Equal(1f, save.m_LevelLoadData.m_EasyModeHealthMultiplier);
+		Assert.Equal(1.25f, save.m_LevelLoadData.m_HardModeSpeedMultiplier);
+		Assert.Equal(string.Empty, save.m_LevelLoadData.m_GooglePlayGamesLeaderboardID);
+		Assert.False(save.m_IsLevelHard);
+
+		SiegecraftTDGameSave.GameSaveString = "{\"currWave\":";
+		Assert.ThrowsAny<Exception>(() => SiegecraftTDGameSave.LoadGame());
+		SiegecraftTDGameSave.ClearGameSave();
 	}
 }
