@@ -73,12 +73,12 @@ public class LibrariesTests
 			EngineHost.FrameStep = 1f / 30f;
 		}
 
-		// The version label keeps itself across a level load.
+		// The version label keeps itself across a scene load.
 		GameObject version = new GameObject("VersionLabel");
 		version.AddComponent<VersionLabel>();
 		EngineHost.Step();
-		GameplayScenes.Register();
-		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
+		EngineHost.RegisterScene("LibrariesEmptyTest", () => {});
+		EngineHost.LoadScene("LibrariesEmptyTest");
 		Assert.False(version == null);
 		Assert.True(fps == null);
 	}
