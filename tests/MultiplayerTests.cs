@@ -342,6 +342,7 @@ public class MultiplayerTests
 		int destroyed = before - BuildManager.buildManager.AsyncUnitTowersBuilt.Count;
 		Assert.InRange(destroyed, 1, 3);
 		Assert.False(panel.m_Collider.activeSelf);
+		Assert.Equal(1, SpawnManager.GetCurrentWave());
 	}
 
 	static List<UnitTower> BuildSomeTowers(int a_Count)
