@@ -23,6 +23,9 @@ public class GameplayTests
 		TowerSelectScreenManager.Towers = null;
 		ItemSelectScreenManager.Items = null;
 		SiegecraftTDGameSave.m_DoLoadFromSave = false;
+		GameLevelAsyncManager.m_AsyncGameData = null;
+		VoteTaker.m_Done = true;
+		AdventureFrameworkHelper.m_IsShowingDialogue = false;
 		SiegecraftTDGameSave.ClearGameSave();
 		EngineHost.RegisterScene(MENU_SCENE, BuildMenu);
 		GameplayScenes.Register();
