@@ -48,7 +48,6 @@ public class GameplayTests
 		GameObject root = new GameObject("UI Root");
 		GameplayScenes.Fill(new GameObject("Popup").AddComponent<PopupMessageManager>());
 		s_Menu = GameplayScenes.AddLevelSelect(root);
-		s_Menu.m_LevelSelectParent.SetActive(false);
 		MainMenuScreenManager main = new GameObject("MainMenu").AddComponent<MainMenuScreenManager>();
 		main.m_3DCamera = new GameObject("MenuCamera").AddComponent<Camera>();
 		main.m_LevelSelectParent = s_Menu.m_LevelSelectParent;

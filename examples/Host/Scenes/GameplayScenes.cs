@@ -489,6 +489,9 @@ public static class GameplayScenes
 		LevelSelection previous = null;
 		for (int i = 0; i < LEVEL_SCENES.Length; i++)
 			previous = LevelButton(i, map, manager, previous);
+		// Both wait for Play on the main menu.
+		parts.m_LevelSelectParent.SetActive(false);
+		manager.m_DifficultyParent.SetActive(false);
 
 		// The tower screen: the towers to pick from, four slots, next and back.
 		GameObject towerScreen = Obj("TowerSelect", a_Parent);
