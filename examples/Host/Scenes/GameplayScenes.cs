@@ -500,7 +500,7 @@ public static class GameplayScenes
 		towerSelect.m_LevelSelectParent = parts.m_LevelSelectParent;
 		towerSelect.m_TowerSelectionPrefab = TowerSelectionPrefab();
 		towerSelect.m_ScrollingGrid = Add<UIGrid>("Grid", towerScreen);
-		towerSelect.m_TowerTypesToShow = new System.Collections.Generic.List<UnitTower> { towers[1], towers[2], towers[3], towers[4], towers[5] };
+		towerSelect.m_TowerTypesToShow = new System.Collections.Generic.List<UnitTower> { towers[2], towers[3], towers[1], towers[4], towers[5] };
 		towerSelect.m_TowerTypesToAlwaysAdd = new UnitTower[0];
 		towerSelect.m_ChosenTowerIcons = new TowerSelectIcon[4];
 		for (int i = 0; i < 4; i++)
