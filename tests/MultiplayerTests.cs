@@ -14,10 +14,6 @@ public class MultiplayerTests
 		EngineHost.Reset();
 		EngineHost.Quiet = true;
 		SceneBuilders.RegisterAll();
-		if (typeof(SceneBuilders).Assembly.GetType("StartScenes") == null)
-		{
-			RegisterStartScenesForTests();
-		}
 		GameLevelAsyncManager.m_AsyncGameData = null;
 		GameLevelAsyncManager.m_CurrentGCMatch = null;
 		GameLevelAsyncManager.m_CurrentJALVIBEXGame = null;
@@ -26,34 +22,9 @@ public class MultiplayerTests
 		MultiplayerTutorialManager.m_ShouldShowMultiplayerTutorial = false;
 		TutorialManager.m_IsShowingTutorial = false;
 		PopupMessageManager.HidePopup();
-		// Zones of an earlier test's world never got OnDisable, so they are still subscribed.
-		foreach (Type type in new Type[] { typeof(GameLevelAsyncManager), typeof(ZoneStats), typeof(ZoneActionButtons) })
-		{
-			foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
-			{
-				if (typeof(Delegate).IsAssignableFrom(field.FieldType))
-				{
-					field.SetValue(null, null);
-				}
-			}
-		}
 	}
 
 	#region helpers
-	// Until the host has its start scenes: the persistent objects with the popup, the blank scene and a main menu with the lobby.
-	static void RegisterStartScenesForTests()
-	{
-		EngineHost.RegisterScene(Constants.SCENE_PRE_MAIN_MENU, () =>
-		{
-			GameObject persistent = new GameObject("Persistent");
-			persistent.AddComponent<PersistentScript>();
-			MultiplayerScenes.AddPopupMessageManager(persistent);
-			new GameObject("LoadMainMenu").AddComponent<LoadMainMenu>();
-		});
-		EngineHost.RegisterScene(Constants.SCENE_BLANK, () => new GameObject("BlankScene").AddComponent<BlankSceneScript>());
-		EngineHost.RegisterScene(Constants.SCENE_MAIN_MENU, () => MultiplayerScenes.AddLobby(new GameObject("MainMenu")));
-	}
-
 	static AsyncGameData Data { get { return GameLevelAsyncManager.m_AsyncGameData; } }
 
 	static GameLevelAsyncManager Board { get { return UnityEngine.Object.FindObjectOfType(typeof(GameLevelAsyncManager)) as GameLevelAsyncManager; } }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +8,170 @@ public class StartTests
 	{
 		EngineHost.Reset();
 		EngineHost.Quiet = true;
+	}
+
+	static void StartGame()
+	{
+		SceneBuilders.RegisterAll();
+		EngineHost.LoadScene(Constants.SCENE_PRE_MAIN_MENU);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU, 100));
+		EngineHost.RunFrames(5);
+		// the loading screen's pending ids are static: start each test with none
+		LoadingScreen.ShowGenericLoadingScreen();
+		LoadingScreen.ForciblyHideLoadingScreen();
+	}
+
+	static scrTimeKeeper MakeTimeKeeper(Camera a_Camera)
+	{
+		return Make.Object<scrTimeKeeper>("TimeKeeper", t => { t.b_autoStart = true; t.cameraToShake = a_Camera; });
+	}
+
+	[Fact]
+	public void S1_StartToTheMainMenu()
+	{
+		StartGame();
+		Assert.True(PreMainMenuHelper.m_PreMainMenuHasLoaded);
+		MainMenuScreenManager menu = (MainMenuScreenManager)Object.FindObjectOfType(typeof(MainMenuScreenManager));
+		Assert.NotNull(menu);
+		Assert.True(menu.m_3DCamera.gameObject.activeSelf);
+		Assert.Null(EngineHost.Find("LoadMainMenu"));
+		Assert.False(EngineHost.Find("LoadingScreen/Overlay").activeSelf);
+	}
+
+	[Fact]
+	public void S2_LoadThroughTheBlankSceneWithTheLoadingScreen()
+	{
+		StartGame();
+		List<string> scenes = new List<string>();
+		List<float> progress = new List<float>();
+		int hidden = 0;
+		System.Action onHidden = () => hidden++;
+		LoadingScreen.LoadingScreenHidden += onHidden;
+		UISlider bar = EngineHost.Find("LoadingScreen/Overlay/ProgressBar").GetComponent<UISlider>();
+
+		JALVIBEXApplication.LoadLevelThroughBlank(Constants.SCENE_MAIN_MENU);
+		int otherId = -1;
+		for (int i = 0; i < 60; i++)
+		{
+			EngineHost.Step();
+			if (scenes.Count == 0 || scenes[scenes.Count - 1] != Application.loadedLevelName)
+				scenes.Add(Application.loadedLevelName);
+			if (!progress.Contains(bar.sliderValue))
+				progress.Add(bar.sliderValue);
+			if (otherId < 0 && Application.loadedLevelName == Constants.SCENE_BLANK)
+				otherId = LoadingScreen.ShowStandardLoadingScreen(LoadingScreen.LoadingStage.LoadingResources);
+		}
+		LoadingScreen.LoadingScreenHidden -= onHidden;
+
+		Assert.Equal(new string[] { Constants.SCENE_BLANK, Constants.SCENE_MAIN_MENU }, scenes.ToArray());
+		Assert.Equal(1, otherId);
+		Assert.Equal(new float[] { 0.2f, 0.7f, 1.0f }, progress.ToArray());
+		Assert.Equal(1, hidden);
+		Assert.False(JALVIBEXApplication.isInBlankScene);
+	}
+
+	[Fact]
+	public void S2_StageCallbacksWaitForEveryId()
+	{
+		StartGame();
+		List<LoadingScreen.LoadingStage> completed = new List<LoadingScreen.LoadingStage>();
+		int first = LoadingScreen.ShowStandardLoadingScreen(LoadingScreen.LoadingStage.LoadingResources, stage => completed.Add(stage));
+		int second = LoadingScreen.ShowStandardLoadingScreen(LoadingScreen.LoadingStage.LoadingResources);
+		Assert.NotEqual(first, second);
+		LoadingScreen.NotifyLoadingComplete(second);
+		Assert.Empty(completed);
+		LoadingScreen.NotifyLoadingComplete(first);
+		Assert.Equal(new LoadingScreen.LoadingStage[] { LoadingScreen.LoadingStage.LoadingResources }, completed.ToArray());
+		LoadingScreen.ForciblyHideLoadingScreen();
+	}
+
+	[Fact]
+	public void S3_PersistentObjectsAcrossLoads()
+	{
+		StartGame();
+		PersistentScript persistent = PersistentScript.m_Instance;
+		int loads = 0;
+		System.Action onLoad = () => loads++;
+		PersistentScript.OnLevelLoad += onLoad;
+		EngineHost.LoadScene(Constants.SCENE_MAIN_MENU);
+		PersistentScript.OnLevelLoad -= onLoad;
+		Assert.Equal(1, loads);
+		Assert.True(persistent != null);
+		Assert.Same(persistent, PersistentScript.m_Instance);
+		Assert.NotNull(EngineHost.Find("LoadingScreen"));
+		Assert.NotNull(EngineHost.Find("JALVIBEXServerManager"));
+	}
+
+	[Fact]
+	public void S4_GameClockPauseAndCameraShake()
+	{
+		Camera camera = new GameObject("Camera").AddComponent<Camera>();
+		camera.transform.localPosition = new Vector3(1, 2, 3);
+		scrTimeKeeper keeper = MakeTimeKeeper(camera);
+		EngineHost.RunFrames(3);
+		Assert.Same(keeper, scrTimeKeeper.Instance);
+		Assert.True(keeper.f_deltaTime > 0);
+
+		Time.timeScale = 2.0f;
+		keeper.PauseTime();
+		float gameTime = keeper.f_time, realTime = keeper.f_realTime;
+		EngineHost.RunFrames(10);
+		Assert.Equal(0.0f, keeper.f_deltaTime);
+		Assert.Equal(gameTime, keeper.f_time);
+		Assert.True(keeper.f_realTime > realTime);
+		keeper.ResumeTime();
+		Assert.Equal(2.0f, Time.timeScale);
+
+		keeper.ShakeCamera(2.0f, 0.25f, 0.0f);
+		EngineHost.RunFrames(2);
+		Assert.NotEqual(new Vector3(1, 2, 3), camera.transform.localPosition);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(new Vector3(1, 2, 3), camera.transform.localPosition);
+
+		keeper.PauseTimeGradually(0.5f, null);
+		EngineHost.RunFrames(3);
+		Assert.True(Time.timeScale > 0.0f && Time.timeScale < 2.0f);
+		EngineHost.RunSeconds(1.0f);
+		Assert.Equal(0.0f, Time.timeScale);
+	}
+
+	[Fact]
+	public void S5_Pools()
+	{
+		LevelSelectScreenManager.m_IsLevelHard = false;
+		LevelSelectScreenManager.m_LevelToLoad = new LevelLoadData();
+		Pool pool = new Pool(GameplayScenes.CreepPrefab("Creep", 100.0f, 4.0f), 2, 7);
+		LevelSelectScreenManager.m_LevelToLoad = null;
+		GameObject first = pool.Spawn(null, Vector3.one, Quaternion.identity);
+		GameObject second = pool.Spawn(null, Vector3.one, Quaternion.identity);
+		Assert.True(first.activeSelf);
+		Assert.Equal(70.0f, first.GetComponent<UnitCreep>().GetFullHP(), 3);
+		Assert.Equal(7, first.GetComponent<ObjectID>().GetID());
+		pool.Unspawn(first);
+		Assert.False(first.activeSelf);
+		Assert.Same(first, pool.Spawn(null, Vector3.zero, Quaternion.identity));
+		Assert.NotSame(second, pool.Spawn(null, Vector3.zero, Quaternion.identity));
+		Assert.Equal(3, pool.GetTotalCount());
+
+		GameObjectPoolManager manager = Make.Object<GameObjectPoolManager>("Pool", p =>
+		{
+			p.m_Prefab = EngineHost.NewPrefab("Shot");
+			p.m_PoolSize = 2;
+		});
+		GameObject a = manager.GetFreeGameObject();
+		GameObject b = manager.GetFreeGameObject();
+		Assert.NotSame(a, b);
+		Assert.Null(manager.GetFreeGameObject());
+		b.SetActive(false);
+		Assert.Same(b, manager.GetFreeGameObject());
+
+		FrameStaggerManager stagger = Make.Object<FrameStaggerManager>("Stagger");
+		stagger.RegisterClass(typeof(Pool), 0, 5, 2);
+		int[] indices = new int[4];
+		for (int i = 0; i < 4; i++)
+			indices[i] = stagger.GetStaggeredIndex(typeof(Pool));
+		Assert.Equal(new int[] { 0, 2, 4, 0 }, indices);
+		Assert.Equal(-1, stagger.GetStaggeredIndex(typeof(GameObject)));
 	}
 
 	[Fact]
@@ -81,8 +246,26 @@ public class StartTests
 	}
 
 	[Fact]
-	public void S8_DestroyAfterPlayingParticleSystem()
+	public void S8_TimedDestroyAndSpinners()
 	{
+		MakeTimeKeeper(null);
+		DestroyGameObject timed = Make.Object<DestroyGameObject>("Timed", d => d.m_Delay = 1.0f);
+		SimpleSpinner spinner = Make.Object<SimpleSpinner>("Spinner");
+		DirigibleDisplay dirigible = Make.Object<DirigibleDisplay>("Dirigible", d => d.m_RotationSpeed = 90.0f);
+		EngineHost.RunFrames(2);
+		scrTimeKeeper.Instance.PauseTime();
+		float dirigibleAngle = dirigible.transform.localEulerAngles.y;
+		float spinnerAngle = spinner.transform.localEulerAngles.z;
+		EngineHost.RunSeconds(2.0f);
+		Assert.True(timed != null);
+		Assert.Equal(dirigibleAngle, dirigible.transform.localEulerAngles.y);
+		Assert.NotEqual(spinnerAngle, spinner.transform.localEulerAngles.z);
+		scrTimeKeeper.Instance.ResumeTime();
+		EngineHost.RunSeconds(1.5f);
+		Assert.True(timed == null);
+		Assert.NotEqual(dirigibleAngle, dirigible.transform.localEulerAngles.y);
+
+
 		GameObject effect = new GameObject("Effect");
 		effect.SetActive(false);
 		ParticleSystem particles = effect.AddComponent<ParticleSystem>();

@@ -3,7 +3,7 @@ public static class SceneBuilders
 {
 	public static void RegisterAll()
 	{
-		// StartScenes.Register();
+		StartScenes.Register();
 		GameplayScenes.Register();
 		ServicesScenes.Register();
 		DialogueScenes.Register();

@@ -27,6 +27,10 @@ namespace UnityEngine
 
 		internal static void Clear()
 		{
+			// scene objects go as on quitting: OnDisable and OnDestroy, so static subscriptions end
+			foreach (GameObject go in s_Objects.ToArray())
+				if (go.m_Transform.m_Parent == null)
+					DestroyNow(go);
 			foreach (GameObject go in s_Objects)
 				MarkDestroyed(go);
 			foreach (GameObject go in s_Prefabs)
