@@ -195,6 +195,26 @@ public class StartTests
 		jalvibexBuildHelper.m_Defines.Clear();
 		Assert.False(forDefine.gameObject.activeSelf);
 
+		GameObject water = new GameObject("Water");
+		water.SetActive(false);
+		water.AddComponent<Water>().m_WaterMode = Water.WaterMode.Refractive;
+		water.AddComponent<JALVIBEXWaterQualitySelector>();
+		water.SetActive(true);
+		GameObject camera = new GameObject("Camera");
+		camera.SetActive(false);
+		PostEffectsBase postEffect = camera.AddComponent<PostEffectsBase>();
+		camera.AddComponent<scrPostEffectsRemover>();
+		camera.SetActive(true);
+		DisableMeshRenderer meshRenderer = Make.Object<DisableMeshRenderer>("Mesh", d => d.gameObject.AddComponent<MeshRenderer>());
+		GameLevelAsyncManager.m_AsyncGameData = new AsyncGameData();
+		DisableIfAsyncGame asyncOnly = Make.Object<DisableIfAsyncGame>("AsyncOnly");
+		GameLevelAsyncManager.m_AsyncGameData = null;
+		EngineHost.Step();
+		Assert.Equal(Water.WaterMode.Simple, water.GetComponent<Water>().m_WaterMode);
+		Assert.False(postEffect.enabled);
+		Assert.False(meshRenderer.renderer.enabled);
+		Assert.False(asyncOnly.gameObject.activeSelf);
+
 		JALVIBEXQuality.CurrentQualityLevel = JALVIBEXQualityLevel.High;
 		Assert.True(JALVIBEXQuality.IsGraphicsChangeInProgress());
 		JALVIBEXQuality.ApplySettings(false);
@@ -237,6 +257,25 @@ public class StartTests
 		EngineHost.Step();
 		Assert.Equal(-5 + 2.75f, left.transform.position.x, 3);
 
+		Camera camera = new GameObject("Camera").AddComponent<Camera>();
+		GUILookAtScaleHelper3D facing = Make.Object<GUILookAtScaleHelper3D>("Facing", f =>
+		{
+			f.transform.position = new Vector3(0, 0, 10);
+			f.m_TargetCamera = camera;
+		});
+		facing.transform.position = new Vector3(0, 0, 20);
+		FollowTransformWithProjectionOffset projected = Make.Object<FollowTransformWithProjectionOffset>("Projected", f =>
+		{
+			f.transform.position = new Vector3(1, 0, 10);
+			f.m_TargetTransform = facing.transform;
+			f.m_ViewCamera = camera;
+			f.m_IgnoreZValue = true;
+		});
+		EngineHost.Step();
+		Assert.Equal(2.0f, facing.transform.localScale.x, 3);
+		Assert.True(projected.transform.position.x > 0.0f && projected.transform.position.x < 1.0f);
+		Assert.Equal(10.0f, projected.transform.position.z, 3);
+
 		Transform parent = new GameObject("NewParent").transform;
 		parent.position = new Vector3(0, 7, 0);
 		ChangeParentOnStart child = Make.Object<ChangeParentOnStart>("Child", c => c.m_NewParent = parent);
@@ -252,8 +291,12 @@ public class StartTests
 		DestroyGameObject timed = Make.Object<DestroyGameObject>("Timed", d => d.m_Delay = 1.0f);
 		SimpleSpinner spinner = Make.Object<SimpleSpinner>("Spinner");
 		DirigibleDisplay dirigible = Make.Object<DirigibleDisplay>("Dirigible", d => d.m_RotationSpeed = 90.0f);
+		ArrowPointer arrow = Make.Object<ArrowPointer>("Arrow", a => a.m_ArrowSprite = new GameObject("Sprite").AddComponent<UISprite>());
 		EngineHost.RunFrames(2);
 		scrTimeKeeper.Instance.PauseTime();
+		float arrowY = arrow.m_ArrowSprite.transform.localPosition.y;
+		EngineHost.RunFrames(3);
+		Assert.NotEqual(arrowY, arrow.m_ArrowSprite.transform.localPosition.y);
 		float dirigibleAngle = dirigible.transform.localEulerAngles.y;
 		float spinnerAngle = spinner.transform.localEulerAngles.z;
 		EngineHost.RunSeconds(2.0f);
