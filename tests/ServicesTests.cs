@@ -17,6 +17,11 @@ public class ServicesTests
 		foreach (Type t in new[] { typeof(GameCenterManager), typeof(GameCenterTurnBasedManager), typeof(GoogleGamesManager), typeof(FacebookManager), typeof(TwitterAndroidManager) })
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public))
 				f.SetValue(null, null);
+		foreach (FieldInfo f in typeof(GameCenterScoreRetrievalManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			if (f.GetValue(null) is System.Collections.IList)
+				((System.Collections.IList)f.GetValue(null)).Clear();
+			else if (!f.IsLiteral)
+				f.SetValue(null, null);
 		ServicesScenes.Register();
 		EngineHost.RegisterScene(MENU_SERVICES, () => ServicesScenes.BuildMainMenuServices(new GameObject("MenuServices")));
 	}
@@ -73,6 +78,61 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void G2_ScoreLookupAndSubmission()
+	{
+		Make.Object<GameCenterScoreRetrievalManager>("ScoreRetrieval");
+		GameCenterBinding.authenticateLocalPlayer();
+		string me = GameCenterBinding.playerIdentifier();
+
+		bool? submitted = null;
+		GameCenterScoreRetrievalManager.ReportGameCenterScore("grp.sctd.jungle.levels", 1234, 7, (r, ok) => submitted = ok);
+		System.Collections.Generic.List<GameCenterScore> scores = null;
+		GameCenterScoreRetrievalManager.RetrieveGameCenterScoresForPlayer(me, "grp.sctd.jungle.levels", (r, list) => scores = list);
+		EngineHost.RunFrames(2);
+		Assert.True(submitted);
+		Assert.Equal(1234, scores[0].value);
+		Assert.Equal(7, scores[0].context);
+	}
+
+	[Fact]
+	public void G2_SignedOutLookupRetriesThenGivesUp()
+	{
+		Make.Object<GameCenterScoreRetrievalManager>("ScoreRetrieval");
+		GameCenterScoreRetrievalRequest request = null;
+		System.Collections.Generic.List<GameCenterScore> scores = new System.Collections.Generic.List<GameCenterScore>();
+		GameCenterScoreRetrievalManager.RetrieveGameCenterScoresForPlayer("G:9", "grp.sctd.jungle.levels", (r, list) => { request = r; scores = list; });
+		GameCenterScoreSubmissionRequest submission = null;
+		bool submitted = true;
+		GameCenterScoreRetrievalManager.ReportGameCenterScore("grp.sctd.jungle.levels", 5, 0, (r, ok) => { submission = r; submitted = ok; });
+
+		// Each failure comes a frame later and is retried: the fifth gives up.
+		EngineHost.RunFrames(4);
+		Assert.Null(request);
+		EngineHost.Step();
+		Assert.Equal(5, request.m_AttemptNumber);
+		Assert.Null(scores);
+		Assert.Equal(5, submission.m_AttemptNumber);
+		Assert.False(submitted);
+	}
+
+	[Fact]
+	public void G3_AchievementsReportedOnce()
+	{
+		GameCenterBinding.authenticateLocalPlayer();
+		HelperFunctions.UpdateGameCenterAchievement(Constants.ACHIEVEMENT_MP_CENTER, 50f);
+		HelperFunctions.UpdateGameCenterAchievement(Constants.ACHIEVEMENT_MP_CENTER, 100f);
+		HelperFunctions.UpdateGameCenterAchievement(Constants.ACHIEVEMENT_MP_CENTER, 100f);
+		Assert.Single(EngineHost.Log.FindAll(l => l.Contains("reportAchievement(" + Constants.ACHIEVEMENT_MP_CENTER + ", 100)")));
+		Assert.Equal(1, SecurePlayerPrefsiCloud.GetInt("GCAsub" + Constants.ACHIEVEMENT_MP_CENTER, 0, false));
+
+		// Game Center's progress comes back to the local tracker.
+		GameCenterManager.achievementsLoaded += KillAchievementTracker.UpdateKillAchievementsCounts;
+		GameCenterBinding.getAchievements();
+		EngineHost.Step();
+		Assert.Equal(100f, PlayerPrefs.GetFloat("KillAchievement_" + Constants.ACHIEVEMENT_MP_CENTER, 0f));
+	}
+
+	[Fact]
 	public void G4_FriendPhotosOnLevelSelect()
 	{
 		JALVIBEXQuality.CurrentQualityLevel = JALVIBEXQualityLevel.High;
@@ -99,6 +159,46 @@ public class ServicesTests
 		}
 		// At most two a level, five in all.
 		Assert.Equal(new[] { 2, 2, 1 }, shown);
+	}
+
+	// The single-player score screen, wired as the level builds it.
+	static ScoreScreenManager ScoreScreen()
+	{
+		GameObject go = new GameObject("ScoreScreen");
+		go.SetActive(false);
+		ScoreScreenManager score = go.AddComponent<ScoreScreenManager>();
+		GameplayScenes.Fill(score);
+		go.SetActive(true);
+		return score;
+	}
+
+	[Fact]
+	public void G4_ChallengeFriendsFromTheScoreScreen()
+	{
+		ScoreScreenManager score = ScoreScreen();
+		LevelSelectScreenManager.m_LevelToLoad = new LevelLoadData();
+		LevelSelectScreenManager.m_LevelToLoad.m_GameCenterLeaderboardID = "grp.sctd.jungle.levels";
+		score.SendMessage("DoChallengeFriends");
+		// The friends list is the async Game Center manager's, which the code switches off: no friends to show.
+		Assert.True(score.m_ChallengeFriendsChooser.m_Root.activeSelf);
+		Assert.True(score.m_ChallengeFriendsChooser.m_NoFriendsToChallengeParent.activeSelf);
+	}
+
+	[Fact]
+	public void G7_ShareOnFacebookAndTwitter()
+	{
+		ScoreScreenManager score = ScoreScreen();
+		score.SendMessage("ShareOnFacebook");
+		Assert.True(score.m_FacebookLoadingParent.activeSelf);
+		EngineHost.Step();
+		Assert.False(score.m_FacebookLoadingParent.activeSelf);
+		Assert.True(score.m_FacebookButtonParent.activeSelf);
+
+		score.SendMessage("ShareOnTwitter");
+		Assert.True(score.m_TwitterLoadingParent.activeSelf);
+		EngineHost.Step();
+		Assert.False(score.m_TwitterLoadingParent.activeSelf);
+		Assert.True(Logged("TwitterAndroid.init"));
 	}
 
 	[Fact]
