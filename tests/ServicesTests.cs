@@ -202,6 +202,40 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void G5_GameCenterMatchmaker()
+	{
+		EngineHost.RegisterScene("scLobbyServices", () =>
+		{
+			GameObject root = new GameObject("Menu");
+			MultiplayerScenes.AddLobby(root);
+			MultiplayerScenes.AddPopupMessageManager(root);
+		});
+		EngineHost.LoadScene("scLobbyServices");
+		EngineHost.RunFrames(2);
+		GameCenterBinding.authenticateLocalPlayer();
+		EngineHost.Click(Find("MultiplayerButton"));
+		EngineHost.Step();
+
+		// A match is found, but the async Game Center manager that loads it is switched off by the code: the menu stays.
+		EngineHost.Click(Find("MultiplayerGamesButton"));
+		EngineHost.RunFrames(2);
+		Assert.True(Logged("Opening game center GUI!"));
+		Assert.Equal("scLobbyServices", Application.loadedLevelName);
+
+		// Cancelled: the popup goes. Failed: loading is hidden.
+		PopupMessageManager.ShowPopup("Waiting", false);
+		GameCenterTurnBasedBinding.m_MatchmakerChoice = GameCenterTurnBasedBinding.MatchmakerChoice.Cancel;
+		EngineHost.Click(Find("MultiplayerGamesButton"));
+		Assert.True(PopupMessageManager.IsPopupVisible());
+		EngineHost.Step();
+		Assert.False(PopupMessageManager.IsPopupVisible());
+		GameCenterTurnBasedBinding.m_MatchmakerChoice = GameCenterTurnBasedBinding.MatchmakerChoice.Fail;
+		EngineHost.Click(Find("MultiplayerGamesButton"));
+		EngineHost.Step();
+		Assert.True(Logged("Find match with GameCenter failed"));
+	}
+
+	[Fact]
 	public void G6_GoogleGamesButtonNameAndAchievements()
 	{
 		LoadMenuServices();
