@@ -23,7 +23,7 @@ public class ServicesTests
 			else if (!f.IsLiteral)
 				f.SetValue(null, null);
 		ServicesScenes.Register();
-		EngineHost.RegisterScene(MENU_SERVICES, () => ServicesScenes.BuildMainMenuServices(new GameObject("MenuServices")));
+		EngineHost.RegisterScene(MENU_SERVICES, () => ServicesScenes.AddMainMenuServices(null));
 	}
 
 	static GameObject Find(string a_Path)

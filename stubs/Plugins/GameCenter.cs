@@ -36,8 +36,7 @@ public static class GameCenterBinding
 		m_Players[a_PlayerId] = player;
 	}
 
-	// A score another player holds on a board.
-	public static void SetScore(string a_PlayerId, string a_Board, long a_Value, long a_Context)
+	private static void SetScore(string a_PlayerId, string a_Board, long a_Value, long a_Context)
 	{
 		GameCenterScore score = m_Scores.Find(s => s.playerId == a_PlayerId && s.category == a_Board);
 		if (score == null)

@@ -24,33 +24,41 @@ public static class ServicesScenes
 		go.AddComponent<TestInventory>();
 	}
 
-	// The main menu's service objects, under a_Root.
-	public static void BuildMainMenuServices(GameObject a_Root)
+	// The main menu's service objects, under a_Parent: "GameCenterButton" and "GoogleGamesButton" sign in (or show
+	// achievements), their name labels, "HelpButton" and "ReviewButton" open pages; the ad, the page view and the camera's frame capture.
+	public static GameObject AddMainMenuServices(GameObject a_Parent)
 	{
-		GameObject gcButton = Child(a_Root, "GameCenterButton");
+		GameObject root = Child(a_Parent, "Services");
+		root.SetActive(false);
+		GameObject gcButton = Child(root, "GameCenterButton");
 		gcButton.AddComponent<BoxCollider>();
 		gcButton.AddComponent<GameCenterButton>().m_GCButton = Child(gcButton, "Sprite").AddComponent<UISprite>();
-		a_Root.AddComponent<GameCenterNameUpdater>().m_GameCenterNameLabel = Child(a_Root, "GameCenterName").AddComponent<UILabel>();
+		root.AddComponent<GameCenterNameUpdater>().m_GameCenterNameLabel = Child(root, "GameCenterName").AddComponent<UILabel>();
 
-		GameObject gpgButton = Child(a_Root, "GoogleGamesButton");
+		GameObject gpgButton = Child(root, "GoogleGamesButton");
 		gpgButton.AddComponent<BoxCollider>();
 		gpgButton.AddComponent<GoogleGamesButton>().m_GCButton = Child(gpgButton, "Sprite").AddComponent<UISprite>();
-		a_Root.AddComponent<GoogleGamesNameUpdater>().m_NameLabel = Child(a_Root, "GoogleGamesName").AddComponent<UILabel>();
+		root.AddComponent<GoogleGamesNameUpdater>().m_NameLabel = Child(root, "GoogleGamesName").AddComponent<UILabel>();
 
-		OpenUrl help = Button(a_Root, "HelpButton", "OnBtnClick").AddComponent<OpenUrl>();
+		OpenUrl help = Button(root, "HelpButton", "OnBtnClick").AddComponent<OpenUrl>();
 		help.m_Url = "http://www.example.com/help";
-		OpenReview review = Button(a_Root, "ReviewButton", "OnBtnClick").AddComponent<OpenReview>();
+		OpenReview review = Button(root, "ReviewButton", "OnBtnClick").AddComponent<OpenReview>();
 		review.m_PackageNameAndroid = "com.example.game";
 
-		Child(a_Root, "Ad").AddComponent<ShowOpenClikOnEnable>();
-		a_Root.AddComponent<GAPageView>().pageView = "/MainMenu";
-		Child(a_Root, "Camera").AddComponent<CaptureFrame>();
+		Child(root, "Ad").AddComponent<ShowOpenClikOnEnable>();
+		root.AddComponent<GAPageView>().pageView = "/MainMenu";
+		Child(root, "Camera").AddComponent<CaptureFrame>();
+		root.SetActive(true);
+		return root;
 	}
 
 	static GameObject Child(GameObject a_Parent, string a_Name)
 	{
 		GameObject go = new GameObject(a_Name);
-		go.transform.parent = a_Parent.transform;
+		if (a_Parent != null)
+		{
+			go.transform.parent = a_Parent.transform;
+		}
 		return go;
 	}
 
