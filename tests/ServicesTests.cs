@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class ServicesTests
+public class ServicesTests : IDisposable
 {
 	const string MENU_SERVICES = "scMenuServices";
 
@@ -24,6 +24,13 @@ public class ServicesTests
 				f.SetValue(null, null);
 		ServicesScenes.Register();
 		EngineHost.RegisterScene(MENU_SERVICES, () => ServicesScenes.AddMainMenuServices(null));
+	}
+
+	// Later tests meet a signed-out device again.
+	public void Dispose()
+	{
+		GameCenterBinding.Reset();
+		GameCenterTurnBasedBinding.Reset();
 	}
 
 	static GameObject Find(string a_Path)
