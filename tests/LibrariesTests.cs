@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -72,12 +73,12 @@ public class LibrariesTests
 			EngineHost.FrameStep = 1f / 30f;
 		}
 
-		// The version label keeps itself across a level load.
+		// The version label keeps itself across a scene load.
 		GameObject version = new GameObject("VersionLabel");
 		version.AddComponent<VersionLabel>();
 		EngineHost.Step();
-		GameplayScenes.Register();
-		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
+		EngineHost.RegisterScene("LibrariesEmptyTest", () => {});
+		EngineHost.LoadScene("LibrariesEmptyTest");
 		Assert.False(version == null);
 		Assert.True(fps == null);
 	}
@@ -135,5 +136,81 @@ public class LibrariesTests
 			EngineHost.Step();
 		}
 		Assert.Equal(new[] { "OnSlid", "OnNextButtonPressed", "OnNextButtonPressed" }, receiver.m_Calls);
+	}
+
+	[Fact]
+	public void U3_EndOfLevelTweens()
+	{
+		GameObject panel = Inactive("EndGamePanel");
+		TweenPosition slide = panel.AddComponent<TweenPosition>();
+		slide.from = new Vector3(0f, -500f, 0f);
+		slide.to = Vector3.zero;
+		slide.duration = 0.5f;
+		GameObject title = new GameObject("Title");
+		title.transform.parent = panel.transform;
+		UILabel label = title.AddComponent<UILabel>();
+		TweenAlpha fade = title.AddComponent<TweenAlpha>();
+		fade.from = 0f;
+		fade.duration = 1f;
+		EndGameScreenIntro intro = panel.AddComponent<EndGameScreenIntro>();
+		intro.m_EndGameTweens = new UITweener[] { slide, null, fade };
+		panel.SetActive(true);
+		EngineHost.Step();
+		// Awake stops the tweens at their start.
+		Assert.False(slide.enabled || fade.enabled);
+		Assert.Equal(slide.from, panel.transform.localPosition);
+		Assert.Equal(0f, label.alpha);
+
+		// They play on real time while the game is paused; the callback runs when the first one ends.
+		int calls = 0;
+		Time.timeScale = 0f;
+		EndGameScreenIntro.PlayEndGameTweens(() => calls++);
+		EngineHost.RunSeconds(0.25f);
+		Assert.InRange(panel.transform.localPosition.y, -300f, -200f);
+		Assert.Equal(0, calls);
+		EngineHost.RunSeconds(0.3f);
+		Assert.Equal(Vector3.zero, panel.transform.localPosition);
+		Assert.Equal(1, calls);
+		Assert.True(fade.enabled);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(1f, label.alpha);
+		Assert.False(fade.enabled);
+		Assert.Equal(1, calls);
+
+		// Played again, the finished tweens call back on the next frame, once.
+		EndGameScreenIntro.PlayEndGameTweens(() => calls++);
+		EngineHost.RunFrames(3);
+		Assert.Equal(2, calls);
+	}
+
+	// A save file as JsonFx wrote it loads with its values' own types: whole numbers as int (also where a float
+	// was saved whole), fractions as double, int arrays, null strings as the default; broken text throws.
+	[Fact]
+	public void GameSaveReadsJsonFxTypes()
+	{
+		SiegecraftTDGameSave.GameSaveString = "{\"saveTimeOADate\":41789.5,\"currWave\":7,\"currLives\":12,\"towerData\":[1,4,2],"
+			+ "\"currResources\":[150,5],\"superWeapon\":0.35,\"hasUsedSuperWeapon\":true,\"selectedTowersInt\":[0,2],"
+			+ "\"selectedItemsInt\":[],\"lld_Scene\":\"Level1-2\",\"lld_LevelID\":2,\"lld_EasyHealth\":1,\"lld_HardSpeed\":1.25,"
+			+ "\"lld_GPGID\":null,\"isHard\":false}";
+		SiegecraftTDGameSave save = SiegecraftTDGameSave.LoadGame();
+		Assert.Equal(DateTime.FromOADate(41789.5), save.m_GameSaveTime);
+		Assert.Equal(7, save.m_CurrentWave);
+		Assert.Equal(12, save.m_CurrentLives);
+		Assert.Equal(new[] { 1, 4, 2 }, save.m_TowerData);
+		Assert.Equal(new[] { 150, 5 }, save.m_CurrentResources);
+		Assert.Equal(0.35f, save.m_CurrentSuperWeaponPower);
+		Assert.True(save.m_HasUsedSuperPower);
+		Assert.Equal(2, save.m_SelectedTowersForLevel.Length);
+		Assert.Empty(save.m_SelectedItemsForLevel);
+		Assert.Equal("Level1-2", save.m_LevelLoadData.m_SceneToLoad);
+		Assert.Equal(2, save.m_LevelLoadData.m_LevelID);
+		Assert.Equal(1f, save.m_LevelLoadData.m_EasyModeHealthMultiplier);
+		Assert.Equal(1.25f, save.m_LevelLoadData.m_HardModeSpeedMultiplier);
+		Assert.Equal(string.Empty, save.m_LevelLoadData.m_GooglePlayGamesLeaderboardID);
+		Assert.False(save.m_IsLevelHard);
+
+		SiegecraftTDGameSave.GameSaveString = "{\"currWave\":";
+		Assert.ThrowsAny<Exception>(() => SiegecraftTDGameSave.LoadGame());
+		SiegecraftTDGameSave.ClearGameSave();
 	}
 }

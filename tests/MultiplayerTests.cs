@@ -22,17 +22,6 @@ public class MultiplayerTests
 		MultiplayerTutorialManager.m_ShouldShowMultiplayerTutorial = false;
 		TutorialManager.m_IsShowingTutorial = false;
 		PopupMessageManager.HidePopup();
-		// Zones of an earlier test's world never got OnDisable, so they are still subscribed.
-		foreach (Type type in new Type[] { typeof(GameLevelAsyncManager), typeof(ZoneStats), typeof(ZoneActionButtons) })
-		{
-			foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
-			{
-				if (typeof(Delegate).IsAssignableFrom(field.FieldType))
-				{
-					field.SetValue(null, null);
-				}
-			}
-		}
 	}
 
 	#region helpers
@@ -193,7 +182,7 @@ public class MultiplayerTests
 		{
 			Assert.True(row.GameIsHotseat);
 			Assert.Equal("1", row.m_RoundNumLabel.text);
-			Assert.StartsWith("Player 1's", row.m_CurrentTurnLabel.text);
+			Assert.StartsWith(I18nManager.GetTranslatedString("Player") + " 1's", row.m_CurrentTurnLabel.text);
 			Assert.Equal(row.HotseatGameID == 2, row.m_3PlayerVS.activeSelf);
 		}
 	}
@@ -324,6 +313,7 @@ public class MultiplayerTests
 		int destroyed = before - BuildManager.buildManager.AsyncUnitTowersBuilt.Count;
 		Assert.InRange(destroyed, 1, 3);
 		Assert.False(panel.m_Collider.activeSelf);
+		Assert.Equal(1, SpawnManager.GetCurrentWave());
 	}
 
 	static List<UnitTower> BuildSomeTowers(int a_Count)
@@ -421,7 +411,7 @@ public class MultiplayerTests
 		Assert.Equal(MultiplayerPhase.GameIsOver, Board.m_CurrentPhase);
 		Assert.True(Data.m_HasShownGameOverActions);
 		Assert.True(panel.m_Root.activeSelf);
-		Assert.Equal("Player 1 won!", panel.m_WinnersNameLabels[0].text);
+		Assert.Equal(I18nManager.GetTranslatedString("Player") + " 1 won!", panel.m_WinnersNameLabels[0].text);
 		Assert.Equal(Data.m_Players[0].m_Score.ToString(), AsyncReferenceHelper.m_Instance.m_PlayerData[0].m_DetailedPlayerScoreLabel.text);
 		Assert.Equal("1", AsyncReferenceHelper.m_Instance.m_PlayerData[0].m_SimplePlayerRankLabel.text);
 		Assert.Equal(AsyncPlayerColours.PlayerColours[1].m_RegionGlowColor, ZoneObject("Start2").m_ZoneColourMeshRenderer.materials[0].color);
