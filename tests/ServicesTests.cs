@@ -23,7 +23,7 @@ public class ServicesTests : IDisposable
 			else if (!f.IsLiteral)
 				f.SetValue(null, null);
 		ServicesScenes.Register();
-		EngineHost.RegisterScene(MENU_SERVICES, () => ServicesScenes.AddMainMenuServices(null));
+		EngineHost.RegisterScene(MENU_SERVICES, () => ServicesScenes.BuildMainMenuServices(null));
 	}
 
 	// Later tests meet a signed-out device again.

@@ -26,7 +26,7 @@ public static class ServicesScenes
 
 	// The main menu's service objects, under a_Parent: "GameCenterButton" and "GoogleGamesButton" sign in (or show
 	// achievements), their name labels, "HelpButton" and "ReviewButton" open pages; the ad, the page view and the camera's frame capture.
-	public static GameObject AddMainMenuServices(GameObject a_Parent)
+	public static GameObject BuildMainMenuServices(GameObject a_Parent)
 	{
 		GameObject root = Child(a_Parent, "Services");
 		root.SetActive(false);
