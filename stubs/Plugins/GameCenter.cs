@@ -77,6 +77,7 @@ public static class GameCenterBinding
 
 	public static void authenticateLocalPlayer()
 	{
+		Debug.Log("GameCenterBinding.authenticateLocalPlayer: signed in as " + LOCAL_PLAYER_ALIAS);
 		m_Authenticated = true;
 		AddPlayer(LOCAL_PLAYER_ID, LOCAL_PLAYER_ALIAS, false);
 		ServiceEvents.Post(() => GameCenterManager.Raise(GameCenterManager.playerAuthenticated));

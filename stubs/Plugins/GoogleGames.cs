@@ -15,6 +15,7 @@ public static class GoogleGamesBinding
 
 	public static void DoSignIn()
 	{
+		Debug.Log("GoogleGamesBinding.DoSignIn: not available, sign-in fails");
 		ServiceEvents.Post(() => { if (GoogleGamesManager.OnSignInFailed != null) GoogleGamesManager.OnSignInFailed(); });
 	}
 
