@@ -12,7 +12,7 @@ public class DialogueCallReceiver : MonoBehaviour
 	}
 }
 
-public class DialogueTests
+public class DialogueTests : System.IDisposable
 {
 	public DialogueTests()
 	{
@@ -24,6 +24,13 @@ public class DialogueTests
 		I18nManager.Instance.SetLanguage(new I18nLanguage("English", "en"));
 		DialogueScenes.Register();
 		GameplayScenes.Register();
+	}
+
+	// Leave no dialogue lock or other language to the tests that follow.
+	public void Dispose()
+	{
+		AdventureFrameworkHelper.m_IsShowingDialogue = false;
+		I18nManager.Instance.SetLanguage(new I18nLanguage("English", "en"));
 	}
 
 	static GameObject Find(string a_Path)
@@ -181,6 +188,8 @@ public class DialogueTests
 		Assert.True(completed && VoteTaker.m_Done && !gui.IsGamePaused);
 		Assert.False(vote.m_Panel.activeSelf);
 		Assert.Contains(EngineHost.Log, l => l.Contains("Voted_Vikings"));
+		// Leave the level, so that its scripts drop their static listeners.
+		EngineHost.LoadScene(Constants.SCENE_PROTOTYPE);
 	}
 
 	[Fact]
