@@ -16,9 +16,12 @@ public class ServerTests : IDisposable
 	{
 		EngineHost.Reset();
 		EngineHost.Quiet = true;
-		foreach (FieldInfo f in typeof(JALVIBEXServerManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+		foreach (Type t in new Type[] { typeof(JALVIBEXServerManager), typeof(JALVIBEXServerAsyncGameManager) })
 		{
-			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			{
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+			}
 		}
 		JALVIBEXServerCommunication.Logout();
 		while (ServerResponseQueue.GetNextResponse() != null) { }
@@ -29,6 +32,26 @@ public class ServerTests : IDisposable
 	public void Dispose()
 	{
 		StandInServer.Stop();
+		jalvibexBuildHelper.m_Defines.Remove("CHEATS_ENABLED");
+	}
+
+	static GameObject Find(string a_Name) { return EngineHost.Find(a_Name); }
+	static void Type(string a_Input, string a_Text) { Find(a_Input).GetComponent<UIInput>().text = a_Text; }
+	static void Click(string a_Name) { EngineHost.Click(Find(a_Name)); }
+	static string Label(string a_Name) { return Find(a_Name).GetComponent<UILabel>().text; }
+
+	static string[] ActiveRoots()
+	{
+		return new string[] { "LoginRoot", "RegisterRoot", "LoggedInRoot", "LoadingRoot", "ViewFriendsRoot", "AddFriendRoot" }
+			.Where(r => Find(r).activeInHierarchy).ToArray();
+	}
+
+	// The server objects of the pre-main-menu scene and the main menu's server parts, as the host builds them.
+	static void BuildMenu()
+	{
+		ServerScenes.AddPersistentServerObjects();
+		ServerScenes.AddMainMenuServerParts(null);
+		EngineHost.RunFrames(2);
 	}
 
 	// Runs frames until the reply has come back over the socket and been handled on the main thread.
@@ -98,6 +121,172 @@ public class ServerTests : IDisposable
 		WaitFor(() => errors.Count == 2);
 		garbage.Stop();
 		Assert.Equal(new[] { "UserLogin: Invalid username or password", "GameList: " }, errors);
+	}
+
+	[Fact]
+	public void O1_CreateAccount()
+	{
+		BuildMenu();
+		Click("JALVIBEXServerButton");
+		Click("RegisterButton");
+		Assert.Equal(new[] { "RegisterRoot" }, ActiveRoots());
+		Type("RegisterEmail", "Alice@Example.com ");
+		Type("RegisterScreenName", "Alice");
+		Type("RegisterPassword", "secret");
+		Type("RegisterPasswordConfirm", "secret");
+		Click("CreateAccountButton");
+		Assert.Equal(new[] { "LoadingRoot" }, ActiveRoots());
+
+		WaitFor(() => ActiveRoots().Length == 0);
+		GameServerState.User user = StandInServer.GameState.Users["Ealice@example.com"];
+		Assert.Equal("Alice", user.ScreenName);
+		Assert.Equal("secret", user.Password);
+		Assert.Equal("Alice", Label("JALVIBEXServerNameLabel"));
+		Assert.Equal("Ealice@example.com", JALVIBEXServerAsyncGameManager.SavedUsername);
+	}
+
+	[Fact]
+	public void O2_LogIn()
+	{
+		CreateUser("Ea@b.cd", "Alice");
+		BuildMenu();
+		Click("JALVIBEXServerButton");
+		Type("LoginEmail", "A@b.cd");
+		Type("LoginPassword", "pw");
+		Click("LoginButton");
+
+		WaitFor(() => ActiveRoots().Length == 0);
+		Assert.Equal("Alice", Label("JALVIBEXServerNameLabel"));
+		Assert.Equal("Ea@b.cd", JALVIBEXServerAsyncGameManager.SavedUsername);
+	}
+
+	[Fact]
+	public void O2_RefusedLoginAndCreateShowTheirPanelAgain()
+	{
+		CreateUser("Ea@b.cd", "Alice");
+		BuildMenu();
+		Click("JALVIBEXServerButton");
+		Type("LoginEmail", "a@b.cd");
+		Type("LoginPassword", "wrong");
+		Click("LoginButton");
+		WaitFor(() => ActiveRoots().SequenceEqual(new[] { "LoginRoot" }));
+		Assert.Equal("", JALVIBEXServerAsyncGameManager.SavedPassword);
+		Assert.Equal("Player", Label("JALVIBEXServerNameLabel"));
+
+		Click("RegisterButton");
+		Type("RegisterEmail", "a@b.cd");
+		Type("RegisterScreenName", "Mallory");
+		Type("RegisterPassword", "x");
+		Type("RegisterPasswordConfirm", "x");
+		Click("CreateAccountButton");
+		WaitFor(() => ActiveRoots().SequenceEqual(new[] { "RegisterRoot" }));
+		Assert.Equal("", JALVIBEXServerAsyncGameManager.SavedUsername);
+		Assert.Equal("Alice", StandInServer.GameState.Users["Ea@b.cd"].ScreenName);
+	}
+
+	[Fact]
+	public void O3_LogOut()
+	{
+		BuildMenu();
+		CreateUser("Ea@b.cd", "Alice");
+		Assert.Equal("Alice", Label("JALVIBEXServerNameLabel"));
+		Find("JALVIBEXServerAccountPopup").SendMessage("DoLogout");
+		Assert.Equal("Player", Label("JALVIBEXServerNameLabel"));
+		Assert.Equal(new[] { "LoginRoot" }, ActiveRoots());
+
+		string error = null;
+		JALVIBEXServerManager.OnServerResponseError += (s, r, m) => error = r;
+		JALVIBEXServerCommunication.GameListAsync();
+		WaitFor(() => error != null);
+		Assert.Contains("Not logged in", error);
+	}
+
+	[Fact]
+	public void O4_Friends()
+	{
+		BuildMenu();
+		CreateUser("Eb@b.cd", "Bob");
+		CreateUser("Ea@b.cd", "Alice");
+		JALVIBEXServerAccountCreation.ShowAddFriendsRoot();
+		Type("AddFriendEmail", "b@b.cd");
+		Click("AddFriendButton");
+		WaitFor(() => Label("AddFriendErrorLabel") == "Friend request to b@b.cd sent successfully!");
+		Assert.Equal('P', StandInServer.GameState.Friends.Single(l => l.From == "Ea@b.cd" && l.To == "Eb@b.cd").State);
+
+		LogIn("Eb@b.cd");
+		JALVIBEXServerAccountCreation.ShowViewFriendsRoot();
+		WaitFor(() => Find("ConfirmFriend_Ea@b.cd") != null);
+		Assert.Equal("a@b.cd", Find("ConfirmFriend_Ea@b.cd/FriendName").GetComponent<UILabel>().text);
+		Click("ConfirmFriend_Ea@b.cd/ConfirmButton");
+
+		WaitFor(() => Find("Friend_Ea@b.cd") != null && Find("ConfirmFriend_Ea@b.cd") == null);
+		Assert.Equal("a@b.cd", Label("Friend_Ea@b.cd"));
+		Assert.Equal('A', StandInServer.GameState.Friends.Single().State);
+	}
+
+	[Fact]
+	public void O5_PanelsAndServerButton()
+	{
+		JALVIBEXServerAsyncGameManager.SavedUsername = "Ea@b.cd";
+		JALVIBEXServerAsyncGameManager.SavedPassword = "pw";
+		BuildMenu();
+		Assert.Empty(ActiveRoots());
+		Assert.Equal(Color.grey, Find("JALVIBEXServerButton").GetComponent<UISprite>().color);
+
+		Click("JALVIBEXServerButton");
+		Assert.Equal(new[] { "LoginRoot" }, ActiveRoots());
+		Assert.Equal("a@b.cd", Find("LoginEmail").GetComponent<UIInput>().text);
+		Assert.Equal("pw", Find("LoginPassword").GetComponent<UIInput>().text);
+		Assert.True(Find("LoginPassword").GetComponent<UIInput>().label.password);
+		Click("RegisterButton");
+		Assert.Equal(new[] { "RegisterRoot" }, ActiveRoots());
+		Click("RegisterBackButton");
+		Assert.Equal(new[] { "LoginRoot" }, ActiveRoots());
+		Click("CancelLoginButton");
+		Assert.Empty(ActiveRoots());
+	}
+
+	[Fact]
+	public void O6_NameLabelAndGamesBadge()
+	{
+		SecurePlayerPrefs.SetString("JALVIBEXServerLastUserName", "Carol");
+		BuildMenu();
+		Assert.Equal("Carol", Label("JALVIBEXServerNameLabel"));
+		// The session manager's own Awake removes it, so no server game waits on this player.
+		Assert.False(Find("NotificationCount").activeSelf);
+		Assert.False(Find("NotificationSprite").activeSelf);
+	}
+
+	[Fact]
+	public void O7_DebugServerPanel()
+	{
+		jalvibexBuildHelper.m_Defines.Add("CHEATS_ENABLED");
+		BuildMenu();
+		UnityEngine.Input.SetKey(KeyCode.Escape, true);
+		EngineHost.Step();
+		Assert.True(Find("TestServerPopup").activeSelf);
+
+		string error = null;
+		JALVIBEXServerManager.OnServerResponseError += (s, r, m) => error = r;
+		Func<int> answers = () => EngineHost.Log.Count(l => l.StartsWith("On"));
+		foreach (string[] step in new[] { new[] { "bob", "DoCreateAccount" }, new[] { "alice", "DoCreateAccount" }, new[] { "alice", "DoLogin" },
+			new[] { "bo", "ListAllFriends" }, new[] { "", "GetMyProfile" }, new[] { "bob", "CreateGame" }, new[] { "1", "UpdateGame" },
+			new[] { "", "ListGames" }, new[] { "bob", "AddFriend" } })
+		{
+			int before = answers();
+			Type("TestServerInput", step[0]);
+			Click("Test" + step[1]);
+			WaitFor(() => answers() > before);
+			Assert.Null(error);
+		}
+		Assert.Contains(EngineHost.Log, l => l.StartsWith("OnFriendSearch") && l.Contains("found 1 friends"));
+		Assert.Contains(EngineHost.Log, l => l.StartsWith("OnGameUpdated") && l.Contains("ID[1]") && l.Contains("NumPlayers[2]"));
+		Assert.Contains(EngineHost.Log, l => l.StartsWith("OnGameList") && l.Contains("found 1 games"));
+		Assert.Equal(new[] { "alice", "bob" }, StandInServer.GameState.Games["1"].Players.Select(p => p.UserId));
+		Assert.Equal('P', StandInServer.GameState.Friends.Single().State);
+
+		Click("TestJoinMatchmakingGame");
+		WaitFor(() => EngineHost.Log.Any(l => l.Contains("GameMatchmaking): [R|G|||]")));
 	}
 
 	[Fact]
