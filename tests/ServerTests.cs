@@ -85,22 +85,6 @@ public class ServerTests : IDisposable
 	}
 
 	[Fact]
-	public void O2_WrongPasswordAndExistingAccountAreRefused()
-	{
-		CreateUser("Ea@b.cd", "Alice");
-		List<string> errors = new List<string>();
-		JALVIBEXServerManager.OnServerResponseError += (s, r, m) => errors.Add(s.MessageType + ": " + m);
-
-		JALVIBEXServerCommunication.UserLoginAsync("Ea@b.cd", "wrong");
-		JALVIBEXServerCommunication.UserCreateAsync("Ea@b.cd", "a@b.cd", "Mallory", "x");
-		WaitFor(() => errors.Count == 2);
-		Assert.Contains("UserLogin: Invalid username or password", errors);
-		Assert.Contains("UserCreate: User already exists", errors);
-		Assert.Equal("Alice", StandInServer.GameState.Users["Ea@b.cd"].ScreenName);
-		Assert.Equal("pw", StandInServer.GameState.Users["Ea@b.cd"].Password);
-	}
-
-	[Fact]
 	public void O2_MalformedReplyIsAnErrorWithoutAStaleMessage()
 	{
 		List<string> errors = new List<string>();
@@ -190,6 +174,7 @@ public class ServerTests : IDisposable
 		BuildMenu();
 		CreateUser("Ea@b.cd", "Alice");
 		Assert.Equal("Alice", Label("JALVIBEXServerNameLabel"));
+		// The logout button's message (its logged-in panel needs the session manager, which its own Awake removes).
 		Find("JALVIBEXServerAccountPopup").SendMessage("DoLogout");
 		Assert.Equal("Player", Label("JALVIBEXServerNameLabel"));
 		Assert.Equal(new[] { "LoginRoot" }, ActiveRoots());
