@@ -161,18 +161,16 @@ public class LibrariesTests
 		Assert.Equal(slide.from, panel.transform.localPosition);
 		Assert.Equal(0f, label.alpha);
 
-		// They play on real time while the game is paused; the callback runs when the first one ends.
+		// They play over frames on real time while the game is paused, then the callback runs once.
 		int calls = 0;
 		Time.timeScale = 0f;
 		EndGameScreenIntro.PlayEndGameTweens(() => calls++);
 		EngineHost.RunSeconds(0.25f);
 		Assert.InRange(panel.transform.localPosition.y, -300f, -200f);
+		Assert.InRange(label.alpha, 0.2f, 0.3f);
 		Assert.Equal(0, calls);
-		EngineHost.RunSeconds(0.3f);
+		EngineHost.RunSeconds(0.8f);
 		Assert.Equal(Vector3.zero, panel.transform.localPosition);
-		Assert.Equal(1, calls);
-		Assert.True(fade.enabled);
-		EngineHost.RunSeconds(0.5f);
 		Assert.Equal(1f, label.alpha);
 		Assert.False(fade.enabled);
 		Assert.Equal(1, calls);
