@@ -502,6 +502,33 @@ public class MultiplayerTests
 		Assert.False(wrong.m_LoadedSuccessfully && wrong.m_ZoneData.Length == copy.m_ZoneData.Length && wrong.m_ZoneData[0].m_NumSheep == copy.m_ZoneData[0].m_NumSheep);
 	}
 
+	// Knights no more than the lizards: the game asks first; sent anyway, they all fall and the lizards hold.
+	[Fact]
+	public void Rules_TooFewKnightsAgainstLizards()
+	{
+		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(1, 2);
+		WaitForBoard(null);
+		ReplayLastRound();
+		DefendZone("Start1");
+		Attack("Start1", "Lizards1", 1);
+		Assert.True(IsShown("AttackWithMoreKnightsPopup"));
+		Click("AttackWithMoreKnightsPopupNo");
+		Assert.Equal(MultiplayerAction.None, Zone("Start1").m_ChosenAction.m_Action);
+		Click("Start1");
+		Attack("Start1", "Lizards1", 1);
+		Click("AttackWithMoreKnightsPopupYes");
+		Assert.Equal(MultiplayerAction.Attack, Zone("Start1").m_ChosenAction.m_Action);
+		EndTurn();
+		ReplayLastRound();
+		DefendZone("Start2");
+		ChooseAction("Start2", "MineButton");
+		EndTurn();
+
+		Assert.Equal(-1, Zone("Lizards1").m_OwnerID);
+		Assert.Equal(0, Zone("Lizards1").m_NumSheep);
+		Assert.Equal(AsyncGameData.STARTING_KNIGHTS - 1, Data.m_Players[0].m_Knights);
+	}
+
 	// Two rounds of a 2-player hotseat game from the lobby, then the game comes back from its saved bytes.
 	[Fact]
 	public void Hotseat_TwoRoundsFromTheLobby()
