@@ -38,13 +38,6 @@ public class GameplayTests
 	// main-menu manager around it.
 	static void BuildMenu()
 	{
-		GameObject music = new GameObject("Music");
-		LevelMusicManager mm = music.AddComponent<LevelMusicManager>();
-		mm.actionMusic = new[] { new AudioClip() };
-		scrAudioSequencer sequencer = music.AddComponent<scrAudioSequencer>();
-		sequencer.mm = mm;
-		sequencer.m_SpecialSounds = new[] { music.AddComponent<AudioSource>() };
-		new GameObject("TimeKeeper").AddComponent<scrTimeKeeper>().b_autoStart = true;
 		GameObject root = new GameObject("UI Root");
 		GameplayScenes.Fill(new GameObject("Popup").AddComponent<PopupMessageManager>());
 		s_Menu = GameplayScenes.AddLevelSelect(root);

@@ -474,6 +474,24 @@ public static class GameplayScenes
 	{
 		MenuParts parts = new MenuParts();
 
+		// The music player keeps itself across scenes; the menu's clock does not.
+		if (scrAudioSequencer.Instance == null)
+		{
+			GameObject music = Obj("Music", null);
+			LevelMusicManager mm = music.AddComponent<LevelMusicManager>();
+			mm.menuMusic = new AudioClip();
+			mm.asyncMusic = new AudioClip();
+			mm.victoryMusic = new AudioClip();
+			mm.defeatMusic = new AudioClip();
+			mm.actionMusic = new AudioClip[] { new AudioClip(), new AudioClip() };
+			scrAudioSequencer sequencer = music.AddComponent<scrAudioSequencer>();
+			sequencer.mm = mm;
+			sequencer.m_SpecialSounds = new AudioSource[] { music.AddComponent<AudioSource>() };
+			sequencer.m_PlayThemeOnStart = true;
+		}
+		if (scrTimeKeeper.Instance == null)
+			Add<scrTimeKeeper>("TimeKeeper", null).b_autoStart = true;
+
 		UnitTower[] towers = AddCampaignManagers(a_Parent);
 
 		// The map with its levels, and the easy/hard question.
