@@ -5,8 +5,6 @@ using Xunit;
 
 public class ServicesTests : IDisposable
 {
-	const string MENU_SERVICES = "scMenuServices";
-
 	public ServicesTests()
 	{
 		EngineHost.Reset();
@@ -22,8 +20,8 @@ public class ServicesTests : IDisposable
 				((System.Collections.IList)f.GetValue(null)).Clear();
 			else if (!f.IsLiteral)
 				f.SetValue(null, null);
-		ServicesScenes.Register();
-		EngineHost.RegisterScene(MENU_SERVICES, () => ServicesScenes.BuildMainMenuServices(null));
+		typeof(ShowOpenClikOnEnable).GetField("m_HasRequestedAd", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		SceneBuilders.RegisterAll();
 	}
 
 	// Later tests meet a signed-out device again.
@@ -45,16 +43,18 @@ public class ServicesTests : IDisposable
 		return EngineHost.Log.Exists(l => l.Contains(a_Line));
 	}
 
-	static void LoadMenuServices()
+	// The main menu, reached from the start as the host reaches it.
+	static void OpenMainMenu()
 	{
-		EngineHost.LoadScene(MENU_SERVICES);
+		EngineHost.LoadScene(Constants.SCENE_PRE_MAIN_MENU);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU && EngineHost.Find("GameCenterButton") != null, 600));
 		EngineHost.RunFrames(2);
 	}
 
 	[Fact]
 	public void G1_GameCenterButtonNameAndPhoto()
 	{
-		LoadMenuServices();
+		OpenMainMenu();
 		UISprite button = Find("GameCenterButton/Sprite").GetComponent<UISprite>();
 		UILabel name = Find("GameCenterName").GetComponent<UILabel>();
 		Assert.Equal(Color.grey, button.color);
@@ -71,7 +71,7 @@ public class ServicesTests : IDisposable
 
 		// Signed out on the next start, the cached alias shows.
 		GameCenterBinding.Reset();
-		LoadMenuServices();
+		OpenMainMenu();
 		Assert.Equal(GameCenterBinding.LOCAL_PLAYER_ALIAS, Find("GameCenterName").GetComponent<UILabel>().text);
 
 		JALVIBEXQuality.CurrentQualityLevel = JALVIBEXQualityLevel.High;
@@ -211,14 +211,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void G5_GameCenterMatchmaker()
 	{
-		EngineHost.RegisterScene("scLobbyServices", () =>
-		{
-			GameObject root = new GameObject("Menu");
-			MultiplayerScenes.AddLobby(root);
-			MultiplayerScenes.AddPopupMessageManager(root);
-		});
-		EngineHost.LoadScene("scLobbyServices");
-		EngineHost.RunFrames(2);
+		OpenMainMenu();
 		GameCenterBinding.authenticateLocalPlayer();
 		EngineHost.Click(Find("MultiplayerButton"));
 		EngineHost.Step();
@@ -227,7 +220,7 @@ public class ServicesTests : IDisposable
 		EngineHost.Click(Find("MultiplayerGamesButton"));
 		EngineHost.RunFrames(2);
 		Assert.True(Logged("Opening game center GUI!"));
-		Assert.Equal("scLobbyServices", Application.loadedLevelName);
+		Assert.Equal(Constants.SCENE_MAIN_MENU, Application.loadedLevelName);
 
 		// Cancelled: the popup goes. Failed: loading is hidden.
 		PopupMessageManager.ShowPopup("Waiting", false);
@@ -245,7 +238,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void G6_GoogleGamesButtonNameAndAchievements()
 	{
-		LoadMenuServices();
+		OpenMainMenu();
 		UISprite button = Find("GoogleGamesButton/Sprite").GetComponent<UISprite>();
 		Assert.Equal("Player", Find("GoogleGamesName").GetComponent<UILabel>().text);
 
@@ -272,7 +265,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void G8_AdsVideoWebPagesAnalytics()
 	{
-		LoadMenuServices();
+		OpenMainMenu();
 		Assert.True(Logged("OpenClikManager.Request(INTERSTITIAL)"));
 		Assert.True(Logged("GA page view: /MainMenu"));
 		// No ad is ever ready, so none is shown.
