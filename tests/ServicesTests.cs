@@ -251,6 +251,16 @@ public class ServicesTests : IDisposable
 		Assert.Equal(Color.grey, button.color);
 		Assert.False(Logged("DoShowAllAchievements"));
 
+		// Signed out: a new high score stays on the device; the score screen asks to sign in.
+		LevelLoadData level = new LevelLoadData();
+		level.m_GooglePlayGamesLeaderboardID = "gpg.board.jungle";
+		level.LevelHighScore = 500;
+		Assert.Equal(500, level.LevelHighScore);
+		Assert.False(Logged("DoSubmitScore"));
+		ScoreScreenManager score = ScoreScreen();
+		score.SendMessage("ShowFriendsOnThisLevel");
+		Assert.True(score.m_NotSignedInToGameCenterParent.activeSelf);
+
 		// A level-up unlocks its Google Play achievement.
 		LevelUnlockables unlock = new LevelUnlockables();
 		unlock.m_ExperienceNeededToUnlock = 100;
