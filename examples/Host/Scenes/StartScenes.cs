@@ -73,5 +73,6 @@ public static class StartScenes
 		MultiplayerScenes.AddLobby(mainMenu);
 		ServicesScenes.BuildMainMenuServices(mainMenu);
 		DialogueScenes.AddLanguageSelection(mainMenu);
+		ServerScenes.AddMainMenuServerParts(mainMenu.transform);
 	}
 }
