@@ -93,6 +93,7 @@ public class adv_DialogueManager : MonoBehaviour
 	{
 		m_CurrentText = a_Text;
 		m_CurrentAudio = a_Audio;
+		Debug.Log("Dialogue: " + (a_Speaker != null ? a_Speaker.CharacterNameTranslated : "?") + ": " + a_Text + (a_IsLast ? " (last)" : string.Empty));
 		if (m_SpeechRoot != null)
 		{
 			m_SpeechRoot.SetActive(true);

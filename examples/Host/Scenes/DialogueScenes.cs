@@ -53,6 +53,12 @@ public static class DialogueScenes
 		AddLanguageSelection(root);
 	}
 
+	// The main menu's way to the prototype scene: the game's own level-loading button.
+	public static void AddPrototypeButton(GameObject a_Parent)
+	{
+		Obj("PrototypeButton", a_Parent).AddComponent<UIButtonLoadLevel>().m_LevelToLoad = Constants.SCENE_PROTOTYPE;
+	}
+
 	// The character, dialogue and callback managers with the speech box, made once and kept across
 	// loads, as the pre-main-menu scene holds them.
 	public static adv_DialogueManager AddManagers()

@@ -43,6 +43,7 @@ public static class StartScenes
 		loading.m_SmallSpinner = Obj("SmallSpinner", loading.gameObject);
 
 		ServerScenes.AddPersistentServerObjects();
+		DialogueScenes.AddManagers();
 		Obj("PreMainMenu", null).AddComponent<PreMainMenuScript>();
 		Obj("LoadMainMenu", null).AddComponent<LoadMainMenu>();
 	}
@@ -73,5 +74,6 @@ public static class StartScenes
 		MultiplayerScenes.AddLobby(mainMenu);
 		ServicesScenes.BuildMainMenuServices(mainMenu);
 		DialogueScenes.AddLanguageSelection(mainMenu);
+		DialogueScenes.AddPrototypeButton(mainMenu);
 	}
 }
