@@ -153,35 +153,26 @@ public class DialogueTests : System.IDisposable
 		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
 		EngineHost.RunFrames(2);
 		UInGUI gui = (UInGUI)Object.FindObjectOfType(typeof(UInGUI));
-		PauseButton pause = Make.Object<PauseButton>("PauseButton", p =>
-		{
-			p.m_UINGuiManager = gui;
-			p.m_PlaySprite = new GameObject("Play").AddComponent<UISprite>();
-			p.m_PauseSprite = new GameObject("Pause").AddComponent<UISprite>();
-		});
-		InGameMenuButton menu = Make.Object<InGameMenuButton>("InGameMenuButton", m =>
-		{
-			m.m_UINGuiManager = gui;
-			m.m_Widgets = new UIWidget[0];
-		});
+		GameObject pause = Find("HUD/PauseButton");
+		GameObject menu = Find("HUD/InGameMenuButton");
 		EngineHost.Click(Find("SpawnButton"));
 		DialogueScenes.AddManagers();
 		adv_NonPlayerCharacter guard = DialogueScenes.BuildGuard();
 		EngineHost.Step();
 
 		guard.Talk();
-		EngineHost.Click(pause.gameObject);
-		EngineHost.Click(menu.gameObject);
+		EngineHost.Click(pause);
+		EngineHost.Click(menu);
 		EngineHost.SendApplicationPause(true);
 		Assert.False(gui.IsGamePaused || gui.IsMenuOpen);
 
 		while (adv_DialogueManager.m_DialogueManager.m_InDialogue)
 			guard.Talk();
-		EngineHost.Click(pause.gameObject);
+		EngineHost.Click(pause);
 		Assert.True(gui.IsGamePaused);
 		EngineHost.Step();
 
-		VoteTaker vote = DialogueScenes.AddVotePanel(null);
+		VoteTaker vote = DialogueScenes.AddVotePanel(Find("HUD"));
 		bool completed = false;
 		VoteTaker.OnVoteComplete += () => completed = true;
 		EngineHost.Click(Find("VoteVikings"));
