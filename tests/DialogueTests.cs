@@ -229,6 +229,7 @@ public class DialogueTests : System.IDisposable
 		I18nManager.ReloadStringsEvent();
 		Assert.Equal("레벨 3", Label("LevelLabel"));
 		Assert.Equal("그래픽 품질은 옵션에서 바꿀 수 있습니다.", Label("TipLabel"));
+		Assert.Equal(1, Find("TipLabel").GetComponent<UILabel>().characterSpacing);
 		Assert.Equal("예", I18nManager.GetTranslatedString("Yes"));
 	}
 
