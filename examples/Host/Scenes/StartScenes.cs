@@ -43,6 +43,7 @@ public static class StartScenes
 		loading.m_SmallSpinner = Obj("SmallSpinner", loading.gameObject);
 
 		ServerScenes.AddPersistentServerObjects();
+		DialogueScenes.AddManagers();
 		Obj("PreMainMenu", null).AddComponent<PreMainMenuScript>();
 		Obj("LoadMainMenu", null).AddComponent<LoadMainMenu>();
 	}
@@ -74,5 +75,6 @@ public static class StartScenes
 		ServicesScenes.BuildMainMenuServices(mainMenu);
 		DialogueScenes.AddLanguageSelection(mainMenu);
 		ServerScenes.AddMainMenuServerParts(mainMenu.transform);
+		DialogueScenes.AddPrototypeButton(mainMenu);
 	}
 }
