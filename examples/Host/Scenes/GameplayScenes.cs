@@ -474,6 +474,24 @@ public static class GameplayScenes
 	{
 		MenuParts parts = new MenuParts();
 
+		// The music player keeps itself across scenes; the menu's clock does not.
+		if (scrAudioSequencer.Instance == null)
+		{
+			GameObject music = Obj("Music", null);
+			LevelMusicManager mm = music.AddComponent<LevelMusicManager>();
+			mm.menuMusic = new AudioClip();
+			mm.asyncMusic = new AudioClip();
+			mm.victoryMusic = new AudioClip();
+			mm.defeatMusic = new AudioClip();
+			mm.actionMusic = new AudioClip[] { new AudioClip(), new AudioClip() };
+			scrAudioSequencer sequencer = music.AddComponent<scrAudioSequencer>();
+			sequencer.mm = mm;
+			sequencer.m_SpecialSounds = new AudioSource[] { music.AddComponent<AudioSource>() };
+			sequencer.m_PlayThemeOnStart = true;
+		}
+		if (scrTimeKeeper.Instance == null)
+			Add<scrTimeKeeper>("TimeKeeper", null).b_autoStart = true;
+
 		UnitTower[] towers = AddCampaignManagers(a_Parent);
 
 		// The map with its levels, and the easy/hard question.
@@ -489,6 +507,9 @@ public static class GameplayScenes
 		LevelSelection previous = null;
 		for (int i = 0; i < LEVEL_SCENES.Length; i++)
 			previous = LevelButton(i, map, manager, previous);
+		// Both wait for Play on the main menu.
+		parts.m_LevelSelectParent.SetActive(false);
+		manager.m_DifficultyParent.SetActive(false);
 
 		// The tower screen: the towers to pick from, four slots, next and back.
 		GameObject towerScreen = Obj("TowerSelect", a_Parent);
@@ -497,7 +518,7 @@ public static class GameplayScenes
 		towerSelect.m_LevelSelectParent = parts.m_LevelSelectParent;
 		towerSelect.m_TowerSelectionPrefab = TowerSelectionPrefab();
 		towerSelect.m_ScrollingGrid = Add<UIGrid>("Grid", towerScreen);
-		towerSelect.m_TowerTypesToShow = new System.Collections.Generic.List<UnitTower> { towers[1], towers[2], towers[3], towers[4], towers[5] };
+		towerSelect.m_TowerTypesToShow = new System.Collections.Generic.List<UnitTower> { towers[2], towers[3], towers[1], towers[4], towers[5] };
 		towerSelect.m_TowerTypesToAlwaysAdd = new UnitTower[0];
 		towerSelect.m_ChosenTowerIcons = new TowerSelectIcon[4];
 		for (int i = 0; i < 4; i++)
