@@ -320,7 +320,6 @@ public class ServicesStoreTests : IDisposable
 
 	public void Dispose()
 	{
-		WebStorePage.m_Paid = false;
 		StandInServer.Stop();
 	}
 
@@ -407,9 +406,11 @@ public class ServicesStoreTests : IDisposable
 		Assert.Equal(0, m_Inventory.gamecoins);
 		Assert.Equal(0, m_Inventory.GetAmountInInventory(honey));
 
-		// Only a paid answer grants the pack.
-		WebStorePage.m_Paid = true;
+		// Only a paid answer grants the pack: here the test plays a page that takes the payment.
+		System.Action<string, object[]> paid = (a_Function, a_Args) => m_Inventory.SendMessage("CreditsPurchaseSuccess", a_Args[1]);
+		EngineHost.ExternalCallReceived += paid;
 		m_Inventory.BuyItemWithCredits(gold);
+		EngineHost.ExternalCallReceived -= paid;
 		EngineHost.RunFrames(2);
 		Assert.Equal(-gold.gamecoins, m_Inventory.gamecoins);
 	}

@@ -1,14 +1,8 @@
-// Stand-in for the web page hosting the player: answers Application.ExternalCall("PlaceOrder", id, key, version) on the next frame, unpaid unless a test sets it paid.
-using System.Runtime.CompilerServices;
+// Stand-in for the web page hosting the player: answers Application.ExternalCall("PlaceOrder", id, key, version) on the next frame, always unpaid.
 using UnityEngine;
-
-[assembly: InternalsVisibleTo("Tests")]
 
 public static class WebStorePage
 {
-	// Only tests (by InternalsVisibleTo) may make the page answer paid.
-	internal static bool m_Paid = false;
-
 	// The object the page's script sends its answers to.
 	public static string m_ObjectName = "GFInventory";
 
@@ -25,7 +19,7 @@ public static class WebStorePage
 			return;
 		}
 		string key = a_Args[1] as string;
-		string answer = m_Paid ? "CreditsPurchaseSuccess" : "CreditsPurchaseFail";
+		string answer = "CreditsPurchaseFail";
 		Debug.Log("Web store page: order " + a_Args[0] + " [" + key + "] -> " + answer);
 		ServiceEvents.Post(() =>
 		{
