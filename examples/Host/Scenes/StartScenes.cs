@@ -75,5 +75,6 @@ public static class StartScenes
 		ServicesScenes.BuildMainMenuServices(mainMenu);
 		DialogueScenes.AddLanguageSelection(mainMenu);
 		DialogueScenes.AddPrototypeButton(mainMenu);
+		ServerScenes.AddMainMenuServerParts(mainMenu.transform);
 	}
 }
