@@ -74,7 +74,7 @@ public static class StartScenes
 		MultiplayerScenes.AddLobby(mainMenu);
 		ServicesScenes.BuildMainMenuServices(mainMenu);
 		DialogueScenes.AddLanguageSelection(mainMenu);
-		ServerScenes.AddMainMenuServerParts(mainMenu.transform);
 		DialogueScenes.AddPrototypeButton(mainMenu);
+		ServerScenes.AddMainMenuServerParts(mainMenu.transform);
 	}
 }
