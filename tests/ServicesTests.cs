@@ -12,6 +12,7 @@ public class ServicesTests : IDisposable
 		// The service stand-ins are a fresh device; handlers left by earlier worlds are dropped.
 		GameCenterBinding.Reset();
 		GameCenterTurnBasedBinding.Reset();
+		GoogleGamesBinding.Reset();
 		foreach (Type t in new[] { typeof(GameCenterManager), typeof(GameCenterTurnBasedManager), typeof(GoogleGamesManager), typeof(FacebookManager), typeof(TwitterAndroidManager) })
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public))
 				f.SetValue(null, null);
@@ -29,6 +30,7 @@ public class ServicesTests : IDisposable
 	{
 		GameCenterBinding.Reset();
 		GameCenterTurnBasedBinding.Reset();
+		GoogleGamesBinding.Reset();
 	}
 
 	static GameObject Find(string a_Path)
@@ -194,18 +196,19 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void G7_ShareOnFacebookAndTwitter()
 	{
+		// Each share logs in, posts the screenshot and shows it done: the spinner goes on the result event.
 		ScoreScreenManager score = ScoreScreen();
 		score.SendMessage("ShareOnFacebook");
 		Assert.True(score.m_FacebookLoadingParent.activeSelf);
-		EngineHost.Step();
-		Assert.False(score.m_FacebookLoadingParent.activeSelf);
-		Assert.True(score.m_FacebookButtonParent.activeSelf);
+		Assert.True(EngineHost.RunUntil(() => !score.m_FacebookLoadingParent.activeSelf, 30));
+		Assert.True(score.m_FacebookCompleteParent.activeSelf);
+		Assert.False(score.m_FacebookButtonParent.activeSelf);
 
 		score.SendMessage("ShareOnTwitter");
 		Assert.True(score.m_TwitterLoadingParent.activeSelf);
-		EngineHost.Step();
-		Assert.False(score.m_TwitterLoadingParent.activeSelf);
-		Assert.True(Logged("TwitterAndroid.init"));
+		Assert.True(EngineHost.RunUntil(() => !score.m_TwitterLoadingParent.activeSelf, 30));
+		Assert.True(score.m_TwitterCompleteParent.activeSelf);
+		Assert.False(score.m_TwitterButtonParent.activeSelf);
 	}
 
 	[Fact]
@@ -236,32 +239,41 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
-	public void G6_GoogleGamesButtonNameAndAchievements()
+	public void G6_GoogleGamesSignInScoresAndAchievements()
 	{
 		OpenMainMenu();
 		UISprite button = Find("GoogleGamesButton/Sprite").GetComponent<UISprite>();
-		Assert.Equal("Player", Find("GoogleGamesName").GetComponent<UILabel>().text);
-
-		// Sign-in fails (the stand-in stays signed out): still grey, no achievements view.
-		bool failed = false;
-		GoogleGamesManager.OnSignInFailed += () => failed = true;
-		EngineHost.Click(Find("GoogleGamesButton"));
-		EngineHost.Step();
-		Assert.True(failed);
+		UILabel name = Find("GoogleGamesName").GetComponent<UILabel>();
 		Assert.Equal(Color.grey, button.color);
-		Assert.False(Logged("DoShowAllAchievements"));
+		Assert.Equal("Player", name.text);
 
 		// Signed out: a new high score stays on the device; the score screen asks to sign in.
 		LevelLoadData level = new LevelLoadData();
 		level.m_GooglePlayGamesLeaderboardID = "gpg.board.jungle";
+		LevelSelectScreenManager.m_LevelToLoad = level;
 		level.LevelHighScore = 500;
-		Assert.Equal(500, level.LevelHighScore);
 		Assert.False(Logged("DoSubmitScore"));
 		ScoreScreenManager score = ScoreScreen();
 		score.SendMessage("ShowFriendsOnThisLevel");
 		Assert.True(score.m_NotSignedInToGameCenterParent.activeSelf);
 
-		// A level-up unlocks its Google Play achievement.
+		// The button signs in; its colour and the name follow on the next frame.
+		EngineHost.Click(Find("GoogleGamesButton"));
+		EngineHost.Step();
+		Assert.Equal(Color.white, button.color);
+		Assert.Equal(GoogleGamesBinding.LOCAL_PLAYER_NAME, name.text);
+
+		// Signed in: the next high score is submitted and comes back on the score screen's board.
+		level.LevelHighScore = 800;
+		score.SendMessage("ShowFriendsOnThisLevel");
+		Assert.False(score.m_NotSignedInToGameCenterParent.activeSelf);
+		EngineHost.Step();
+		SingleLevelGameCenterPlayerDetails[] rows = score.m_DragPanelGrid.GetComponentsInChildren<SingleLevelGameCenterPlayerDetails>();
+		Assert.Equal(2, rows.Length);
+		Assert.Equal(GoogleGamesBinding.LOCAL_PLAYER_NAME, rows[0].m_NameLabel.text);
+		Assert.Equal("800", rows[0].m_ScoreLabel.text);
+
+		// A level-up unlocks its Google Play achievement, which the signed-in button then shows.
 		LevelUnlockables unlock = new LevelUnlockables();
 		unlock.m_ExperienceNeededToUnlock = 100;
 		unlock.m_UnlockedTowers = new SiegecraftTowerType[0];
@@ -269,7 +281,8 @@ public class ServicesTests : IDisposable
 		unlock.m_GooglePlayGameServicesAchievementToUnlock = "gpg.level2";
 		Make.Object<ExperienceManager>("ExperienceManager", e => { e.m_LevelUnlockables = new[] { unlock }; e.m_AlwaysUnlockedTowers = new SiegecraftTowerType[0]; e.m_AlwaysUnlockedItems = new ItemType[0]; });
 		ExperienceManager.CurrentExperience = 150;
-		Assert.True(Logged("GoogleGamesBinding.DoUnlockAchievement(gpg.level2)"));
+		EngineHost.Click(Find("GoogleGamesButton"));
+		Assert.True(Logged("DoShowAllAchievements: unlocked [gpg.level2]"));
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook plugin (Facebook, FacebookAndroid, FacebookiOS, FacebookManager): no session can open, so logins and reauthorisations fail on the next frame.
+// Stand-in for the Facebook plugin (Facebook, FacebookAndroid, FacebookiOS, FacebookManager): logins open a local session, reauthorisations and image posts succeed, answered on the next frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,14 +12,22 @@ public static class FacebookManager
 	public static Action reauthorizationSucceededEvent;
 	public static Action<string> reauthorizationFailedEvent;
 
-	internal static void LoginFailed()
+	// One session for the device, whichever platform class opened it.
+	internal static bool m_SessionValid = false;
+	internal static List<object> m_Permissions = new List<object>();
+
+	internal static void OpenSession(string[] a_Permissions)
 	{
-		ServiceEvents.Post(() => { if (loginFailedEvent != null) loginFailedEvent("Facebook is not available"); });
+		Debug.Log("Facebook: session opened for the local user");
+		m_SessionValid = true;
+		if (a_Permissions != null) m_Permissions.AddRange(a_Permissions);
+		ServiceEvents.Post(() => { if (sessionOpenedEvent != null) sessionOpenedEvent(); });
 	}
 
-	internal static void ReauthorizationFailed()
+	internal static void Reauthorize(string[] a_Permissions)
 	{
-		ServiceEvents.Post(() => { if (reauthorizationFailedEvent != null) reauthorizationFailedEvent("Facebook is not available"); });
+		m_Permissions.AddRange(a_Permissions);
+		ServiceEvents.Post(() => { if (reauthorizationSucceededEvent != null) reauthorizationSucceededEvent(); });
 	}
 }
 
@@ -34,27 +42,28 @@ public class Facebook
 
 	public static bool isSessionValid()
 	{
-		return false;
+		return FacebookManager.m_SessionValid;
 	}
 
 	public static void login()
 	{
-		FacebookManager.LoginFailed();
+		FacebookManager.OpenSession(null);
 	}
 
 	public static void loginWithReadPermissions(string[] a_Permissions)
 	{
-		FacebookManager.LoginFailed();
+		FacebookManager.OpenSession(a_Permissions);
 	}
 
 	public static void reauthorizeWithPublishPermissions(string[] a_Permissions, FacebookSessionDefaultAudience a_Audience)
 	{
-		FacebookManager.ReauthorizationFailed();
+		FacebookManager.Reauthorize(a_Permissions);
 	}
 
 	public void postImage(byte[] a_Image, string a_Message, Action<string, object> a_Completion)
 	{
-		ServiceEvents.Post(() => a_Completion("error", null));
+		Debug.Log("Facebook.postImage(" + a_Message + ")");
+		ServiceEvents.Post(() => a_Completion(null, new Dictionary<string, object> { { "id", "1" } }));
 	}
 }
 
@@ -67,27 +76,27 @@ public static class FacebookAndroid
 
 	public static bool isSessionValid()
 	{
-		return false;
+		return FacebookManager.m_SessionValid;
 	}
 
 	public static void login()
 	{
-		FacebookManager.LoginFailed();
+		FacebookManager.OpenSession(null);
 	}
 
 	public static void loginWithReadPermissions(string[] a_Permissions)
 	{
-		FacebookManager.LoginFailed();
+		FacebookManager.OpenSession(a_Permissions);
 	}
 
 	public static void reauthorizeWithPublishPermissions(string[] a_Permissions, FacebookSessionDefaultAudience a_Audience)
 	{
-		FacebookManager.ReauthorizationFailed();
+		FacebookManager.Reauthorize(a_Permissions);
 	}
 
 	public static List<object> getSessionPermissions()
 	{
-		return new List<object>();
+		return new List<object>(FacebookManager.m_Permissions);
 	}
 
 	public static void showDialog(string a_Method, Dictionary<string, string> a_Parameters)

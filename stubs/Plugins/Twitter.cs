@@ -1,4 +1,4 @@
-// Stand-in for the Twitter plugin (TwitterAndroid, TwitterAndroidManager): nobody can log in, so login and posts fail on the next frame.
+// Stand-in for the Twitter plugin (TwitterAndroid, TwitterAndroidManager): logs in a local user and posts succeed, answered on the next frame.
 using System;
 using UnityEngine;
 
@@ -12,6 +12,10 @@ public static class TwitterAndroidManager
 
 public static class TwitterAndroid
 {
+	public const string LOCAL_USER_NAME = "LocalPlayer";
+
+	private static bool m_LoggedIn = false;
+
 	public static void init(string a_ConsumerKey, string a_ConsumerSecret)
 	{
 		Debug.Log("TwitterAndroid.init");
@@ -19,16 +23,19 @@ public static class TwitterAndroid
 
 	public static bool isLoggedIn()
 	{
-		return false;
+		return m_LoggedIn;
 	}
 
 	public static void showLoginDialog()
 	{
-		ServiceEvents.Post(() => { if (TwitterAndroidManager.loginDidFailEvent != null) TwitterAndroidManager.loginDidFailEvent("Twitter is not available"); });
+		Debug.Log("TwitterAndroid.showLoginDialog: logged in as " + LOCAL_USER_NAME);
+		m_LoggedIn = true;
+		ServiceEvents.Post(() => { if (TwitterAndroidManager.loginDidSucceedEvent != null) TwitterAndroidManager.loginDidSucceedEvent(LOCAL_USER_NAME); });
 	}
 
 	public static void postUpdateWithImage(string a_Status, byte[] a_Image)
 	{
-		ServiceEvents.Post(() => { if (TwitterAndroidManager.requestFailedEvent != null) TwitterAndroidManager.requestFailedEvent("Not logged in"); });
+		Debug.Log("TwitterAndroid.postUpdateWithImage(" + a_Status + ")");
+		ServiceEvents.Post(() => { if (TwitterAndroidManager.requestSucceededEvent != null) TwitterAndroidManager.requestSucceededEvent(a_Status); });
 	}
 }
