@@ -415,7 +415,7 @@ public class MultiplayerTests
 		Assert.Equal(Data.m_Players[0].m_Score.ToString(), AsyncReferenceHelper.m_Instance.m_PlayerData[0].m_DetailedPlayerScoreLabel.text);
 		Assert.Equal("1", AsyncReferenceHelper.m_Instance.m_PlayerData[0].m_SimplePlayerRankLabel.text);
 		Assert.Equal(AsyncPlayerColours.PlayerColours[1].m_RegionGlowColor, ZoneObject("Start2").m_ZoneColourMeshRenderer.materials[0].color);
-		Assert.Equal(GameLevelAsyncManager.GetScoreForZoneDefense(1, 0, 10, 2, 1, 5, 100), (int)((30 + 20 + 25 + 300 + 5) * 0.5f));
+		Assert.Equal((int)((30 + 20 + 25 + 300 + 5) * 0.5f), GameLevelAsyncManager.GetScoreForZoneDefense(1, 0, 10, 2, 1, 5, 100));
 	}
 
 	[Fact]
