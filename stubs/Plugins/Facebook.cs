@@ -69,39 +69,9 @@ public class Facebook
 
 public static class FacebookAndroid
 {
-	public static void init(bool a_AllowLoginUI)
-	{
-		Debug.Log("FacebookAndroid.init");
-	}
-
-	public static bool isSessionValid()
-	{
-		return FacebookManager.m_SessionValid;
-	}
-
-	public static void login()
-	{
-		FacebookManager.OpenSession(null);
-	}
-
-	public static void loginWithReadPermissions(string[] a_Permissions)
-	{
-		FacebookManager.OpenSession(a_Permissions);
-	}
-
-	public static void reauthorizeWithPublishPermissions(string[] a_Permissions, FacebookSessionDefaultAudience a_Audience)
-	{
-		FacebookManager.Reauthorize(a_Permissions);
-	}
-
 	public static List<object> getSessionPermissions()
 	{
 		return new List<object>(FacebookManager.m_Permissions);
-	}
-
-	public static void showDialog(string a_Method, Dictionary<string, string> a_Parameters)
-	{
-		Debug.Log("FacebookAndroid.showDialog(" + a_Method + ")");
 	}
 }
 

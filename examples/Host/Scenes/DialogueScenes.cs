@@ -1,39 +1,13 @@
 // The dialogue and localisation parts: the persistent dialogue managers with their speech box, a
 // character whose dialogue tree is built in code (scene "Prototype 2"), and the language choice.
 using UnityEngine;
+using static SceneParts;
 
 public static class DialogueScenes
 {
 	public static void Register()
 	{
 		EngineHost.RegisterScene(Constants.SCENE_PROTOTYPE, BuildPrototype);
-	}
-
-	static GameObject Obj(string a_Name, GameObject a_Parent)
-	{
-		GameObject go = new GameObject(a_Name);
-		if (a_Parent != null)
-			go.transform.parent = a_Parent.transform;
-		return go;
-	}
-
-	static T Add<T>(string a_Name, GameObject a_Parent) where T : Component
-	{
-		return Obj(a_Name, a_Parent).AddComponent<T>();
-	}
-
-	// A button as NGUI lays it out: a collider to take the touch and a message to its handler.
-	static GameObject Button(string a_Name, GameObject a_Parent, GameObject a_Target, string a_Function)
-	{
-		GameObject go = Obj(a_Name, a_Parent);
-		go.AddComponent<BoxCollider>();
-		if (a_Target != null)
-		{
-			UIButtonMessage message = go.AddComponent<UIButtonMessage>();
-			message.target = a_Target;
-			message.functionName = a_Function;
-		}
-		return go;
 	}
 
 	static Texture2D Art(string a_Name)

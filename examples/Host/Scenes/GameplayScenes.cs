@@ -1,5 +1,6 @@
 // The single-player campaign's scenes: a tower-defence level, and the level-select, tower-select and item-select screens of the main menu.
 using UnityEngine;
+using static SceneParts;
 
 public static class GameplayScenes
 {
@@ -20,33 +21,6 @@ public static class GameplayScenes
 		public TowerSelectScreenManager m_TowerSelectScreenManager;
 		public ItemSelectScreenManager m_ItemSelectScreenManager;
 		public SettingsScreenManager m_SettingsScreenManager;
-	}
-
-	static GameObject Obj(string a_Name, GameObject a_Parent)
-	{
-		GameObject go = new GameObject(a_Name);
-		if (a_Parent != null)
-			go.transform.parent = a_Parent.transform;
-		return go;
-	}
-
-	static T Add<T>(string a_Name, GameObject a_Parent) where T : Component
-	{
-		return Obj(a_Name, a_Parent).AddComponent<T>();
-	}
-
-	// A button as NGUI lays it out: a collider to take the touch and a message to its handler.
-	static GameObject Button(string a_Name, GameObject a_Parent, GameObject a_Target, string a_Function)
-	{
-		GameObject go = Obj(a_Name, a_Parent);
-		go.AddComponent<BoxCollider>();
-		if (a_Target != null)
-		{
-			UIButtonMessage message = go.AddComponent<UIButtonMessage>();
-			message.target = a_Target;
-			message.functionName = a_Function;
-		}
-		return go;
 	}
 
 	static TowerStat Stat(int a_Gold, int a_Mana, float a_Damage, float a_Range, float a_Cooldown)

@@ -1,6 +1,7 @@
 // The start scenes: scPreMainMenu (the persistent objects, then on to the main menu), scBlankScene
 // (the step between two scenes with the loading screen) and scMainMenu with its screens.
 using UnityEngine;
+using static SceneParts;
 
 public static class StartScenes
 {
@@ -9,24 +10,6 @@ public static class StartScenes
 		EngineHost.RegisterScene(Constants.SCENE_PRE_MAIN_MENU, BuildPreMainMenu);
 		EngineHost.RegisterScene(Constants.SCENE_BLANK, BuildBlankScene);
 		EngineHost.RegisterScene(Constants.SCENE_MAIN_MENU, BuildMainMenu);
-	}
-
-	static GameObject Obj(string a_Name, GameObject a_Parent)
-	{
-		GameObject go = new GameObject(a_Name);
-		if (a_Parent != null)
-			go.transform.parent = a_Parent.transform;
-		return go;
-	}
-
-	static GameObject Button(string a_Name, GameObject a_Parent, GameObject a_Target, string a_Function)
-	{
-		GameObject go = Obj(a_Name, a_Parent);
-		go.AddComponent<BoxCollider>();
-		UIButtonMessage message = go.AddComponent<UIButtonMessage>();
-		message.target = a_Target;
-		message.functionName = a_Function;
-		return go;
 	}
 
 	public static void BuildPreMainMenu()
