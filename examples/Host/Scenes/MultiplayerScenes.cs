@@ -17,28 +17,18 @@ public static class MultiplayerScenes
 	#region helpers
 	static GameObject Child(GameObject a_Parent, string a_Name)
 	{
-		GameObject go = new GameObject(a_Name);
-		if (a_Parent != null)
-		{
-			go.transform.parent = a_Parent.transform;
-		}
-		return go;
+		return SceneParts.Obj(a_Name, a_Parent);
 	}
 
 	static T Add<T>(GameObject a_Parent, string a_Name) where T : Component
 	{
-		return Child(a_Parent, a_Name).AddComponent<T>();
+		return SceneParts.Add<T>(a_Name, a_Parent);
 	}
 
 	// A tappable NGUI button that sends a_Function to a_Target.
 	static GameObject Button(GameObject a_Parent, string a_Name, GameObject a_Target, string a_Function)
 	{
-		GameObject go = Child(a_Parent, a_Name);
-		go.AddComponent<BoxCollider>();
-		UIButtonMessage message = go.AddComponent<UIButtonMessage>();
-		message.target = a_Target;
-		message.functionName = a_Function;
-		return go;
+		return SceneParts.Button(a_Name, a_Parent, a_Target, a_Function);
 	}
 
 	static UICheckbox Checkbox(GameObject a_Parent, string a_Name, bool a_Checked, Transform a_RadioRoot, GameObject a_Receiver)

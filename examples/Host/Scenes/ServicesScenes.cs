@@ -54,12 +54,7 @@ public static class ServicesScenes
 
 	static GameObject Child(GameObject a_Parent, string a_Name)
 	{
-		GameObject go = new GameObject(a_Name);
-		if (a_Parent != null)
-		{
-			go.transform.parent = a_Parent.transform;
-		}
-		return go;
+		return SceneParts.Obj(a_Name, a_Parent);
 	}
 
 	// A tappable NGUI button that sends a_Function to its own object.
