@@ -240,6 +240,8 @@ public class MultiplayerTests
 		Assert.False(Data.m_GameIsHotseat);
 		Assert.Equal(0, board.GetCurrentDevicePlayerIndex());
 		Assert.True(IsShown("MultiplayerTutorialStage1"));
+		// Its first stage fades the province's action buttons.
+		Assert.Equal(Color.grey, EngineHost.Find("ZoneActionButtons/StandardActions/AttackButton").GetComponent<UISprite>().color);
 	}
 
 	[Fact]

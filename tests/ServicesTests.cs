@@ -53,8 +53,26 @@ public class ServicesTests : IDisposable
 		EngineHost.RunFrames(2);
 	}
 
+	// Clicks an object once it shows, as the host does, and lets three seconds pass.
+	static void Click(string a_Path)
+	{
+		GameObject go = Find(a_Path);
+		Assert.True(EngineHost.RunUntil(() => go.activeInHierarchy, 3000), a_Path + " never shows");
+		EngineHost.Click(go);
+		EngineHost.RunSeconds(3);
+	}
+
+	// From the start, the first level played with no towers to its score screen, as the host plays it.
+	static ScoreScreenManager PlayToScoreScreen()
+	{
+		OpenMainMenu();
+		foreach (string path in new[] { "PlayButton", "PopupNoButton", "Level1/LevelButton", "EasyButton", "TowerSelection(Clone)/ChooseButton", "TowerNextButton", "SpawnButton", "FinishButton" })
+			Click(path);
+		return Find("ScoreScreen").GetComponent<ScoreScreenManager>();
+	}
+
 	[Fact]
-	public void G1_GameCenterButtonNameAndPhoto()
+	public void G1_GameCenterButtonNameAndScoreScreenSignIn()
 	{
 		OpenMainMenu();
 		UISprite button = Find("GameCenterButton/Sprite").GetComponent<UISprite>();
@@ -71,48 +89,45 @@ public class ServicesTests : IDisposable
 		EngineHost.Click(Find("GameCenterButton"));
 		Assert.True(Logged("GameCenterBinding.showAchievements"));
 
-		// Signed out on the next start, the cached alias shows.
+		// Signed out on the next start, the cached alias shows; the score screen signs in again.
 		GameCenterBinding.Reset();
 		OpenMainMenu();
 		Assert.Equal(GameCenterBinding.LOCAL_PLAYER_ALIAS, Find("GameCenterName").GetComponent<UILabel>().text);
-
-		JALVIBEXQuality.CurrentQualityLevel = JALVIBEXQualityLevel.High;
-		GameCenterSinglePlayerPhoto photo = Make.Object<GameCenterSinglePlayerPhoto>("Photo", p => p.m_UITexture = new GameObject("Texture").AddComponent<UITexture>());
-		GameCenterBinding.AddPlayer("G:2", "Friend", true);
-		GameCenterPlayer friend = new GameCenterPlayer();
-		friend.playerId = "G:2";
-		friend.hasProfilePhoto = true;
-		photo.SetTextureImage(friend);
-		Assert.NotNull(photo.m_UITexture.mainTexture);
+		PlayToScoreScreen();
+		Click("SignInToGameCenterButton");
+		Assert.True(GameCenterBinding.isPlayerAuthenticated());
 	}
 
 	[Fact]
 	public void G2_ScoreLookupAndSubmission()
 	{
-		Make.Object<GameCenterScoreRetrievalManager>("ScoreRetrieval");
+		OpenMainMenu();
 		GameCenterBinding.authenticateLocalPlayer();
 		string me = GameCenterBinding.playerIdentifier();
+		string board = Find("Level1/LevelButton").GetComponent<LevelSelection>().m_LevelLoadData.m_GameCenterLeaderboardID;
 
 		bool? submitted = null;
-		GameCenterScoreRetrievalManager.ReportGameCenterScore("grp.sctd.jungle.levels", 1234, 7, (r, ok) => submitted = ok);
+		GameCenterScoreRetrievalManager.ReportGameCenterScore(board, 1234, 7, (r, ok) => submitted = ok);
 		System.Collections.Generic.List<GameCenterScore> scores = null;
-		GameCenterScoreRetrievalManager.RetrieveGameCenterScoresForPlayer(me, "grp.sctd.jungle.levels", (r, list) => scores = list);
+		GameCenterScoreRetrievalManager.RetrieveGameCenterScoresForPlayer(me, board, (r, list) => scores = list);
 		EngineHost.RunFrames(2);
 		Assert.True(submitted);
 		Assert.Equal(1234, scores[0].value);
 		Assert.Equal(7, scores[0].context);
+		// The ranking manager keeps what came back.
+		Assert.Equal(1234, GameCenterAsyncRankingManager.GetMyScoreForLeaderboardID(board).value);
 	}
 
 	[Fact]
 	public void G2_SignedOutLookupRetriesThenGivesUp()
 	{
-		Make.Object<GameCenterScoreRetrievalManager>("ScoreRetrieval");
+		OpenMainMenu();
 		GameCenterScoreRetrievalRequest request = null;
 		System.Collections.Generic.List<GameCenterScore> scores = new System.Collections.Generic.List<GameCenterScore>();
-		GameCenterScoreRetrievalManager.RetrieveGameCenterScoresForPlayer("G:9", "grp.sctd.jungle.levels", (r, list) => { request = r; scores = list; });
+		GameCenterScoreRetrievalManager.RetrieveGameCenterScoresForPlayer("G:9", "grp.sctd.level1", (r, list) => { request = r; scores = list; });
 		GameCenterScoreSubmissionRequest submission = null;
 		bool submitted = true;
-		GameCenterScoreRetrievalManager.ReportGameCenterScore("grp.sctd.jungle.levels", 5, 0, (r, ok) => { submission = r; submitted = ok; });
+		GameCenterScoreRetrievalManager.ReportGameCenterScore("grp.sctd.level1", 5, 0, (r, ok) => { submission = r; submitted = ok; });
 
 		// Each failure comes a frame later and is retried: the fifth gives up.
 		EngineHost.RunFrames(4);
@@ -145,6 +160,9 @@ public class ServicesTests : IDisposable
 	public void G4_FriendPhotosOnLevelSelect()
 	{
 		JALVIBEXQuality.CurrentQualityLevel = JALVIBEXQualityLevel.High;
+		OpenMainMenu();
+		Click("PlayButton");
+		Click("PopupNoButton");
 		LevelSelectionPerfectIcons.m_CurrentNumFriendsInLevelSelect = 0;
 		GameCenterBinding.authenticateLocalPlayer();
 		for (int i = 0; i < 3; i++)
@@ -155,13 +173,11 @@ public class ServicesTests : IDisposable
 		EngineHost.Step();
 		Assert.Equal(3, friends.Count);
 
-		GameObject prefab = EngineHost.NewPrefab("GCPhoto");
-		GameCenterSinglePlayerPhoto photoPrefab = prefab.AddComponent<GameCenterSinglePlayerPhoto>();
-		photoPrefab.m_UITexture = prefab.AddComponent<UITexture>();
+		// The friends list is handed on by the async Game Center manager, which the code switches off: here the test hands it on.
 		int[] shown = new int[3];
 		for (int level = 0; level < 3; level++)
 		{
-			LevelSelectionPerfectIcons icons = Make.Object<LevelSelectionPerfectIcons>("Level" + level, l => l.m_GCPhotoPrefab = photoPrefab);
+			LevelSelectionPerfectIcons icons = Find("Level" + (level + 1) + "Icons").GetComponent<LevelSelectionPerfectIcons>();
 			icons.ShowFriendsOnThisLevel(friends);
 			shown[level] = icons.GetComponentsInChildren<GameCenterSinglePlayerPhoto>().Length;
 			Assert.All(icons.GetComponentsInChildren<GameCenterSinglePlayerPhoto>(), p => Assert.NotNull(p.m_UITexture.mainTexture));
@@ -170,41 +186,27 @@ public class ServicesTests : IDisposable
 		Assert.Equal(new[] { 2, 2, 1 }, shown);
 	}
 
-	// The single-player score screen, wired as the level builds it.
-	static ScoreScreenManager ScoreScreen()
-	{
-		GameObject go = new GameObject("ScoreScreen");
-		go.SetActive(false);
-		ScoreScreenManager score = go.AddComponent<ScoreScreenManager>();
-		GameplayScenes.Fill(score);
-		go.SetActive(true);
-		return score;
-	}
-
 	[Fact]
-	public void G4_ChallengeFriendsFromTheScoreScreen()
+	public void G4_ScoreScreenHidesTheChallengeButton()
 	{
-		ScoreScreenManager score = ScoreScreen();
-		LevelSelectScreenManager.m_LevelToLoad = new LevelLoadData();
-		LevelSelectScreenManager.m_LevelToLoad.m_GameCenterLeaderboardID = "grp.sctd.jungle.levels";
-		score.SendMessage("DoChallengeFriends");
-		// The friends list is the async Game Center manager's, which the code switches off: no friends to show.
-		Assert.True(score.m_ChallengeFriendsChooser.m_Root.activeSelf);
-		Assert.True(score.m_ChallengeFriendsChooser.m_NoFriendsToChallengeParent.activeSelf);
+		// The score screen takes the Google Play path, which hides the challenge button (and the async
+		// Game Center manager that lists the friends to challenge is switched off by the code).
+		PlayToScoreScreen();
+		Assert.False(Find("ChallengeFriendsParent/ChallengeFriendsButton").activeInHierarchy);
 	}
 
 	[Fact]
 	public void G7_ShareOnFacebookAndTwitter()
 	{
 		// Each share logs in, posts the screenshot and shows it done: the spinner goes on the result event.
-		ScoreScreenManager score = ScoreScreen();
-		score.SendMessage("ShareOnFacebook");
+		ScoreScreenManager score = PlayToScoreScreen();
+		EngineHost.Click(Find("FacebookButton"));
 		Assert.True(score.m_FacebookLoadingParent.activeSelf);
 		Assert.True(EngineHost.RunUntil(() => !score.m_FacebookLoadingParent.activeSelf, 30));
 		Assert.True(score.m_FacebookCompleteParent.activeSelf);
 		Assert.False(score.m_FacebookButtonParent.activeSelf);
 
-		score.SendMessage("ShareOnTwitter");
+		EngineHost.Click(Find("TwitterButton"));
 		Assert.True(score.m_TwitterLoadingParent.activeSelf);
 		Assert.True(EngineHost.RunUntil(() => !score.m_TwitterLoadingParent.activeSelf, 30));
 		Assert.True(score.m_TwitterCompleteParent.activeSelf);
@@ -247,42 +249,38 @@ public class ServicesTests : IDisposable
 		Assert.Equal(Color.grey, button.color);
 		Assert.Equal("Player", name.text);
 
-		// Signed out: a new high score stays on the device; the score screen asks to sign in.
-		LevelLoadData level = new LevelLoadData();
-		level.m_GooglePlayGamesLeaderboardID = "gpg.board.jungle";
-		LevelSelectScreenManager.m_LevelToLoad = level;
-		level.LevelHighScore = 500;
-		Assert.False(Logged("DoSubmitScore"));
-		ScoreScreenManager score = ScoreScreen();
-		score.SendMessage("ShowFriendsOnThisLevel");
-		Assert.True(score.m_NotSignedInToGameCenterParent.activeSelf);
-
 		// The button signs in; its colour and the name follow on the next frame.
 		EngineHost.Click(Find("GoogleGamesButton"));
 		EngineHost.Step();
 		Assert.Equal(Color.white, button.color);
 		Assert.Equal(GoogleGamesBinding.LOCAL_PLAYER_NAME, name.text);
 
-		// Signed in: the next high score is submitted and comes back on the score screen's board.
-		level.LevelHighScore = 800;
-		score.SendMessage("ShowFriendsOnThisLevel");
+		// Signed in, the level's high score goes to its board; played again, the score screen lists it with this score.
+		PlayToScoreScreen();
+		Assert.True(Logged("DoSubmitScore(gpg.level1, 2355)"));
+		foreach (string path in new[] { "ReplayButton", "SpawnButton", "FinishButton" })
+			Click(path);
+		ScoreScreenManager score = Find("ScoreScreen").GetComponent<ScoreScreenManager>();
 		Assert.False(score.m_NotSignedInToGameCenterParent.activeSelf);
-		EngineHost.Step();
 		SingleLevelGameCenterPlayerDetails[] rows = score.m_DragPanelGrid.GetComponentsInChildren<SingleLevelGameCenterPlayerDetails>();
 		Assert.Equal(2, rows.Length);
 		Assert.Equal(GoogleGamesBinding.LOCAL_PLAYER_NAME, rows[0].m_NameLabel.text);
-		Assert.Equal("800", rows[0].m_ScoreLabel.text);
+		Assert.Equal("2,355", rows[0].m_ScoreLabel.text);
 
-		// A level-up unlocks its Google Play achievement, which the signed-in button then shows.
-		LevelUnlockables unlock = new LevelUnlockables();
-		unlock.m_ExperienceNeededToUnlock = 100;
-		unlock.m_UnlockedTowers = new SiegecraftTowerType[0];
-		unlock.m_UnlockedItems = new ItemType[0];
-		unlock.m_GooglePlayGameServicesAchievementToUnlock = "gpg.level2";
-		Make.Object<ExperienceManager>("ExperienceManager", e => { e.m_LevelUnlockables = new[] { unlock }; e.m_AlwaysUnlockedTowers = new SiegecraftTowerType[0]; e.m_AlwaysUnlockedItems = new ItemType[0]; });
+		// A level-up unlocks the experience level's Google Play achievement.
 		ExperienceManager.CurrentExperience = 150;
-		EngineHost.Click(Find("GoogleGamesButton"));
-		Assert.True(Logged("DoShowAllAchievements: unlocked [gpg.level2]"));
+		Assert.True(Logged("DoUnlockAchievement(gpg.experience.level2)"));
+	}
+
+	[Fact]
+	public void G6_SignedOutScoreScreenAsksToSignIn()
+	{
+		// Signed out, a new high score stays on the device and the score screen offers the sign-in.
+		ScoreScreenManager score = PlayToScoreScreen();
+		Assert.False(Logged("DoSubmitScore"));
+		Assert.True(score.m_NotSignedInToGameCenterParent.activeSelf);
+		Click("SignInToGPGButton");
+		Assert.True(GoogleGamesBinding.GetIsSignedIn());
 	}
 
 	[Fact]
@@ -295,22 +293,20 @@ public class ServicesTests : IDisposable
 		EngineHost.RunFrames(2);
 		Assert.False(Logged("OpenClikManager.Show"));
 
-		// An overlay hides the ad while it is up.
-		GameObject overlay = new GameObject("Overlay");
-		overlay.SetActive(false);
-		overlay.AddComponent<HideOpenClikOnEnable>();
-		int hides = EngineHost.Log.FindAll(l => l.Contains("OpenClikManager.Hide")).Count;
-		overlay.SetActive(true);
-		Assert.Equal(hides + 1, EngineHost.Log.FindAll(l => l.Contains("OpenClikManager.Hide")).Count);
+		// The menu's camera hands each frame it renders to the video capture.
+		int frames = Kamcord.m_FramesCaptured;
+		EngineHost.Step();
+		Assert.Equal(frames + 1, Kamcord.m_FramesCaptured);
 
 		EngineHost.Click(Find("HelpButton"));
 		Assert.True(Logged("EtceteraAndroid.showWebView(http://www.example.com/help)"));
 		EngineHost.Click(Find("ReviewButton"));
 		Assert.Contains("market://details?id=com.example.game", EngineHost.OpenedUrls);
 
-		int frames = Kamcord.m_FramesCaptured;
-		Find("Camera").SendMessage("OnPreRender");
-		Assert.Equal(frames + 1, Kamcord.m_FramesCaptured);
+		// The level's HUD hides the ad while the level is played.
+		int hides = EngineHost.Log.FindAll(l => l.Contains("OpenClikManager.Hide")).Count;
+		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
+		Assert.Equal(hides + 2, EngineHost.Log.FindAll(l => l.Contains("OpenClikManager.Hide")).Count);
 	}
 }
 
@@ -366,22 +362,23 @@ public class ServicesStoreTests : IDisposable
 		Assert.Equal(100, honey.gamecoins);
 		Assert.Equal(0, m_Inventory.gamecoins);
 
-		// Award, buy and use, as TestInventory's buttons do: client and server agree after each.
-		Assert.False(Complete(m_Inventory.AwardGameCoins(250)).error);
-		Assert.Equal(250, ServerAccount.Coins);
-		Assert.False(Complete(m_Inventory.BuyItemWithGameCoins(honey)).error);
-		Assert.Equal(150, m_Inventory.gamecoins);
-		Assert.Equal(150, ServerAccount.Coins);
+		// Award and buy with TestInventory's buttons, then use: client and server agree after each.
+		Assert.True(EngineHost.ClickGUI("Do something awesome for 100 Gold"));
+		WaitFor(() => ServerAccount.Coins == 100);
+		Assert.True(EngineHost.ClickGUI("100 GOLD"));
+		WaitFor(() => ServerAccount.Items.ContainsKey(honey.id));
+		Assert.Equal(0, m_Inventory.gamecoins);
+		Assert.Equal(0, ServerAccount.Coins);
 		Assert.Equal(1, m_Inventory.GetAmountInInventory(honey));
+		Assert.Equal(1, ServerAccount.Items[honey.id]);
 		Assert.False(Complete(m_Inventory.UseItem(honey)).error);
 		Assert.Equal(0, m_Inventory.GetAmountInInventory(honey));
 		Assert.Equal(0, ServerAccount.Items[honey.id]);
 
-		// Not enough coins: no call at all.
-		Assert.Null(m_Inventory.BuyItemWithGameCoins(honey, 2));
-
-		// The debug GUI draws over the loaded store without error.
-		m_Inventory.GetComponent<TestInventory>().OnGUI();
+		// Not enough gold: no button to buy with, and the award waits ten seconds.
+		Assert.False(EngineHost.ClickGUI("100 GOLD"));
+		Assert.False(EngineHost.ClickGUI("Do something awesome for 100 Gold"));
+		Assert.Null(m_Inventory.BuyItemWithGameCoins(honey));
 	}
 
 	[Fact]
@@ -412,8 +409,8 @@ public class ServicesStoreTests : IDisposable
 		GFProduct honey = m_Inventory.products.Find(p => p.name == "Honey Pot");
 
 		// The page answers unpaid on the next frame: nothing is granted.
-		m_Inventory.BuyItemWithCredits(gold);
-		m_Inventory.BuyItemWithCredits(honey);
+		Assert.True(EngineHost.ClickGUI(gold.credits + " CREDITS"));
+		Assert.True(EngineHost.ClickGUI(honey.credits + " CREDITS"));
 		EngineHost.RunFrames(2);
 		Assert.Equal(2, EngineHost.Log.FindAll(l => l.Contains("-> CreditsPurchaseFail")).Count);
 		Assert.Equal(0, m_Inventory.gamecoins);
@@ -422,7 +419,7 @@ public class ServicesStoreTests : IDisposable
 		// Only a paid answer grants the pack: here the test plays a page that takes the payment.
 		System.Action<string, object[]> paid = (a_Function, a_Args) => m_Inventory.SendMessage("CreditsPurchaseSuccess", a_Args[1]);
 		EngineHost.ExternalCallReceived += paid;
-		m_Inventory.BuyItemWithCredits(gold);
+		EngineHost.ClickGUI(gold.credits + " CREDITS");
 		EngineHost.ExternalCallReceived -= paid;
 		EngineHost.RunFrames(2);
 		Assert.Equal(-gold.gamecoins, m_Inventory.gamecoins);

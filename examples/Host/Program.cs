@@ -1,6 +1,10 @@
 // The host example: plays Unity's part. It registers the scene builders, loads scPreMainMenu, runs
-// frames until the main menu is up, then clicks the objects named on the command line, in order.
+// frames until the main menu is up, then acts on the command line's arguments, in order: a registered
+// scene's name loads it, `key:Escape` presses a key for a frame, `Name=text` types into the named
+// input, an object's name (once it shows) clicks it, and any other text clicks the GUI button of that label.
 using System;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
@@ -12,19 +16,63 @@ public static class Program
 		EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU, 300);
 		EngineHost.RunFrames(30);
 		Console.WriteLine("== scene: " + Application.loadedLevelName);
-		foreach (string name in a_Args)
+		foreach (string arg in a_Args)
 		{
-			GameObject target = EngineHost.Find(name);
-			if (target == null)
+			Console.WriteLine("== " + arg);
+			if (!Act(arg))
 			{
-				Console.WriteLine("== no object named " + name);
+				Console.WriteLine("== nothing shown to click, type or press for " + arg);
 				return 1;
 			}
-			Console.WriteLine("== click " + name);
-			EngineHost.Click(target);
-			EngineHost.RunSeconds(3.0f);
+			Run(3.0f, () => false);
 			Console.WriteLine("== scene: " + Application.loadedLevelName);
 		}
 		return Application.loadedLevelName == Constants.SCENE_MAIN_MENU || a_Args.Length > 0 ? 0 : 1;
+	}
+
+	// Runs frames for up to a_Seconds of game time, no faster than ten times real time, so that the servers'
+	// answers come in as a player would see them.
+	static void Run(float a_Seconds, Func<bool> a_Until)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		for (int frame = 1; frame * EngineHost.FrameStep <= a_Seconds && !a_Until(); frame++)
+		{
+			EngineHost.Step();
+			int ahead = (int)(frame * EngineHost.FrameStep * 100) - (int)watch.ElapsedMilliseconds;
+			if (ahead > 0)
+				Thread.Sleep(ahead);
+		}
+	}
+
+	static bool Act(string a_Arg)
+	{
+		if (EngineHost.HasScene(a_Arg))
+		{
+			EngineHost.LoadScene(a_Arg);
+			return true;
+		}
+		if (a_Arg.StartsWith("key:"))
+		{
+			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), a_Arg.Substring(4));
+			Input.SetKey(key, true);
+			EngineHost.Step();
+			Input.SetKey(key, false);
+			return true;
+		}
+		int equals = a_Arg.IndexOf('=');
+		GameObject target = EngineHost.Find(equals > 0 ? a_Arg.Substring(0, equals) : a_Arg);
+		if (target == null)
+			return EngineHost.ClickGUI(a_Arg);
+		// as a player waits for a button to show before tapping it
+		Run(100.0f, () => target.activeInHierarchy);
+		if (!target.activeInHierarchy)
+			return false;
+		if (equals < 0)
+			EngineHost.Click(target);
+		else if (target.GetComponent<UIInput>() != null)
+			target.GetComponent<UIInput>().text = a_Arg.Substring(equals + 1);
+		else
+			return false;
+		return true;
 	}
 }

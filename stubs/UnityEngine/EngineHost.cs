@@ -91,6 +91,18 @@ namespace UnityEngine
 			a_Go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 
+		// The immediate-mode GUI button of that label answers true in the next frame's OnGUI; false when none took it.
+		public static bool ClickGUI(string a_Label)
+		{
+			GUI.s_Clicked = a_Label;
+			World.Step();
+			bool taken = GUI.s_Clicked == null;
+			GUI.s_Clicked = null;
+			return taken;
+		}
+
+		public static bool HasScene(string a_Name) { return World.s_SceneNames.Contains(a_Name); }
+
 		public static void Press(GameObject a_Go, bool a_Pressed)
 		{
 			if (Clickable(a_Go))

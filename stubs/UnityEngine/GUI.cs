@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's immediate-mode GUI, GUI elements and Gizmos: nothing is drawn and no button is ever pressed.
+// Stand-in for the Unity engine's immediate-mode GUI, GUI elements and Gizmos: nothing is drawn; a button answers true once for the label the host clicked.
 namespace UnityEngine
 {
 	public class GUIStyle
@@ -27,18 +27,27 @@ namespace UnityEngine
 	public class GUI
 	{
 		public static Color color = Color.white;
+		internal static string s_Clicked;
+
+		internal static bool Clicked(string a_Text)
+		{
+			if (a_Text != s_Clicked)
+				return false;
+			s_Clicked = null;
+			return true;
+		}
 
 		public static void Label(Rect a_Position, string a_Text) { }
 		public static void Label(Rect a_Position, string a_Text, GUIStyle a_Style) { }
-		public static bool Button(Rect a_Position, string a_Text) { return false; }
-		public static bool Button(Rect a_Position, string a_Text, GUIStyle a_Style) { return false; }
+		public static bool Button(Rect a_Position, string a_Text) { return Clicked(a_Text); }
+		public static bool Button(Rect a_Position, string a_Text, GUIStyle a_Style) { return Clicked(a_Text); }
 	}
 
 	public class GUILayout
 	{
 		public static void Label(string a_Text, params GUILayoutOption[] a_Options) { }
 		public static void Label(Texture a_Image, params GUILayoutOption[] a_Options) { }
-		public static bool Button(string a_Text, params GUILayoutOption[] a_Options) { return false; }
+		public static bool Button(string a_Text, params GUILayoutOption[] a_Options) { return GUI.Clicked(a_Text); }
 		public static void BeginHorizontal(params GUILayoutOption[] a_Options) { }
 		public static void EndHorizontal() { }
 		public static void BeginVertical(params GUILayoutOption[] a_Options) { }

@@ -361,7 +361,7 @@ namespace UnityEngine
 				SendToAll("OnLevelWasLoaded", true, index);
 		}
 
-		// One frame: Starts, Update, coroutines, LateUpdate, end-of-frame coroutines, destroys, level load.
+		// One frame: Starts, Update, coroutines, LateUpdate, the cameras' render messages, OnGUI, end-of-frame coroutines, destroys, level load.
 		internal static void Step()
 		{
 			Time.Advance();
@@ -386,6 +386,16 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Behaviours())
 				if (mb.m_On && mb.m_Started && !mb.m_Destroyed)
 					Message(mb, "LateUpdate");
+			foreach (Camera camera in Camera.allCameras)
+				foreach (Component c in camera.gameObject.m_Components.ToArray())
+					if (c is MonoBehaviour && ((MonoBehaviour)c).m_On)
+					{
+						Message((MonoBehaviour)c, "OnPreRender");
+						Message((MonoBehaviour)c, "OnPostRender");
+					}
+			foreach (MonoBehaviour mb in Behaviours())
+				if (mb.m_On && mb.m_Started && !mb.m_Destroyed)
+					Message(mb, "OnGUI");
 			foreach (Coroutine c in s_Coroutines.ToArray())
 				if (!c.m_Done && c.m_EndOfFrame)
 					c.Advance();

@@ -210,9 +210,18 @@ public static class GameplayScenes
 		Add<EndGameScreenIntro>("EndGameScreenIntro", root).m_EndGameTweens = new UITweener[0];
 		ScoreScreenManager score = Add<ScoreScreenManager>("ScoreScreen", root);
 		score.m_PlayerToClone = Add<SingleLevelGameCenterPlayerDetails>("PlayerRow", score.gameObject);
+		Fill(score.m_PlayerToClone);
 		Fill(score);
 		Button("ContinueButton", score.m_ContinueButtonParent, score.gameObject, "ContinueOnClick");
 		Button("ReplayButton", score.m_ReplayButtonParent, score.gameObject, "ReplayOnClick");
+		Button("SignInToGameCenterButton", score.m_NotSignedInToGameCenterParent, score.gameObject, "SignInToGameCenter");
+		Button("SignInToGPGButton", score.m_NotSignedInToGameCenterParent, score.gameObject, "SignInToGPG");
+		Button("FacebookButton", score.m_FacebookButtonParent, score.gameObject, "ShareOnFacebook");
+		Button("TwitterButton", score.m_TwitterButtonParent, score.gameObject, "ShareOnTwitter");
+		Button("ChallengeFriendsButton", score.m_ChallengeFriendsParent, score.gameObject, "DoChallengeFriends");
+		Button("CycleScoreButton", score.m_ScoreParent, score.gameObject, "OnCycleScoreClicked");
+		// The ad shows with the score screen; the HUD's HideOpenClikOnEnable hides it while the level is played.
+		score.m_Root.AddComponent<ShowOpenClikOnEnable>();
 		GameCompletePanelManager panel = Add<GameCompletePanelManager>("GameCompletePanel", root);
 		panel.m_FinishedButtonParent = Button("FinishButton", panel.gameObject, panel.gameObject, "FinishOnClick");
 		panel.m_VictoryParent = Obj("Victory", panel.gameObject);
@@ -225,6 +234,7 @@ public static class GameplayScenes
 		GameObject root = Obj("UI Root", null);
 		GameObject hud = Obj("HUD", root);
 		UInGUI gui = hud.AddComponent<UInGUI>();
+		hud.AddComponent<HideOpenClikOnEnable>();
 		gui.m_GUIBlocker = Obj("GUIBlocker", hud);
 		gui.m_InGameMenu = Obj("InGameMenu", hud);
 		gui.m_ShowEmptyBuildButtons = false;
@@ -356,6 +366,8 @@ public static class GameplayScenes
 			new LevelUnlockables { m_ExperienceNeededToUnlock = 200, m_UnlockedTowers = new SiegecraftTowerType[] { SiegecraftTowerType.Catapult }, m_UnlockedItems = new ItemType[] { ItemType.FireWall } },
 			new LevelUnlockables { m_ExperienceNeededToUnlock = 300, m_UnlockedTowers = new SiegecraftTowerType[] { SiegecraftTowerType.Mystic }, m_UnlockedItems = new ItemType[0] },
 		};
+		for (int i = 0; i < experience.m_LevelUnlockables.Length; i++)
+			experience.m_LevelUnlockables[i].m_GooglePlayGameServicesAchievementToUnlock = "gpg.experience.level" + (i + 2);
 		TowerPrefabManager prefabs = managers.AddComponent<TowerPrefabManager>();
 		prefabs.m_TowerPrefabs = TowerPrefabs();
 		return prefabs.m_TowerPrefabs;
@@ -376,6 +388,8 @@ public static class GameplayScenes
 		level.m_LevelLoadData.m_LevelNameTag = "Level.Name" + (a_Index + 1);
 		level.m_LevelLoadData.m_LevelID = a_Index + 1;
 		level.m_LevelLoadData.m_LevelIndex = a_Index;
+		level.m_LevelLoadData.m_GameCenterLeaderboardID = "grp.sctd.level" + (a_Index + 1);
+		level.m_LevelLoadData.m_GooglePlayGamesLeaderboardID = "gpg.level" + (a_Index + 1);
 		level.m_LevelLoadData.m_LevelsRequiredToUnlock = a_Previous != null ? new LevelSelection[] { a_Previous } : new LevelSelection[0];
 		LevelSelectionPerfectIcons icons = Add<LevelSelectionPerfectIcons>("Icons", a_Map);
 		icons.m_EasyPerfectParent = Obj("EasyPerfect", icons.gameObject);

@@ -145,6 +145,7 @@ public static class MultiplayerScenes
 		MultiplayerTutorialManager tutorial = Add<MultiplayerTutorialManager>(root, "MultiplayerTutorialManager");
 		tutorial.m_DoShowMultiplayerTutorialInEditor = false;
 		tutorial.m_TutorialStages = new GameObject[] { Child(tutorial.gameObject, "MultiplayerTutorialStage1") };
+		tutorial.m_TutorialStages[0].AddComponent<TutorialFadeOutAsyncButtons>();
 
 		root.SetActive(true);
 	}
@@ -389,7 +390,34 @@ public static class MultiplayerScenes
 		buttons.m_CatapultsCountLabel = Add<UILabel>(buttons.m_AttackPopupParent, "CatapultsCount");
 		buttons.m_AttackCancelButton = Button(buttons.m_AttackPopupParent, "AttackCancelButton", b, "OnAttackPopupCancelSelected");
 		buttons.m_AttackConfirmButton = Button(buttons.m_AttackPopupParent, "AttackConfirmButton", b, "OnAttackPopupConfirmSelected");
+
+		// The buttons the multiplayer tutorial's steps fade (TutorialFadeOutAsyncButtons).
+		TutorialFadeOutAsyncButtonsManager fader = b.AddComponent<TutorialFadeOutAsyncButtonsManager>();
+		fader.m_FadeDefendProvinceButtons = Widgets(buttons.m_DefendRegion);
+		fader.m_FadeAttackButtons = Widgets(buttons.m_AttackButton);
+		fader.m_FadeBuildButtons = Widgets(buttons.m_BuildButton);
+		fader.m_FadeMineButtons = Widgets(buttons.m_MineButton);
+		fader.m_FadeTrainButtons = Widgets(buttons.m_TrainButton);
+		fader.m_FadeViewButtons = Widgets(buttons.m_ViewButton);
+		fader.m_FadeKnightsMinusButtons = Widgets(buttons.m_DecreaseKnightsButton);
+		fader.m_FadeKnightsPlusButtons = Widgets(buttons.m_IncreaseKnightsButton);
+		fader.m_FadeCatapultsMinusButtons = Widgets(buttons.m_DecreaseCatapultsButton);
+		fader.m_FadeCatapultsPlusButtons = Widgets(buttons.m_IncreaseCatapultsButton);
+		fader.m_FadeAttackBackButtons = Widgets(buttons.m_AttackBackButton);
+		fader.m_FadeBuildCatapultButtons = Widgets(buttons.m_BuildCatapultButton);
+		fader.m_FadeBuildDirigibleButtons = Widgets(buttons.m_BuildDirigibleButton);
+		fader.m_FadeBuildMineButtons = Widgets(buttons.m_BuildGoldMineButton);
+		fader.m_FadeBuildBarracksButtons = Widgets(buttons.m_BuildBarracksButton);
+		fader.m_FadeBuildFarmButtons = Widgets(buttons.m_BuildSheepFarmButton);
+		fader.m_FadeBuildBackButtons = Widgets(buttons.m_BuildBackButton);
+		fader.m_FadeCancelAttackButtons = Widgets(buttons.m_AttackCancelButton);
+		fader.m_FadeConfirmAttackButtons = Widgets(buttons.m_AttackConfirmButton);
 		return stats;
+	}
+
+	static UIWidget[] Widgets(GameObject a_Button)
+	{
+		return new UIWidget[] { a_Button.AddComponent<UISprite>() };
 	}
 
 	static AsyncTowerSelectScreenManager BuildTowerSelect(GameObject a_Gui, GameLevelAsyncManager a_Manager)

@@ -21,11 +21,12 @@ public static class ServicesScenes
 		GFInventory inventory = go.AddComponent<GFInventory>();
 		inventory.path = m_InventoryURL;
 		inventory.testServerURL = m_InventoryURL;
+		inventory.debug = true;
 		go.AddComponent<TestInventory>();
 	}
 
 	// The main menu's service objects, under a_Parent: "GameCenterButton" and "GoogleGamesButton" sign in (or show
-	// achievements), their name labels, "HelpButton" and "ReviewButton" open pages; the ad, the page view and the camera's frame capture.
+	// achievements), their name labels, "HelpButton" and "ReviewButton" open pages; the ad and the page view.
 	public static GameObject BuildMainMenuServices(GameObject a_Parent)
 	{
 		GameObject root = Child(a_Parent, "Services");
@@ -47,7 +48,6 @@ public static class ServicesScenes
 
 		Child(root, "Ad").AddComponent<ShowOpenClikOnEnable>();
 		root.AddComponent<GAPageView>().pageView = "/MainMenu";
-		Child(root, "Camera").AddComponent<CaptureFrame>();
 		root.SetActive(true);
 		return root;
 	}

@@ -17,6 +17,9 @@ public static class StartScenes
 		GameObject persistent = Obj("PersistentScript", null);
 		persistent.AddComponent<PersistentScript>();
 		MultiplayerScenes.AddPopupMessageManager(persistent);
+		GameObject gameCenter = Obj("GameCenterManagers", persistent);
+		gameCenter.AddComponent<GameCenterScoreRetrievalManager>();
+		gameCenter.AddComponent<GameCenterAsyncRankingManager>();
 
 		LoadingScreen loading = Obj("LoadingScreen", null).AddComponent<LoadingScreen>();
 		loading.m_LoadingScreen = Obj("Overlay", loading.gameObject);
@@ -47,6 +50,7 @@ public static class StartScenes
 		MainMenuScreenManager manager = mainMenu.AddComponent<MainMenuScreenManager>();
 		GameObject camera3D = Obj("3DCamera", null);
 		manager.m_3DCamera = camera3D.AddComponent<Camera>();
+		camera3D.AddComponent<CaptureFrame>();
 		manager.m_LevelSelectParent = parts.m_LevelSelectParent;
 		manager.m_SettingsScreenManager = parts.m_SettingsScreenManager;
 		manager.m_TowerSelectScreenManager = parts.m_TowerSelectScreenManager;
