@@ -303,7 +303,7 @@ public class ServicesTests : IDisposable
 		EngineHost.Click(Find("ReviewButton"));
 		Assert.Contains("market://details?id=com.example.game", EngineHost.OpenedUrls);
 
-		// The level's HUD hides the ad while the level is played.
+		// Leaving the menu hides its ad, and the level's HUD hides the score screen's ad while the level is played.
 		int hides = EngineHost.Log.FindAll(l => l.Contains("OpenClikManager.Hide")).Count;
 		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
 		Assert.Equal(hides + 2, EngineHost.Log.FindAll(l => l.Contains("OpenClikManager.Hide")).Count);
