@@ -51,9 +51,9 @@ public static class Program
 			EngineHost.LoadScene(a_Arg);
 			return true;
 		}
-		if (a_Arg.StartsWith("key:"))
+		KeyCode key;
+		if (a_Arg.StartsWith("key:") && Enum.TryParse(a_Arg.Substring(4), out key))
 		{
-			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), a_Arg.Substring(4));
 			Input.SetKey(key, true);
 			EngineHost.Step();
 			Input.SetKey(key, false);
