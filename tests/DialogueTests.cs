@@ -231,6 +231,13 @@ public class DialogueTests : System.IDisposable
 		Assert.Equal("그래픽 품질은 옵션에서 바꿀 수 있습니다.", Label("TipLabel"));
 		Assert.Equal(1, Find("TipLabel").GetComponent<UILabel>().characterSpacing);
 		Assert.Equal("예", I18nManager.GetTranslatedString("Yes"));
+
+		// A key the code builds from a name: the hotseat board's phase.
+		SceneBuilders.RegisterAll();
+		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(1, 2);
+		Assert.True(EngineHost.RunUntil(() => EngineHost.Find("CurrentPhase") != null, 900));
+		EngineHost.RunFrames(5);
+		Assert.Equal("행동 보기 준비", Label("CurrentPhase"));
 	}
 
 	[Fact]
