@@ -603,16 +603,17 @@ public class GameplayTests
 	[Fact]
 	public void P5_ItemsStayLockedWithoutCheats()
 	{
+		bool cheats = jalvibexBuildHelper.HasDefine("CHEATS_ENABLED");
 		OpenTowerScreen();
 		Find("TowerSelect").SetActive(false);
 		Find("ItemSelect").SetActive(true);
 		EngineHost.Step();
 		ItemSelection item = UnityEngine.Object.FindObjectsOfType(typeof(ItemSelection)).Cast<ItemSelection>().First();
-		Assert.True(Child(item.gameObject, "Locked").activeSelf);
+		Assert.Equal(!cheats, Child(item.gameObject, "Locked").activeSelf);
 		EngineHost.Click(Child(item.gameObject, "ChooseButton"));
-		Assert.True(s_Menu.m_ItemSelectScreenManager.m_ChosenItemIcons[0].IsEmpty);
+		Assert.Equal(!cheats, s_Menu.m_ItemSelectScreenManager.m_ChosenItemIcons[0].IsEmpty);
 		EngineHost.Click(Find("ItemNextButton"));
-		Assert.Empty(ItemSelectScreenManager.Items);
+		Assert.Equal(cheats ? 1 : 0, ItemSelectScreenManager.Items.Length);
 		Assert.Equal("Level1-1", JALVIBEXApplication.levelToLoadAfterBlank);
 	}
 

@@ -32,7 +32,6 @@ public class ServerTests : IDisposable
 	public void Dispose()
 	{
 		StandInServer.Stop();
-		jalvibexBuildHelper.m_Defines.Remove("CHEATS_ENABLED");
 	}
 
 	static GameObject Find(string a_Name) { return EngineHost.Find(a_Name); }
@@ -242,14 +241,16 @@ public class ServerTests : IDisposable
 		Assert.False(Find("NotificationSprite").activeSelf);
 	}
 
+	// Escape opens the panel only in the cheats build (README: ExtraDefines=CHEATS_ENABLED); only that build runs its buttons.
 	[Fact]
 	public void O7_DebugServerPanel()
 	{
-		jalvibexBuildHelper.m_Defines.Add("CHEATS_ENABLED");
 		BuildMenu();
 		UnityEngine.Input.SetKey(KeyCode.Escape, true);
 		EngineHost.Step();
-		Assert.True(Find("TestServerPopup").activeSelf);
+		Assert.Equal(jalvibexBuildHelper.HasDefine("CHEATS_ENABLED"), Find("TestServerPopup").activeSelf);
+		if (!jalvibexBuildHelper.HasDefine("CHEATS_ENABLED"))
+			return;
 
 		string error = null;
 		JALVIBEXServerManager.OnServerResponseError += (s, r, m) => error = r;

@@ -190,10 +190,8 @@ public class StartTests
 		scrGameObjectRemover removed = Make.Object<scrGameObjectRemover>("Removed");
 		Assert.True(removed == null);
 
-		jalvibexBuildHelper.m_Defines.Add("OGL2");
-		DisableGameObjectForDefine forDefine = Make.Object<DisableGameObjectForDefine>("ForDefine", d => d.m_DefinesToDisableOn = new string[] { "OGL2" });
-		jalvibexBuildHelper.m_Defines.Clear();
-		Assert.False(forDefine.gameObject.activeSelf);
+		DisableGameObjectForDefine forDefine = Make.Object<DisableGameObjectForDefine>("OnlyForOGL2", d => { d.m_DefinesToDisableOn = new string[] { "OGL2" }; d.m_DisableIfHasDefine = false; });
+		Assert.Equal(jalvibexBuildHelper.HasDefine("OGL2"), forDefine.gameObject.activeSelf);
 
 		GameObject water = new GameObject("Water");
 		water.SetActive(false);
