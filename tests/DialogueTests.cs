@@ -1,17 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-// Receives a dialogue's local call, as a scene object's script would.
-public class DialogueCallReceiver : MonoBehaviour
-{
-	public string m_Received;
-
-	void Open(string a_Parameter)
-	{
-		m_Received = a_Parameter;
-	}
-}
-
 public class DialogueTests : System.IDisposable
 {
 	public DialogueTests()
@@ -26,10 +15,11 @@ public class DialogueTests : System.IDisposable
 		GameplayScenes.Register();
 	}
 
-	// Leave no dialogue lock or other language to the tests that follow.
+	// Leave no dialogue lock, open vote or other language to the tests that follow.
 	public void Dispose()
 	{
 		AdventureFrameworkHelper.m_IsShowingDialogue = false;
+		VoteTaker.m_Done = true;
 		I18nManager.Instance.SetLanguage(new I18nLanguage("English", "en"));
 	}
 
@@ -86,6 +76,7 @@ public class DialogueTests : System.IDisposable
 		EngineHost.Click(Find("ContinueButton"));
 		Assert.Equal("A friend.", Label("SpeechBox/Text"));
 		Assert.Equal("Player", Label("SpeechBox/Name"));
+		EngineHost.Click(Find("ContinueButton"));
 		Assert.Equal("Close", Label("ContinueButton/Label"));
 
 		EngineHost.Click(Find("ContinueButton"));
@@ -103,37 +94,23 @@ public class DialogueTests : System.IDisposable
 	[Fact]
 	public void D2_BranchActCallAndRandomPick()
 	{
-		adv_DialogueManager manager = DialogueScenes.AddManagers();
-		DialogueCallReceiver gate = new GameObject("Gate").AddComponent<DialogueCallReceiver>();
-		adv_DialogueTree tree = Tree("Sage");
-		adv_DialogueDataCheck check = new adv_DialogueDataCheck();
-		check.Initialise("DIALOGUE", false, "Get Speak Count", "Sage", "EQUAL", "INT", "2", 1, 2, tree);
-		tree.AddNode(check);
-		Speech(tree, "Twice", -1);
-		adv_DialogueAction action = new adv_DialogueAction();
-		action.Initialise("DIALOGUE", "Set Tree Speak Count", new string[] { "Sage,1" }, tree);
-		action.SetNext(3);
-		tree.AddNode(action);
-		adv_DialogueLocalCall call = new adv_DialogueLocalCall();
-		call.Initialise("Gate", false, "Open", "wide", tree);
-		call.SetNext(4);
-		tree.AddNode(call);
-		adv_DialogueRandomChoice pick = new adv_DialogueRandomChoice();
-		pick.Initialise(5, 6, tree);
-		tree.AddNode(pick);
-		Speech(tree, "Left", -1);
-		Speech(tree, "Right", -1);
+		DialogueScenes.AddManagers();
+		EngineHost.LoadScene(Constants.SCENE_PROTOTYPE);
+		EngineHost.Step();
+		adv_DialogueManager manager = adv_DialogueManager.m_DialogueManager;
+		int objectives = 0;
+		adv_DialogueCallbackManager.m_DlgCallbackManager.AddWatch("GuardGate", (a_Count, a_Flag) => objectives += a_Count);
 
-		manager.StartDialogue(tree);
-		Assert.Equal(1, manager.GetCharSpeakCount("Sage"));
-		Assert.Equal("wide", gate.m_Received);
-		Assert.Contains(manager.m_CurrentText, new string[] { "Left", "Right" });
-		manager.Continue();
+		EngineHost.Click(Find("TalkButton"));
+		for (int i = 0; i < 3; i++)
+			EngineHost.Click(Find("ContinueButton"));
+		Assert.Equal(1, objectives);
+		Assert.Contains(manager.m_CurrentText, new string[] { "Before you pass: who should march on the castle next?", "Tell the king whom you would rather face next." });
+		Assert.False(Find("VotePanel").activeSelf);
+		EngineHost.Click(Find("ContinueButton"));
 		Assert.False(manager.m_InDialogue);
-		Assert.Equal(2, manager.GetCharSpeakCount("Sage"));
-
-		manager.StartDialogue(tree);
-		Assert.Equal("Twice", manager.m_CurrentText);
+		Assert.True(Find("VotePanel").activeSelf);
+		Assert.False(VoteTaker.m_Done);
 	}
 
 	[Fact]
@@ -143,44 +120,37 @@ public class DialogueTests : System.IDisposable
 		string xml = DialogueScenes.BuildGuard().m_DialogueTree.ToXML();
 		Assert.StartsWith("<dialogue name = \"Guard\">\n\t<node type = \"speech\">\n\t\t<actor>#Self</actor>\n\t\t<speeches count = \"2\">", xml);
 		Assert.Contains("\t\t<operator>GREATER_THAN</operator>\n\t\t<valuetype>INT</valuetype>\n\t\t<value>0</value>\n\t\t<truechild>2</truechild>\n\t\t<falsechild>3</falsechild>", xml);
-		Assert.Contains("<node type = \"action\">\n\t\t<interface>DIALOGUE</interface>\n\t\t<function>Send Objective</function>\n\t\t<actions count = \"1\">\n\t\t\t<action>GuardGate</action>\n\t\t</actions>\n\t\t<next>-1</next>", xml);
+		Assert.Contains("<node type = \"action\">\n\t\t<interface>DIALOGUE</interface>\n\t\t<function>Send Objective</function>\n\t\t<actions count = \"1\">\n\t\t\t<action>GuardGate</action>\n\t\t</actions>\n\t\t<next>5</next>", xml);
 		Assert.EndsWith("</dialogue>\n", xml);
 	}
 
 	[Fact]
 	public void D4_DialogueLocksPauseAndMenu_VotePanel()
 	{
-		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
+		DialogueScenes.AddManagers();
+		EngineHost.LoadScene(Constants.SCENE_PROTOTYPE);
 		EngineHost.RunFrames(2);
 		UInGUI gui = (UInGUI)Object.FindObjectOfType(typeof(UInGUI));
-		GameObject pause = Find("HUD/PauseButton");
-		GameObject menu = Find("HUD/InGameMenuButton");
 		EngineHost.Click(Find("SpawnButton"));
-		DialogueScenes.AddManagers();
-		adv_NonPlayerCharacter guard = DialogueScenes.BuildGuard();
 		EngineHost.Step();
 
-		guard.Talk();
-		EngineHost.Click(pause);
-		EngineHost.Click(menu);
+		EngineHost.Click(Find("TalkButton"));
+		EngineHost.Click(Find("HUD/PauseButton"));
+		EngineHost.Click(Find("HUD/InGameMenuButton"));
 		EngineHost.SendApplicationPause(true);
 		Assert.False(gui.IsGamePaused || gui.IsMenuOpen);
 
+		// The talk ends on the vote over the paused game; voting hides it and unpauses.
 		while (adv_DialogueManager.m_DialogueManager.m_InDialogue)
-			guard.Talk();
-		EngineHost.Click(pause);
+			EngineHost.Click(Find("ContinueButton"));
 		Assert.True(gui.IsGamePaused);
 		EngineHost.Step();
-
-		VoteTaker vote = DialogueScenes.AddVotePanel(Find("HUD"));
 		bool completed = false;
 		VoteTaker.OnVoteComplete += () => completed = true;
 		EngineHost.Click(Find("VoteVikings"));
 		Assert.True(completed && VoteTaker.m_Done && !gui.IsGamePaused);
-		Assert.False(vote.m_Panel.activeSelf);
+		Assert.False(Find("VotePanel").activeSelf);
 		Assert.Contains(EngineHost.Log, l => l.Contains("Voted_Vikings"));
-		// Leave the level, so that its scripts drop their static listeners.
-		EngineHost.LoadScene(Constants.SCENE_PROTOTYPE);
 	}
 
 	[Fact]

@@ -1,5 +1,5 @@
 // The dialogue and localisation parts: the persistent dialogue managers with their speech box, a
-// character whose dialogue tree is built in code (scene "Prototype 2"), and the language choice.
+// level with a character whose dialogue tree is built in code (scene "Prototype 2"), and the language choice.
 using UnityEngine;
 using static SceneParts;
 
@@ -17,13 +17,15 @@ public static class DialogueScenes
 		return texture;
 	}
 
-	// A character to talk to, with the language choice. The dialogue managers come from the
-	// pre-main-menu scene (AddManagers).
+	// A level with a character to talk to, the vote panel his talk ends on, and the language choice.
+	// The dialogue managers come from the pre-main-menu scene (AddManagers).
 	public static void BuildPrototype()
 	{
+		GameplayScenes.BuildLevel();
 		adv_NonPlayerCharacter guard = BuildGuard();
 		GameObject root = Obj("UI Root", null);
 		Button("TalkButton", root, guard.gameObject, "Talk");
+		AddVotePanel(root);
 		AddLanguageSelection(root);
 	}
 
@@ -92,7 +94,8 @@ public static class DialogueScenes
 	}
 
 	// A gate guard. His lines are tags the string table does not hold, so they show as written.
-	// 0 speech -> 1 data check "met before?" -> 2 or 3 the player's reply -> 4 objective action -> end.
+	// 0 speech -> 1 data check "met before?" -> 2 or 3 the player's reply -> 4 objective action
+	// -> 5 random choice of 6 or 7, the guard's last word -> 8 local call: the vote panel's ShowVote -> end.
 	public static adv_NonPlayerCharacter BuildGuard()
 	{
 		GameObject go = Obj("Guard", null);
@@ -117,8 +120,17 @@ public static class DialogueScenes
 		Speech(tree, "#Player", 4, Line("A friend.", null));
 		adv_DialogueAction objective = new adv_DialogueAction();
 		objective.Initialise("DIALOGUE", "Send Objective", new string[] { "GuardGate" }, tree);
-		objective.SetNext(-1);
+		objective.SetNext(5);
 		tree.AddNode(objective);
+		adv_DialogueRandomChoice lastWord = new adv_DialogueRandomChoice();
+		lastWord.Initialise(6, 7, tree);
+		tree.AddNode(lastWord);
+		Speech(tree, "#Self", 8, Line("Before you pass: who should march on the castle next?", null));
+		Speech(tree, "#Self", 8, Line("Tell the king whom you would rather face next.", null));
+		adv_DialogueLocalCall vote = new adv_DialogueLocalCall();
+		vote.Initialise("VoteTaker", false, "ShowVote", "", tree);
+		vote.SetNext(-1);
+		tree.AddNode(vote);
 		return guard;
 	}
 
@@ -178,7 +190,7 @@ public static class DialogueScenes
 		level.SetActive(true);
 	}
 
-	// The vote panel a level shows over a paused game: two votes and a close button.
+	// The vote panel a level shows over a paused game: two votes and a close button, hidden until shown.
 	public static VoteTaker AddVotePanel(GameObject a_Parent)
 	{
 		GameObject go = Obj("VoteTaker", a_Parent);
@@ -187,6 +199,7 @@ public static class DialogueScenes
 		Button("VoteSamurai", vote.m_Panel, go, "VoteSamurai");
 		Button("VoteVikings", vote.m_Panel, go, "VoteVikings");
 		Button("CloseVote", vote.m_Panel, go, "OnClosePressed");
+		vote.m_Panel.SetActive(false);
 		return vote;
 	}
 }
