@@ -15,9 +15,10 @@ public class BuildManager : MonoBehaviour
 	void Awake()
 	{
 		buildManager = this;
-		if (TowerSelectScreenManager.Towers != null && TowerSelectScreenManager.Towers.Length > 0)
+		UnitTower[] chosen = GameLevelAsyncManager.m_AsyncGameData != null ? AsyncTowerSelectScreenManager.Towers : TowerSelectScreenManager.Towers;
+		if (chosen != null && chosen.Length > 0)
 		{
-			towers = TowerSelectScreenManager.Towers;
+			towers = chosen;
 		}
 		UnitTower wall = TowerPrefabManager.GetWallTowerPrefab();
 		if (wall != null)

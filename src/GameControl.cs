@@ -64,7 +64,20 @@ public class GameControl : MonoBehaviour
 			SpawnManager.spawnManager.endless = LevelSelectScreenManager.m_LevelToLoad.m_IsEndless;
 		if (SiegecraftTDGameSave.m_DoLoadFromSave)
 			LoadFromSave();
+		else if (GameLevelAsyncManager.m_AsyncGameData != null)
+			LoadFromAsyncZone();
 		RaiseResourceChanged();
+	}
+
+	// Puts the province's sheep, and the towers saved after its last defence, into its level.
+	void LoadFromAsyncZone()
+	{
+		AsyncGameData data = GameLevelAsyncManager.m_AsyncGameData;
+		if (data.m_CurrentZoneBeingPlayedStartingLives >= 0)
+			m_PlayerLife = m_RoundStartPlayerLife = data.m_CurrentZoneBeingPlayedStartingLives;
+		AsyncZoneData zone = data.GetLiveZoneData(data.m_CurrentZoneBeingPlayed);
+		if (zone != null)
+			BuildManager.RestoreTowerLayout(zone.m_ZoneTowerData);
 	}
 
 	// Puts the level back as the game save left it at the end of a wave.

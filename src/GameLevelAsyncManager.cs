@@ -990,6 +990,7 @@ public class GameLevelAsyncManager : MonoBehaviour
 		m_AsyncGameData.m_IsViewingEyeInTheSky = true;
 		m_AsyncGameData.m_CurrentZoneBeingPlayed = a_Zone.m_ZoneIndex;
 		m_AsyncGameData.m_ZoneNameBeingPlayed = a_Zone.ZoneName;
+		m_AsyncGameData.m_CurrentZoneBeingPlayedStartingLives = a_Zone.LiveRoundZoneData.m_NumSheep;
 		AsyncReferenceHelper.m_Instance.m_AsyncTowerSelectManager.PopulateSelectedTowersFromAsyncData(a_Zone.LiveRoundZoneData.GetAllSelectedTowerTypes());
 		JALVIBEXApplication.LoadLevelThroughBlank(a_Zone.ActualLevelToLoad);
 	}

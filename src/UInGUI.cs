@@ -245,8 +245,20 @@ public class UInGUI : MonoBehaviour
 		return m_Instance != null ? m_Instance.m_OriginalMaxBuildButtons : 0;
 	}
 
+	// In a province's defence, each attacking seat's knights come with the first wave.
 	public static void StartSpawningEnemies()
 	{
+		if (GameLevelAsyncManager.m_AsyncGameData != null && SpawnManager.GetCurrentWave() == 0 && SpawnManager.GetTotalWave() > 0)
+		{
+			List<SubWave> subWaves = new List<SubWave>(SpawnManager.spawnManager.waves[0].subWaves);
+			foreach (KeyValuePair<int, int> attacker in GameLevelAsyncManager.m_AsyncGameData.m_ExtraKnightsAttacking)
+			{
+				SubWave knights = new SubWave { unit = AsyncKnightPrefabManager.GetKnightPrefab(attacker.Key), count = attacker.Value };
+				ObjectPoolManager.New(knights.unit, knights.count);
+				subWaves.Add(knights);
+			}
+			SpawnManager.spawnManager.waves[0].subWaves = subWaves.ToArray();
+		}
 		SpawnManager.Spawn();
 	}
 }

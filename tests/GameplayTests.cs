@@ -94,7 +94,7 @@ public class GameplayTests
 		EngineHost.Step();
 	}
 
-	static UnitTower BuildAt(string a_Button, int a_Node)
+	internal static UnitTower BuildAt(string a_Button, int a_Node)
 	{
 		int before = UnitTower.s_Built.Count;
 		Node node = BuildManager.buildManager.platforms[0].GetNodeFromIndex(a_Node);

@@ -81,24 +81,42 @@ public class MultiplayerTests
 		Click("TimeToDefendPopupOK");
 	}
 
-	// Tap a province: pick a tower if it has none, play its level and leave through the score screen.
-	static void DefendZone(string a_Zone)
+	// The tower the tests pick for a province: the Ballista, fourth in the board's list.
+	const string CHOOSE_BALLISTA = "13_AsyncTowerSelection(Clone)/Choose/ChooseTowerButton";
+
+	static void WaitForProvince()
 	{
-		GameLevelAsyncManager board = Board;
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MultiplayerScenes.ZONE_LEVEL && GameControl.gameControl != null, 900));
+		EngineHost.RunFrames(10);
+	}
+
+	// In a province's level: build the chosen tower on a_Nodes, play the waves, leave through Finish and Continue.
+	static void PlayProvince(params int[] a_Nodes)
+	{
+		foreach (int node in a_Nodes)
+		{
+			GameplayTests.BuildAt("BuildButton3", node);
+		}
+		Click("SpawnButton");
+		Assert.True(EngineHost.RunUntil(() => IsShown("FinishButton"), 9000));
+		s_LastLives = GameControl.GetPlayerLife();
+		Click("FinishButton");
+		Assert.True(EngineHost.RunUntil(() => IsShown("AsyncContinueButton"), 300));
+		Click("AsyncContinueButton");
+		WaitForBoard(null);
+	}
+
+	// Tap a province: pick the Ballista if it has no towers chosen yet, and play its level.
+	static void DefendZone(string a_Zone, params int[] a_Nodes)
+	{
 		Click(a_Zone);
 		if (IsShown("AsyncTowerSelect"))
 		{
-			Click("ChooseTowerButton");
+			Click(CHOOSE_BALLISTA);
 			Click("AsyncTowerNextButton");
 		}
-		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MultiplayerScenes.ZONE_LEVEL && UnityEngine.Object.FindObjectOfType(typeof(AsyncScoreScreenManager)) != null, 900));
-		EngineHost.RunFrames(10);
-		s_LastLives = GameControl.GetPlayerLife();
-		// What GameCompletePanelManager does at the end of the level.
-		((AsyncScoreScreenManager)UnityEngine.Object.FindObjectOfType(typeof(AsyncScoreScreenManager))).ShowScoreScreen(true);
-		Assert.True(EngineHost.RunUntil(() => IsShown("AsyncContinueButton"), 300));
-		Click("AsyncContinueButton");
-		WaitForBoard(board);
+		WaitForProvince();
+		PlayProvince(a_Nodes);
 	}
 
 	static void ChooseAction(string a_Zone, params string[] a_Buttons)
@@ -110,7 +128,7 @@ public class MultiplayerTests
 		}
 	}
 
-	static void Attack(string a_From, string a_Target, int a_Knights)
+	static void Attack(string a_From, string a_Target, int a_Knights, int a_Catapults = 0)
 	{
 		Click(a_From);
 		Click("AttackButton");
@@ -122,6 +140,10 @@ public class MultiplayerTests
 		for (int i = 1; i < a_Knights; i++)
 		{
 			Click("IncreaseKnightsButton");
+		}
+		for (int i = 0; i < a_Catapults; i++)
+		{
+			Click("IncreaseCatapultsButton");
 		}
 		Click("AttackConfirmButton");
 	}
@@ -143,19 +165,19 @@ public class MultiplayerTests
 		return ZoneObject(a_Name).LiveRoundZoneData;
 	}
 
-	// Round 0 of a new 2-player game: player 1 defends and attacks the lizards next door with 2 knights,
-	// player 2 defends and starts a gold mine.
-	static void PlayRoundZero()
+	// Round 0 of a new 2-player game: player 1 defends with a Ballista and attacks the lizards next door
+	// with 2 knights, player 2 defends without towers and starts a gold mine (or a_Player2Build).
+	static void PlayRoundZero(string a_Player2Build = "BuildGoldMineButton")
 	{
 		StartHotseatGameFromLobby("2PlayersCheckbox");
 		WaitForBoard(null);
 		ReplayLastRound();
-		DefendZone("Start1");
+		DefendZone("Start1", 0);
 		Attack("Start1", "Lizards1", 2);
 		EndTurn();
 		ReplayLastRound();
 		DefendZone("Start2");
-		ChooseAction("Start2", "BuildButton", "BuildGoldMineButton");
+		ChooseAction("Start2", "BuildButton", a_Player2Build);
 		EndTurn();
 	}
 	#endregion
@@ -272,60 +294,61 @@ public class MultiplayerTests
 
 		Click("Start1");
 		Assert.True(IsShown("AsyncTowerSelect"));
-		Click("ChooseTowerButton");
+		Click(CHOOSE_BALLISTA);
 		Click("AsyncTowerNextButton");
 		Assert.Equal(0, Data.m_CurrentZoneBeingPlayed);
-		Assert.Equal(SiegecraftTowerType.Wall, Data.m_ZoneData[0].SelectedTowerType1);
-		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == MultiplayerScenes.ZONE_LEVEL, 600));
+		Assert.Equal(SiegecraftTowerType.Ballista, Data.m_ZoneData[0].SelectedTowerType1);
+		WaitForProvince();
 
-		EngineHost.RunFrames(10);
-		int lives = GameControl.GetPlayerLife();
-		((AsyncScoreScreenManager)UnityEngine.Object.FindObjectOfType(typeof(AsyncScoreScreenManager))).ShowScoreScreen(true);
-		Assert.True(EngineHost.RunUntil(() => IsShown("AsyncContinueButton"), 300));
-		Click("AsyncContinueButton");
-		GameLevelAsyncManager board = WaitForBoard(null);
+		// The chosen tower is on the build button, the province's sheep are the lives, no campaign tutorial.
+		Assert.Equal(SiegecraftTowerType.Ballista, EngineHost.Find("BuildButton3").GetComponent<ButtonTowerTemplate>().MatchingUnitTower.m_SiegecraftTowerType);
+		Assert.Equal(Data.m_ZoneData[0].m_NumSheep, GameControl.GetPlayerLife());
+		Assert.False(TutorialManager.m_IsShowingTutorial);
+		PlayProvince(0, 1);
 
 		Assert.True(Zone("Start1").m_HasBeenDefended);
-		Assert.Equal(lives, Zone("Start1").m_NumSheep);
+		Assert.Equal(s_LastLives, Zone("Start1").m_NumSheep);
+		Assert.Equal(2, Zone("Start1").m_NumTowers);
 		Assert.Equal(0, Zone("Start1").m_CurrentSpawnWave);
 		Assert.True(Data.m_Players[0].m_Score > 0);
-		Assert.Equal(MultiplayerPhase.ChoosingActions, board.m_CurrentPhase);
+		Assert.Equal(MultiplayerPhase.ChoosingActions, Board.m_CurrentPhase);
 	}
 
+	// Player 1 takes Lizards1 and defends it with towers; player 2 builds a catapult and attacks it with
+	// knights and the catapult; player 1's next defence of Lizards1 meets both.
 	[Fact]
 	public void M6_CatapultAttackPanel()
 	{
-		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(1, 2);
-		WaitForBoard(null);
-		Data.m_ExtraCatapultsAttacking[1] = 1;
-		EngineHost.LoadScene(MultiplayerScenes.ZONE_LEVEL);
-		EngineHost.RunFrames(2);
-		BuildManager.buildManager.AsyncUnitTowersBuilt.AddRange(BuildSomeTowers(4));
+		PlayRoundZero("BuildCatapultButton");
+		ReplayLastRound();
+		DefendZone("Start1");
+		Assert.Equal(1, Zone("Start1").m_NumTowers);
+		DefendZone("Lizards1", 0, 1, 2, 3);
+		ChooseAction("Start1", "MineButton");
+		ChooseAction("Lizards1", "MineButton");
+		EndTurn();
+		ReplayLastRound();
+		DefendZone("Start2");
+		Attack("Start2", "Lizards1", 2, 1);
+		EndTurn();
+		ReplayLastRound();
 
+		int sheep = Zone("Lizards1").m_NumSheep;
+		Click("Lizards1");
+		WaitForProvince();
+		Assert.Equal(sheep, GameControl.GetPlayerLife());
+		Assert.Equal(4, BuildManager.buildManager.AsyncUnitTowersBuilt.Count);
 		AsyncCatapultAttackPanelManager panel = (AsyncCatapultAttackPanelManager)UnityEngine.Object.FindObjectOfType(typeof(AsyncCatapultAttackPanelManager));
 		Assert.True(EngineHost.RunUntil(() => panel.m_Root.activeSelf, 60));
-		int before = BuildManager.buildManager.AsyncUnitTowersBuilt.Count;
 		for (int i = 0; i < 10 && panel.m_Root.activeSelf; i++)
 		{
 			Click("ContinueAttackButton");
 			EngineHost.RunUntil(() => panel.m_Root.activeSelf || !panel.m_Collider.activeSelf, 900);
 		}
-		int destroyed = before - BuildManager.buildManager.AsyncUnitTowersBuilt.Count;
-		Assert.InRange(destroyed, 1, 3);
+		Assert.InRange(4 - BuildManager.buildManager.AsyncUnitTowersBuilt.Count, 1, 3);
 		Assert.False(panel.m_Collider.activeSelf);
 		Assert.Equal(1, SpawnManager.GetCurrentWave());
-	}
-
-	static List<UnitTower> BuildSomeTowers(int a_Count)
-	{
-		List<UnitTower> towers = new List<UnitTower>();
-		for (int i = 0; i < a_Count; i++)
-		{
-			GameObject go = new GameObject("Tower" + i);
-			go.transform.position = new Vector3(i * 2, 0, 0);
-			towers.Add(go.AddComponent<UnitTower>());
-		}
-		return towers;
+		Assert.True(EngineHost.RunUntil(() => UnitCreep.s_Active.Exists(c => c.UnitName == "Player2Knight"), 300));
 	}
 
 	[Fact]
@@ -354,6 +377,9 @@ public class MultiplayerTests
 		Assert.Equal(MultiplayerAction.Build, Zone("Start1").m_ChosenAction.m_Action);
 		Assert.Equal(MultiplayerBuildOption.Barracks, Zone("Start1").m_ChosenAction.BuildOption);
 		Assert.Equal(Board.m_NumTurnsToBuildBarracks, Zone("Start1").m_ChosenAction.BuildTimeRemaining);
+		Texture ring = ZoneObject("Start1").m_Zone3DAssets.m_ZoneCircleMeshRenderer.materials[0].mainTexture;
+		Assert.NotNull(ring);
+		Assert.Same(Board.m_BarracksTowerRingTexture, ring);
 
 		Click("Start2");
 		Assert.True(IsShown("NoDirigiblesAvailable"));

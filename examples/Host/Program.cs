@@ -12,18 +12,35 @@ public static class Program
 		EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU, 300);
 		EngineHost.RunFrames(30);
 		Console.WriteLine("== scene: " + Application.loadedLevelName);
-		foreach (string name in a_Args)
+		foreach (string arg in a_Args)
 		{
+			// "tap:Name" taps the level's ground where Name stands; a name not shown yet is waited for (a level's Finish comes at its end).
+			string name = arg.StartsWith("tap:") ? arg.Substring(4) : arg;
+			EngineHost.RunUntil(() => EngineHost.Find(name) != null && EngineHost.Find(name).activeInHierarchy, 3000);
 			GameObject target = EngineHost.Find(name);
 			if (target == null)
 			{
 				Console.WriteLine("== no object named " + name);
 				return 1;
 			}
-			Console.WriteLine("== click " + name);
-			EngineHost.Click(target);
+			Console.WriteLine("== " + (name == arg ? "click " : "tap ") + name);
+			if (name == arg)
+			{
+				EngineHost.Click(target);
+			}
+			else
+			{
+				Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+				Input.SetMouse(screen, true);
+				EngineHost.Step();
+				Input.SetMouse(screen, false);
+			}
 			EngineHost.RunSeconds(3.0f);
 			Console.WriteLine("== scene: " + Application.loadedLevelName);
+			if (GameControl.gameControl != null)
+			{
+				Console.WriteLine("== level: lives " + GameControl.GetPlayerLife() + ", towers " + UnitTower.s_Built.Count + ", enemies on the path " + string.Join(" ", UnitCreep.s_Active.ConvertAll(c => c.UnitName)));
+			}
 		}
 		return Application.loadedLevelName == Constants.SCENE_MAIN_MENU || a_Args.Length > 0 ? 0 : 1;
 	}

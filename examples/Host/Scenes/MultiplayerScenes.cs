@@ -97,6 +97,13 @@ public static class MultiplayerScenes
 
 		manager.m_DefaultTowerRingTexture = new Texture2D(2, 2);
 		manager.m_AttackTowerRingTexture = new Texture2D(2, 2);
+		manager.m_BarracksTowerRingTexture = new Texture2D(2, 2);
+		manager.m_CatapultTowerRingTexture = new Texture2D(2, 2);
+		manager.m_DirigibleTowerRingTexture = new Texture2D(2, 2);
+		manager.m_GoldMineTowerRingTexture = new Texture2D(2, 2);
+		manager.m_FarmTowerRingTexture = new Texture2D(2, 2);
+		manager.m_MineTowerRingTexture = new Texture2D(2, 2);
+		manager.m_TrainTowerRingTexture = new Texture2D(2, 2);
 
 		// Start provinces on a ring with a lizard province between each pair, and the centre.
 		List<MultiplayerZone> zones = new List<MultiplayerZone>();
@@ -499,6 +506,8 @@ public static class MultiplayerScenes
 		{
 			new GameObject("StatTracker").AddComponent<StatTracker>();
 		}
+		// The campaign's tutorial stays out of a province.
+		((SinglePlayerTutorialManager)UnityEngine.Object.FindObjectOfType(typeof(SinglePlayerTutorialManager))).gameObject.AddComponent<DisableIfAsyncGame>();
 
 		GameObject root = new GameObject("AsyncLevel");
 		root.SetActive(false);
@@ -557,6 +566,7 @@ public static class MultiplayerScenes
 		score.m_TwitterButtonParent = Child(score.m_SocialParent, "Twitter");
 		score.m_TwitterLoadingParent = Child(score.m_SocialParent, "TwitterLoading");
 		score.m_TwitterCompleteParent = Child(score.m_SocialParent, "TwitterComplete");
+		((GameCompletePanelManager)UnityEngine.Object.FindObjectOfType(typeof(GameCompletePanelManager))).m_AsyncScoreScreenManager = score;
 
 		root.SetActive(true);
 	}
