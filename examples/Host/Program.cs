@@ -1,7 +1,8 @@
 // The host example: plays Unity's part. It registers the scene builders, loads scPreMainMenu, runs
 // frames until the main menu is up, then acts on the command line's arguments, in order: a registered
-// scene's name loads it, `key:Escape` presses a key for a frame, `Name=text` types into the named
-// input, an object's name (once it shows) clicks it, and any other text clicks the GUI button of that label.
+// scene's name loads it, `key:Escape` presses a key for a frame, `tap:Name` taps a level's ground where
+// Name stands, `Name=text` types into the named input, an object's name (once it shows) clicks it, and
+// any other text clicks the GUI button of that label.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -26,6 +27,10 @@ public static class Program
 			}
 			Run(3.0f, () => false);
 			Console.WriteLine("== scene: " + Application.loadedLevelName);
+			if (GameControl.gameControl != null)
+			{
+				Console.WriteLine("== level: lives " + GameControl.GetPlayerLife() + ", towers " + UnitTower.s_Built.Count + ", enemies on the path " + string.Join(" ", UnitCreep.s_Active.ConvertAll(c => c.UnitName)));
+			}
 		}
 		return Application.loadedLevelName == Constants.SCENE_MAIN_MENU || a_Args.Length > 0 ? 0 : 1;
 	}
@@ -59,15 +64,23 @@ public static class Program
 			Input.SetKey(key, false);
 			return true;
 		}
+		bool tap = a_Arg.StartsWith("tap:");
 		int equals = a_Arg.IndexOf('=');
-		GameObject target = EngineHost.Find(equals > 0 ? a_Arg.Substring(0, equals) : a_Arg);
+		GameObject target = EngineHost.Find(tap ? a_Arg.Substring(4) : equals > 0 ? a_Arg.Substring(0, equals) : a_Arg);
 		if (target == null)
 			return EngineHost.ClickGUI(a_Arg);
 		// as a player waits for a button to show before tapping it
 		Run(100.0f, () => target.activeInHierarchy);
 		if (!target.activeInHierarchy)
 			return false;
-		if (equals < 0)
+		if (tap)
+		{
+			Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+			Input.SetMouse(screen, true);
+			EngineHost.Step();
+			Input.SetMouse(screen, false);
+		}
+		else if (equals < 0)
 			EngineHost.Click(target);
 		else if (target.GetComponent<UIInput>() != null)
 			target.GetComponent<UIInput>().text = a_Arg.Substring(equals + 1);
