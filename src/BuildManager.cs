@@ -102,12 +102,6 @@ public class BuildManager : MonoBehaviour
 		return true;
 	}
 
-	public static void SellTower(UnitTower a_Tower)
-	{
-		GameControl.GainResource(a_Tower.GetSellValue());
-		a_Tower.Sell();
-	}
-
 	UnitTower PlaceTower(UnitTower a_Prefab, Platform a_Platform, Node a_Node, int a_Level, bool a_Instant)
 	{
 		GameObject go = Instantiate(a_Prefab.gameObject, a_Node.pos, Quaternion.identity) as GameObject;

@@ -124,5 +124,6 @@ public class TutorialManager : MonoBehaviour
 		m_CurrentStage = -1;
 		m_IsShowingTutorial = false;
 		HideAllStages();
+		UInGUI.SetCanSelectTower(true);
 	}
 }

@@ -25,6 +25,7 @@ public class UInGUI : MonoBehaviour
 	public GameObject m_GUIBlocker;
 	public GameObject m_InGameMenu;
 	public FastForwardButton m_FastForwardButton;
+	public GameObject m_UpgradeButton;
 
 	private List<UIWidget> m_PauseButtonWidgets = new List<UIWidget>();
 	private int m_OriginalMaxBuildButtons;
@@ -35,6 +36,7 @@ public class UInGUI : MonoBehaviour
 	private UnitTower m_TowerToBeBuilt;
 	private Platform m_SelectedPlatform;
 	private Node m_SelectedNode;
+	private UnitTower m_SelectedTower;
 
 	public bool IsGamePaused { get { return m_IsGamePaused; } }
 	public bool IsMenuOpen { get { return m_IsMenuOpen; } }
@@ -48,6 +50,8 @@ public class UInGUI : MonoBehaviour
 			m_InGameMenu.SetActive(false);
 		if (m_GUIBlocker != null)
 			m_GUIBlocker.SetActive(false);
+		if (m_UpgradeButton != null)
+			m_UpgradeButton.SetActive(false);
 	}
 
 	void OnDestroy()
@@ -122,7 +126,18 @@ public class UInGUI : MonoBehaviour
 		Vector3 point = ray.origin + ray.direction * ((height - ray.origin.y) / ray.direction.y);
 		Platform platform;
 		Node node;
-		if (!BuildManager.GetNodeAtPosition(point, out platform, out node) || node.occupied)
+		if (!BuildManager.GetNodeAtPosition(point, out platform, out node))
+			return;
+		// A tap on a built tower offers its upgrade when it has one and it is affordable.
+		m_SelectedTower = null;
+		foreach (UnitTower t in UnitTower.s_Built)
+		{
+			if (t.occupiedNode == node)
+				m_SelectedTower = t;
+		}
+		if (m_UpgradeButton != null)
+			m_UpgradeButton.SetActive(m_SelectedTower != null && m_SelectedTower.IsUpgradable() && GameControl.HasSufficientResource(m_SelectedTower.GetUpgradeCost()));
+		if (node.occupied)
 			return;
 		if (m_TowerToBeBuilt != null)
 		{
@@ -135,6 +150,14 @@ public class UInGUI : MonoBehaviour
 			m_SelectedNode = node;
 			BuildManager.ShowIndicator(node);
 		}
+	}
+
+	// The upgrade button in the HUD, shown for the tapped tower.
+	void OnUpgradeButton()
+	{
+		if (m_SelectedTower != null && !m_IsGamePaused && BuildManager.UpgradeTower(m_SelectedTower))
+			Debug.Log("UInGUI :: Upgrading [" + m_SelectedTower.UnitName + "] to level " + m_SelectedTower.GetLevel() + ".");
+		m_UpgradeButton.SetActive(false);
 	}
 
 	// The wave button in the HUD.

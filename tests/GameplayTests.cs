@@ -84,21 +84,11 @@ public class GameplayTests
 		EngineHost.RunFrames(2);
 	}
 
-	// Taps the level where a world position shows on screen.
-	static void Tap(Vector3 a_World)
-	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(a_World);
-		Input.SetMouse(screen, true);
-		EngineHost.Step();
-		Input.SetMouse(screen, false);
-		EngineHost.Step();
-	}
-
 	static UnitTower BuildAt(string a_Button, int a_Node)
 	{
 		int before = UnitTower.s_Built.Count;
 		Node node = BuildManager.buildManager.platforms[0].GetNodeFromIndex(a_Node);
-		Tap(node.pos);
+		Program.Tap(node.pos);
 		EngineHost.Click(Find(a_Button));
 		EngineHost.Step();
 		return UnitTower.s_Built.Count > before ? UnitTower.s_Built[UnitTower.s_Built.Count - 1] : null;
@@ -644,8 +634,8 @@ public class GameplayTests
 			a_BeforeSpawn();
 		EngineHost.Click(Find("SpawnButton"));
 		Assert.True(EngineHost.RunUntil(() => GameControl.gameState == _GameState.Ended, 3000));
-		EngineHost.Step();
-		Assert.True(Find("FinishButton").activeSelf);
+		// The panel's tweens play before Finish is offered.
+		Assert.True(EngineHost.RunUntil(() => Find("FinishButton").activeSelf, 30));
 		EngineHost.Click(Find("FinishButton"));
 		EngineHost.Step();
 	}
@@ -653,19 +643,19 @@ public class GameplayTests
 	[Fact]
 	public void P13_GameOverAndScore()
 	{
-		// No towers: all nine creeps get through, one life is left and the last wave ends the game won.
+		// No towers: ten of the twelve creeps get through, the last life goes in the third wave and the game is lost.
 		PlayToScoreScreen();
-		Assert.True(StatTracker.m_Instance.m_GameWon);
-		Assert.True(Find("GameCompletePanel/Victory").activeSelf);
+		Assert.False(StatTracker.m_Instance.m_GameWon);
+		Assert.True(Find("GameCompletePanel/Failure").activeSelf);
+		Assert.False(Find("GameCompletePanel/Victory").activeSelf);
 		Assert.True(Find("ScoreScreen/Root").activeSelf);
-		Assert.Equal(1, GameControl.GetPlayerLife());
-		Assert.Equal(200 + 3 * 22, GameControl.GetResourceVal(0));
-		// 1 life x 25 + 266 gold x 5 + 20 shards x 50, no kills or builds, easy x 1.
-		Assert.Equal(2355, LevelSelectScreenManager.m_LevelToLoad.LevelHighScore);
+		Assert.Equal(0, GameControl.GetPlayerLife());
+		Assert.Equal(3, SpawnManager.GetCurrentWave());
+		Assert.Equal(200 + 2 * 22, GameControl.GetResourceVal(0));
+		// No lives, 244 gold x 5 + 20 shards x 50, no kills or builds, easy x 1; not complete.
+		Assert.Equal(2220, LevelSelectScreenManager.m_LevelToLoad.LevelHighScore);
 		Assert.True(Find("ScoreScreen/HighscoreSprite").activeSelf);
-		Assert.False(Find("ScoreScreen/PerfectSprite").activeSelf);
-		Assert.True(FirstLevel().LevelIsComplete);
-		Assert.False(FirstLevel().LevelIsCompletePerfectEasy);
+		Assert.False(FirstLevel().LevelIsComplete);
 		Assert.False(SiegecraftTDGameSave.HasGameSave);
 	}
 
@@ -776,12 +766,12 @@ public class GameplayTests
 	{
 		LevelSelectScreenManager.m_LevelToLoad = FirstLevel();
 		LevelSelectScreenManager.m_IsLevelHard = true;
-		// Three towers built and sold: +100 each for the build, -1000 each for the loss.
+		// Three towers built and destroyed: +100 each for the build, -1000 each for the loss.
 		PlayToScoreScreen(() =>
 		{
 			EngineHost.RunSeconds(1);
 			foreach (UnitTower t in UnitTower.s_Built.ToArray())
-				BuildManager.SellTower(t);
+				t.DestroyTowerFromAsyncCatapultAttack();
 			EngineHost.Step();
 		}, 0, 1, 2);
 		Assert.Equal(3, StatTracker.m_Instance.m_TowersDestroyed.Count);

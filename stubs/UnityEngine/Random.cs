@@ -23,7 +23,7 @@ namespace UnityEngine
 			if (a_Max <= a_Min)
 				return a_Min;
 			lock (s_Lock)
-				return a_Min + s_Rng.Next(a_Max - a_Min);
+				return (int)(a_Min + s_Rng.NextInt64((long)a_Max - a_Min));
 		}
 
 		public static Vector3 onUnitSphere

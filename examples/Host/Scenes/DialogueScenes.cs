@@ -134,6 +134,14 @@ public static class DialogueScenes
 		return flag;
 	}
 
+	// A flag for each language of the string table: in the first-run popup, and in the settings screen (no popup).
+	public static void AddFlags(GameObject a_Parent, LanguageSelectionPopupFirstRun a_Popup)
+	{
+		Flag("FlagEnglish", a_Parent, a_Popup, "English", "en");
+		Flag("FlagKorean", a_Parent, a_Popup, "Korean", "ko");
+		Flag("FlagJapanese", a_Parent, a_Popup, "Japanese", "ja");
+	}
+
 	static UIFontCombination FontFor(string a_Language, string a_Locale)
 	{
 		UIFontCombination combination = new UIFontCombination();
@@ -159,9 +167,7 @@ public static class DialogueScenes
 		LanguageSelectionPopupFirstRun firstRun = popup.AddComponent<LanguageSelectionPopupFirstRun>();
 		firstRun.m_PopupRoot = Obj("LanguagePopupRoot", popup);
 		popup.SetActive(true);
-		Flag("FlagEnglish", firstRun.m_PopupRoot, firstRun, "English", "en");
-		Flag("FlagKorean", firstRun.m_PopupRoot, firstRun, "Korean", "ko");
-		Flag("FlagJapanese", firstRun.m_PopupRoot, firstRun, "Japanese", "ja");
+		AddFlags(firstRun.m_PopupRoot, firstRun);
 
 		GameObject tip = Obj("TipLabel", a_Parent);
 		tip.SetActive(false);

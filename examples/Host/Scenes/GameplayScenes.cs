@@ -80,15 +80,15 @@ public static class GameplayScenes
 
 	public static void BuildLevel()
 	{
+		GameObject cameraObject = Obj("Main Camera", null);
+		cameraObject.tag = "MainCamera";
+		Camera camera = cameraObject.AddComponent<Camera>();
 		if (scrTimeKeeper.Instance == null)
 		{
 			scrTimeKeeper timeKeeper = Add<scrTimeKeeper>("TimeKeeper", null);
 			timeKeeper.b_autoStart = true;
+			timeKeeper.cameraToShake = camera;
 		}
-
-		GameObject cameraObject = Obj("Main Camera", null);
-		cameraObject.tag = "MainCamera";
-		Camera camera = cameraObject.AddComponent<Camera>();
 		cameraObject.transform.position = new Vector3(0, 30, -30);
 		cameraObject.transform.rotation = Quaternion.Euler(45, 0, 0);
 		CameraControl cameraControl = cameraObject.AddComponent<CameraControl>();
@@ -136,7 +136,7 @@ public static class GameplayScenes
 		spawnManager.waves = new Wave[3];
 		for (int i = 0; i < 3; i++)
 		{
-			SubWave sub = new SubWave { unit = creep, count = 2 + i, interval = 1, delay = 0.5f };
+			SubWave sub = new SubWave { unit = creep, count = 3 + i, interval = 1, delay = 0.5f };
 			spawnManager.waves[i] = new Wave { subWaves = new SubWave[] { sub }, resourceGain = new int[] { 20, 0 } };
 		}
 		BuildManager buildManager = game.AddComponent<BuildManager>();
@@ -167,6 +167,16 @@ public static class GameplayScenes
 		voice.m_Defeat = new AudioClip[] { new AudioClip() };
 		voice.m_LifeLost = new AudioClip[] { new AudioClip() };
 		voice.m_Ambient = new AudioClip[] { new AudioClip() };
+		scrAudioMute sounds = Add<scrAudioMute>("LevelSounds", null);
+		sounds.sources = new AudioSource[] { sounds.gameObject.AddComponent<AudioSource>(), sounds.gameObject.AddComponent<AudioSource>() };
+		sounds.clips = new AudioClip[] { new AudioClip(), new AudioClip() };
+		sounds.volumes = new float[] { 1f, 0.5f };
+		sounds.alwaysPlayRandom = true;
+		scrQualitySelector quality = Add<scrQualitySelector>("QualitySelector", null);
+		quality.low = QualityLevel.Simple;
+		quality.medium = QualityLevel.Good;
+		quality.high = QualityLevel.Beautiful;
+		quality.ultra = QualityLevel.Fantastic;
 		AddCampaignManagers(null);
 
 		BuildHUD(cameraControl, gameControl);
@@ -207,7 +217,7 @@ public static class GameplayScenes
 	static void BuildEndOfGame()
 	{
 		GameObject root = Obj("EndOfGame", null);
-		Add<EndGameScreenIntro>("EndGameScreenIntro", root).m_EndGameTweens = new UITweener[0];
+		EndGameScreenIntro intro = Add<EndGameScreenIntro>("EndGameScreenIntro", root);
 		ScoreScreenManager score = Add<ScoreScreenManager>("ScoreScreen", root);
 		score.m_PlayerToClone = Add<SingleLevelGameCenterPlayerDetails>("PlayerRow", score.gameObject);
 		Fill(score);
@@ -218,6 +228,21 @@ public static class GameplayScenes
 		panel.m_VictoryParent = Obj("Victory", panel.gameObject);
 		panel.m_FailureParent = Obj("Failure", panel.gameObject);
 		panel.m_ScoreScreenManager = score;
+		// The panel slides up from below the screen, then its Victory or Failure title fades in.
+		TweenPosition slide = panel.gameObject.AddComponent<TweenPosition>();
+		slide.from = new Vector3(0, -800, 0);
+		slide.to = Vector3.zero;
+		slide.duration = 0.5f;
+		intro.m_EndGameTweens = new UITweener[] { slide, TitleFade(panel.m_VictoryParent), TitleFade(panel.m_FailureParent) };
+	}
+
+	static TweenAlpha TitleFade(GameObject a_Title)
+	{
+		a_Title.AddComponent<UILabel>();
+		TweenAlpha fade = a_Title.AddComponent<TweenAlpha>();
+		fade.from = 0;
+		fade.duration = 0.5f;
+		return fade;
 	}
 
 	static void BuildHUD(CameraControl a_CameraControl, GameControl a_GameControl)
@@ -241,6 +266,7 @@ public static class GameplayScenes
 			gui.m_BuildButtons[i] = template;
 		}
 		Button("SpawnButton", hud, hud, "OnSpawnButton");
+		gui.m_UpgradeButton = Button("UpgradeButton", hud, hud, "OnUpgradeButton");
 		GameObject popup = Obj("WavePopup", hud);
 		popup.AddComponent<UILabel>();
 		a_GameControl.m_WaveNumberPopup = popup.AddComponent<WaveNumberPopup>();
@@ -250,6 +276,8 @@ public static class GameplayScenes
 		GameObject superWeapon = Obj("SuperWeapon", hud);
 		SuperWeaponManager superWeaponManager = superWeapon.AddComponent<SuperWeaponManager>();
 		superWeaponManager.m_ProgressSlider = Add<UISlider>("Progress", superWeapon);
+		// Filled by three leaks, or by kills and fewer leaks.
+		superWeaponManager.m_ProgressRequired = 20;
 		GameObject superButton = Button("SuperWeaponButton", superWeapon, superWeapon, "ActivateSuperWeapon");
 		superWeaponManager.m_ButtonColors = new UIButtonColor[] { superButton.AddComponent<UIButtonColor>() };
 
@@ -278,7 +306,7 @@ public static class GameplayScenes
 		step1.AddComponent<TutorialEnableDisableTowerSelection>().m_EnableTowerSelection = true;
 		TutorialFadeOutButtons fadeIn = step1.AddComponent<TutorialFadeOutButtons>();
 		fadeIn.m_Manager = fader;
-		fadeIn.m_ButtonsToAffect = new UIButton[0];
+		fadeIn.m_ButtonsToAffect = new UIButton[] { fader.m_ButtonsToFade[2].m_UIButton };
 		TutorialEnableForTowerPosition highlight = step1.AddComponent<TutorialEnableForTowerPosition>();
 		highlight.m_TowerPositions = new GameObject[gui.m_BuildButtons.Length];
 		for (int i = 0; i < highlight.m_TowerPositions.Length; i++)
@@ -492,7 +520,7 @@ public static class GameplayScenes
 		towerSelect.m_LevelSelectParent = parts.m_LevelSelectParent;
 		towerSelect.m_TowerSelectionPrefab = TowerSelectionPrefab();
 		towerSelect.m_ScrollingGrid = Add<UIGrid>("Grid", towerScreen);
-		towerSelect.m_TowerTypesToShow = new System.Collections.Generic.List<UnitTower> { towers[2], towers[3], towers[1], towers[4], towers[5] };
+		towerSelect.m_TowerTypesToShow = new System.Collections.Generic.List<UnitTower> { towers[3], towers[2], towers[1], towers[4], towers[5] };
 		towerSelect.m_TowerTypesToAlwaysAdd = new UnitTower[0];
 		towerSelect.m_ChosenTowerIcons = new TowerSelectIcon[4];
 		for (int i = 0; i < 4; i++)
@@ -545,12 +573,28 @@ public static class GameplayScenes
 		towerSelect.m_ItemSelectParent = itemScreen;
 		parts.m_ItemSelectScreenManager = itemSelect;
 
-		// Settings, and the popup that offers to resume a saved game.
+		// Settings: quality levels, sound and music volume steps, sound mute, the language flags; and
+		// the popup that offers to resume a saved game.
 		GameObject settings = Obj("Settings", a_Parent);
-		parts.m_SettingsScreenManager = settings.AddComponent<SettingsScreenManager>();
-		parts.m_SettingsScreenManager.m_SettingsParent = Obj("SettingsPanel", settings);
-		parts.m_SettingsScreenManager.m_SettingsParent.SetActive(false);
-		Button("SettingsBackButton", parts.m_SettingsScreenManager.m_SettingsParent, settings, "BackOnClick");
+		SettingsScreenManager settingsManager = parts.m_SettingsScreenManager = settings.AddComponent<SettingsScreenManager>();
+		GameObject panel = settingsManager.m_SettingsParent = Obj("SettingsPanel", settings);
+		settingsManager.m_QualityButtons = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+			settingsManager.m_QualityButtons[i] = Button("Quality" + (JALVIBEXQualityLevel)i, panel, settings, "QualityOnClick");
+		settingsManager.m_SFXVolumeButtons = new GameObject[5];
+		settingsManager.m_MusicVolumeButtons = new GameObject[5];
+		for (int i = 0; i < 5; i++)
+		{
+			settingsManager.m_SFXVolumeButtons[i] = Button("SoundVolume" + i, panel, settings, "SFXVolumeOnClick");
+			settingsManager.m_MusicVolumeButtons[i] = Button("MusicVolume" + i, panel, settings, "MusicVolumeOnClick");
+		}
+		settingsManager.m_SFXMuteCheckbox = Button("SoundMute", panel, null, null).AddComponent<UICheckbox>();
+		settingsManager.m_SFXMuteCheckbox.startsChecked = false;
+		settingsManager.m_SFXMuteCheckbox.eventReceiver = settings;
+		settingsManager.m_SFXMuteCheckbox.functionName = "SFXMuteOnChecked";
+		DialogueScenes.AddFlags(panel, null);
+		panel.SetActive(false);
+		Button("SettingsBackButton", panel, settings, "BackOnClick");
 
 		GameObject resume = Obj("ResumeGame", a_Parent);
 		ResumeGameManager resumeManager = resume.AddComponent<ResumeGameManager>();

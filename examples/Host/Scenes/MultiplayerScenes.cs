@@ -86,11 +86,12 @@ public static class MultiplayerScenes
 
 		GameObject managerGo = Child(root, "GameLevelAsyncManager");
 		GameLevelAsyncManager manager = managerGo.AddComponent<GameLevelAsyncManager>();
-		Add<scrTimeKeeper>(root, "TimeKeeper").b_autoStart = true;
+		scrTimeKeeper timeKeeper = Add<scrTimeKeeper>(root, "TimeKeeper");
+		timeKeeper.b_autoStart = true;
 		Add<HideLoadingScreen>(root, "HideLoadingScreen");
 
 		GameObject camera = Child(root, "Main Camera");
-		camera.AddComponent<Camera>();
+		timeKeeper.cameraToShake = camera.AddComponent<Camera>();
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0, 20, -20);
 		manager.m_CameraTransform = camera.transform;

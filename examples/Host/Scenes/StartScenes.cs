@@ -51,6 +51,7 @@ public static class StartScenes
 		manager.m_SettingsScreenManager = parts.m_SettingsScreenManager;
 		manager.m_TowerSelectScreenManager = parts.m_TowerSelectScreenManager;
 		manager.m_ItemSelectScreenManager = parts.m_ItemSelectScreenManager;
+		mainMenu.AddComponent<PlayThemeMusicOnStart>();
 		Button("PlayButton", mainMenu, mainMenu, "PlayOnClick");
 		Button("SettingsButton", mainMenu, mainMenu, "SettingsOnClick");
 

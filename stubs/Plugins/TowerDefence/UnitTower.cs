@@ -76,19 +76,6 @@ public class UnitTower : Unit
 		return upgradeStat[m_Level - 1].costs;
 	}
 
-	// Half of everything spent on this tower.
-	public int[] GetSellValue()
-	{
-		int[] value = new int[baseStat.costs.Length];
-		for (int lvl = 1; lvl <= m_Level; lvl++)
-		{
-			int[] c = lvl == 1 ? baseStat.costs : upgradeStat[lvl - 2].costs;
-			for (int i = 0; i < c.Length && i < value.Length; i++)
-				value[i] += c[i] / 2;
-		}
-		return value;
-	}
-
 	public void InitTower(Platform platform, Node node, int level, bool instant)
 	{
 		occupiedPlatform = platform;
@@ -116,11 +103,6 @@ public class UnitTower : Unit
 		m_Built = true;
 		if (onBuildCompleteE != null)
 			onBuildCompleteE(this, upgrade);
-	}
-
-	public void Sell()
-	{
-		RemoveTower();
 	}
 
 	public void DestroyTowerFromAsyncCatapultAttack()
