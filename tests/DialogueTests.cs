@@ -238,25 +238,34 @@ public class DialogueTests : System.IDisposable
 	{
 		bool dismissed = false;
 		LanguageSelectionPopupFirstRun.OnLanguagePopupDismissed += () => dismissed = true;
-		EngineHost.LoadScene(Constants.SCENE_PROTOTYPE);
-		EngineHost.Step();
+		SceneBuilders.RegisterAll();
+		EngineHost.LoadScene(Constants.SCENE_PRE_MAIN_MENU);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU, 100));
 		Assert.True(Find("LanguagePopupRoot").activeSelf);
-		Assert.Equal(1.0f, Find("FlagEnglish").GetComponent<UISprite>().alpha);
+		Assert.Equal(1.0f, Find("LanguagePopupRoot/FlagEnglish").GetComponent<UISprite>().alpha);
 
-		EngineHost.Click(Find("FlagJapanese"));
+		EngineHost.Click(Find("LanguagePopupRoot/FlagJapanese"));
 		Assert.Equal("ja", I18nManager.StaticLanguage.m_Locale);
 		Assert.Equal("ja", PlayerPrefs.GetString("I18nLocale"));
-		Assert.Equal(1.0f, Find("FlagJapanese").GetComponent<UISprite>().alpha);
-		Assert.Equal(0.25f, Find("FlagEnglish").GetComponent<UISprite>().alpha);
+		Assert.Equal(0.25f, Find("LanguagePopupRoot/FlagEnglish").GetComponent<UISprite>().alpha);
 		Assert.Equal("JapaneseFont", Find("MainFont").GetComponent<UIFont>().replacement.name);
 		Assert.Equal("レベル", Label("LevelLabel"));
 		Assert.True(dismissed);
 		Assert.False(Find("LanguagePopupRoot").activeSelf);
 
-		EngineHost.LoadScene(Constants.SCENE_PROTOTYPE);
+		// After the first run the popup stays hidden and the settings screen holds the flags.
+		EngineHost.LoadScene(Constants.SCENE_MAIN_MENU);
 		EngineHost.Step();
 		Assert.False(Find("LanguagePopupRoot").activeSelf);
 		Assert.Equal("JapaneseFont", Find("MainFont").GetComponent<UIFont>().replacement.name);
+		EngineHost.Click(Find("SettingsButton"));
+		Assert.Equal(1.0f, Find("SettingsPanel/FlagJapanese").GetComponent<UISprite>().alpha);
+		EngineHost.Click(Find("SettingsPanel/FlagKorean"));
+		Assert.Equal("ko", PlayerPrefs.GetString("I18nLocale"));
+		Assert.Equal(1.0f, Find("SettingsPanel/FlagKorean").GetComponent<UISprite>().alpha);
+		Assert.Equal(0.25f, Find("SettingsPanel/FlagJapanese").GetComponent<UISprite>().alpha);
+		Assert.Equal("KoreanFont", Find("MainFont").GetComponent<UIFont>().replacement.name);
+		Assert.Equal("레벨", Label("LevelLabel"));
 	}
 
 	// The data check compares the interface's answer (the speak count, 5) with its value by its operator.

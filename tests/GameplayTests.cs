@@ -97,7 +97,12 @@ public class GameplayTests
 	[Fact]
 	public void P6_BuildTowersAndWalls()
 	{
+		// A new player with a Ballista gets the tutorial, which locks tower picking; Skip gives it back.
+		TutorialHelper.SkipSinglePlayerTutorial = false;
 		LoadLevel();
+		Assert.False(Find("BuildButton2").collider.enabled);
+		EngineHost.Click(Find("TutorialSkip"));
+		Assert.True(TutorialHelper.SkipSinglePlayerTutorial);
 		// Two towers on four buttons, empty ones hidden: the towers sit on the right.
 		Assert.False(Find("BuildButton1").activeSelf);
 		Assert.Equal("Ballista", Find("BuildButton2").GetComponent<ButtonTowerTemplate>().MatchingUnitTower.UnitName);
@@ -182,8 +187,8 @@ public class GameplayTests
 	public void P9_SuperWeaponKillsEveryCreep()
 	{
 		LoadLevel();
+		// No towers: the three creeps of the first wave leak, and three leaks fill the bar.
 		SuperWeaponManager manager = Find("SuperWeapon").GetComponent<SuperWeaponManager>();
-		manager.m_ProgressRequired = 14;
 		EngineHost.Click(Find("SpawnButton"));
 		Assert.True(EngineHost.RunUntil(() => manager.IsReadyToUse(), 600));
 		Assert.True(Find("SuperWeapon/SuperWeaponButton").GetComponent<UIButtonColor>().enabled);
@@ -240,6 +245,9 @@ public class GameplayTests
 		EngineHost.Click(Find("Tutorial/TutorialStage0/Step0/TutorialNext0"));
 		Assert.True(Find("Tutorial/TutorialStage0/Step1").activeInHierarchy);
 		Assert.True(Find("BuildButton2").collider.enabled);
+		// Step 1 greys every build button but the Ballista's.
+		Assert.Equal(Color.white, Find("BuildButton2/Icon").GetComponent<UISlicedSprite>().color);
+		Assert.NotEqual(Color.white, Find("BuildButton3/Icon").GetComponent<UISlicedSprite>().color);
 		Assert.True(Find("Tutorial/TutorialStage0/Step1/Highlight2").activeSelf);
 		Assert.False(Find("Tutorial/TutorialStage0/Step1/Highlight3").activeSelf);
 
@@ -638,6 +646,27 @@ public class GameplayTests
 		Assert.True(EngineHost.RunUntil(() => Find("FinishButton").activeSelf, 30));
 		EngineHost.Click(Find("FinishButton"));
 		EngineHost.Step();
+	}
+
+	[Fact]
+	public void P22_UpgradeATower()
+	{
+		LevelSelectScreenManager.m_LevelToLoad = FirstLevel();
+		PlayToScoreScreen(() =>
+		{
+			EngineHost.RunSeconds(1);
+			UnitTower tower = UnitTower.s_Built.Single();
+			// A tap on the built tower offers its upgrade; the upgrade takes its cost and raises its level.
+			Assert.False(Find("UpgradeButton").activeSelf);
+			Program.Tap(tower.transform.position);
+			int gold = GameControl.GetResourceVal(0);
+			EngineHost.Click(Find("UpgradeButton"));
+			Assert.Equal(gold - 50, GameControl.GetResourceVal(0));
+			EngineHost.RunSeconds(1);
+			Assert.Equal(2, tower.GetLevel());
+			Assert.Equal(1, StatTracker.m_Instance.m_NumTowerUpgrades);
+		}, 0);
+		Assert.Equal("+100", Find("ScoreScreen/NumTowersUpgradedScoreLabel").GetComponent<UILabel>().text);
 	}
 
 	[Fact]

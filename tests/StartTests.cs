@@ -105,9 +105,13 @@ public class StartTests
 	[Fact]
 	public void S4_GameClockPauseAndCameraShake()
 	{
-		Camera camera = new GameObject("Camera").AddComponent<Camera>();
-		camera.transform.localPosition = new Vector3(1, 2, 3);
-		scrTimeKeeper keeper = MakeTimeKeeper(camera);
+		SceneBuilders.RegisterAll();
+		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
+		Camera camera = Camera.main;
+		// The orbit controller's idle spin off, so only the shake moves the camera.
+		camera.GetComponent<scrOrbitCameraTouchController>().enabled = false;
+		Vector3 start = camera.transform.localPosition;
+		scrTimeKeeper keeper = scrTimeKeeper.Instance;
 		EngineHost.RunFrames(3);
 		Assert.Same(keeper, scrTimeKeeper.Instance);
 		Assert.True(keeper.f_deltaTime > 0);
@@ -124,9 +128,9 @@ public class StartTests
 
 		keeper.ShakeCamera(2.0f, 0.25f, 0.0f);
 		EngineHost.RunFrames(2);
-		Assert.NotEqual(new Vector3(1, 2, 3), camera.transform.localPosition);
+		Assert.NotEqual(start, camera.transform.localPosition);
 		EngineHost.RunSeconds(0.5f);
-		Assert.Equal(new Vector3(1, 2, 3), camera.transform.localPosition);
+		Assert.Equal(start, camera.transform.localPosition);
 
 		keeper.PauseTimeGradually(0.5f, null);
 		EngineHost.RunFrames(3);
@@ -177,10 +181,12 @@ public class StartTests
 	[Fact]
 	public void S6_QualityLevelAndQualityDrivenObjects()
 	{
+		// The level's selector applies the stored level, Low at first.
+		StartGame();
 		Assert.Equal(JALVIBEXQualityLevel.Low, JALVIBEXQuality.CurrentQualityLevel);
-		scrQualitySelector selector = Make.Object<scrQualitySelector>("Quality", q => q.low = QualityLevel.Fastest);
+		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
 		EngineHost.Step();
-		Assert.Equal(QualityLevel.Fastest, QualitySettings.currentLevel);
+		Assert.Equal(QualityLevel.Simple, QualitySettings.currentLevel);
 
 		DisableGameObjectQuality hidden = Make.Object<DisableGameObjectQuality>("HiddenOnLow", d => d.m_HideOnLow = true);
 		DisableGameObjectQuality kept = Make.Object<DisableGameObjectQuality>("HiddenOnHigh", d => d.m_HideOnHigh = true);
@@ -215,10 +221,14 @@ public class StartTests
 		Assert.False(meshRenderer.renderer.enabled);
 		Assert.False(asyncOnly.gameObject.activeSelf);
 
-		JALVIBEXQuality.CurrentQualityLevel = JALVIBEXQualityLevel.High;
+		// The settings screen stores and applies another level.
+		EngineHost.LoadScene(Constants.SCENE_MAIN_MENU);
+		EngineHost.Step();
+		EngineHost.Click(EngineHost.Find("SettingsButton"));
+		EngineHost.Click(EngineHost.Find("SettingsPanel/QualityHigh"));
+		Assert.Equal(JALVIBEXQualityLevel.High, JALVIBEXQuality.CurrentQualityLevel);
 		Assert.True(JALVIBEXQuality.IsGraphicsChangeInProgress());
-		JALVIBEXQuality.ApplySettings(false);
-		Assert.Equal(QualityLevel.Fastest, QualitySettings.currentLevel);
+		Assert.Equal(QualityLevel.Beautiful, QualitySettings.currentLevel);
 		Assert.True(Make.Object<scrGameObjectRemover>("KeptOnHigh") != null);
 	}
 
