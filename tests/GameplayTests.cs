@@ -428,43 +428,41 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void P21_MusicSwitchesAfterFadesAndSoundsFollowSettings()
+	public void P21_MusicAndSoundsFollowTheSettings()
 	{
-		GameObject music = new GameObject("Music");
-		LevelMusicManager mm = music.AddComponent<LevelMusicManager>();
-		mm.menuMusic = new AudioClip();
-		mm.actionMusic = new AudioClip[] { new AudioClip(), new AudioClip() };
-		mm.fadeDuration = 0.5f;
-		scrAudioSequencer sequencer = music.AddComponent<scrAudioSequencer>();
-		sequencer.mm = mm;
-		sequencer.m_SpecialSounds = new AudioSource[0];
-		EngineHost.Step();
-
-		sequencer.PlayThemeMusic();
-		EngineHost.RunFrames(2);
-		Assert.Equal(LevelMusicManager.TAG_MENU, mm.audioTag);
+		SceneBuilders.RegisterAll();
+		EngineHost.LoadScene(Constants.SCENE_PRE_MAIN_MENU);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU, 100));
+		EngineHost.RunFrames(5);
+		LevelMusicManager mm = scrAudioSequencer.Instance.mm;
 		Assert.Same(mm.menuMusic, mm.m_MusicSource.clip);
-		EngineHost.RunSeconds(0.6f);
-		sequencer.PlayLevelMusic();
-		EngineHost.RunSeconds(0.25f);
-		Assert.Same(mm.menuMusic, mm.m_MusicSource.clip);
-		Assert.True(mm.m_MusicSource.volume < 1f);
-		EngineHost.RunSeconds(0.4f);
-		Assert.Same(mm.actionMusic[0], mm.m_MusicSource.clip);
-		Assert.True(mm.m_MusicSource.isPlaying);
 
-		GameObject sfxObject = new GameObject("SFX");
-		scrAudioMute sfx = sfxObject.AddComponent<scrAudioMute>();
-		sfx.sources = new AudioSource[] { sfxObject.AddComponent<AudioSource>(), sfxObject.AddComponent<AudioSource>() };
-		sfx.clips = new AudioClip[] { new AudioClip(), new AudioClip() };
-		sfx.volumes = new float[] { 1f, 0.5f };
+		// The settings screen: music at half, sounds at a quarter and muted.
+		EngineHost.Click(Find("SettingsButton"));
 		EngineHost.Step();
-		sfx.PlaySFX(1);
-		Assert.Equal(0.5f, sfx.sources[0].volume);
-		AudioHelper.SFXVolume = 0.4f;
-		Assert.Equal(0.4f, sfx.sources[0].volume, 3);
-		AudioHelper.SFXIsMuted = true;
-		Assert.True(sfx.sources[1].mute);
+		EngineHost.Click(Find("SettingsPanel/MusicVolume2"));
+		Assert.Equal(0.5f, AudioHelper.MusicVolume);
+		Assert.Equal(0.5f, mm.volume);
+		EngineHost.Click(Find("SettingsPanel/SoundVolume1"));
+		EngineHost.Click(Find("SettingsPanel/SoundMute"));
+		Assert.Equal(0.25f, AudioHelper.SFXVolume);
+		Assert.True(AudioHelper.SFXIsMuted);
+
+		// The level's sounds follow them; its music takes over once the menu music has faded.
+		scrAudioSequencer.Instance.PlayLevelMusic();
+		LoadLevel();
+		scrAudioMute sounds = Find("LevelSounds").GetComponent<scrAudioMute>();
+		Assert.True(sounds.sources[0].mute);
+		sounds.PlaySFX(1);
+		Assert.Equal(0.125f, sounds.sources[0].volume);
+		Assert.True(EngineHost.RunUntil(() => mm.m_MusicSource.clip == mm.actionMusic[0], 90));
+
+		// Back in the menu after a level's end left the music quiet, the theme plays at full volume.
+		mm.TargetVolume = 0.25f;
+		EngineHost.LoadScene(Constants.SCENE_MAIN_MENU);
+		EngineHost.RunSeconds(1.5f);
+		Assert.Equal(1f, mm.TargetVolume);
+		Assert.Same(mm.menuMusic, mm.m_MusicSource.clip);
 	}
 
 	[Fact]
@@ -515,6 +513,7 @@ public class GameplayTests
 		Assert.True(Find("LevelSelect").activeSelf);
 		Assert.True(Find("Level1").activeSelf);
 		Assert.True(Find("Level1Icons/EasyPerfect").activeSelf);
+		Assert.Equal("Border Gate", Find("Level1Icons/LevelName").GetComponent<UILabel>().text);
 		Assert.False(Find("Level1Icons/HardPerfect").activeSelf);
 		// Level 2 is open and new: its path fades in step by step, once.
 		Assert.True(Find("Level2").activeSelf);

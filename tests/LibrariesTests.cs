@@ -141,44 +141,34 @@ public class LibrariesTests
 	[Fact]
 	public void U3_EndOfLevelTweens()
 	{
-		GameObject panel = Inactive("EndGamePanel");
-		TweenPosition slide = panel.AddComponent<TweenPosition>();
-		slide.from = new Vector3(0f, -500f, 0f);
-		slide.to = Vector3.zero;
-		slide.duration = 0.5f;
-		GameObject title = new GameObject("Title");
-		title.transform.parent = panel.transform;
-		UILabel label = title.AddComponent<UILabel>();
-		TweenAlpha fade = title.AddComponent<TweenAlpha>();
-		fade.from = 0f;
-		fade.duration = 1f;
-		EndGameScreenIntro intro = panel.AddComponent<EndGameScreenIntro>();
-		intro.m_EndGameTweens = new UITweener[] { slide, null, fade };
-		panel.SetActive(true);
+		GameplayScenes.Register();
+		EngineHost.LoadScene(GameplayScenes.LEVEL_SCENE);
 		EngineHost.Step();
-		// Awake stops the tweens at their start.
-		Assert.False(slide.enabled || fade.enabled);
-		Assert.Equal(slide.from, panel.transform.localPosition);
-		Assert.Equal(0f, label.alpha);
+		// Awake stops the tweens at their start: the panel below the screen, its titles clear.
+		GameObject panel = EngineHost.Find("GameCompletePanel");
+		UILabel title = EngineHost.Find("GameCompletePanel/Failure").GetComponent<UILabel>();
+		Assert.Equal(new Vector3(0f, -800f, 0f), panel.transform.localPosition);
+		Assert.Equal(0f, title.alpha);
 
-		// They play over frames on real time while the game is paused, then the callback runs once.
-		int calls = 0;
+		// They play over frames on real time while the game is paused; then Finish and the title show, and the title fades in.
 		Time.timeScale = 0f;
-		EndGameScreenIntro.PlayEndGameTweens(() => calls++);
+		panel.GetComponent<GameCompletePanelManager>().ShowGameCompletePanel();
 		EngineHost.RunSeconds(0.25f);
-		Assert.InRange(panel.transform.localPosition.y, -300f, -200f);
-		Assert.InRange(label.alpha, 0.2f, 0.3f);
-		Assert.Equal(0, calls);
-		EngineHost.RunSeconds(0.8f);
+		Assert.InRange(panel.transform.localPosition.y, -500f, -300f);
+		Assert.False(EngineHost.Find("FinishButton").activeSelf);
+		EngineHost.RunSeconds(0.3f);
 		Assert.Equal(Vector3.zero, panel.transform.localPosition);
-		Assert.Equal(1f, label.alpha);
-		Assert.False(fade.enabled);
-		Assert.Equal(1, calls);
+		Assert.True(EngineHost.Find("FinishButton").activeSelf);
+		Assert.True(title.gameObject.activeSelf);
+		Assert.True(title.alpha < 1f);
+		EngineHost.RunSeconds(0.6f);
+		Assert.Equal(1f, title.alpha);
 
 		// Played again, the finished tweens call back on the next frame, once.
+		int calls = 0;
 		EndGameScreenIntro.PlayEndGameTweens(() => calls++);
 		EngineHost.RunFrames(3);
-		Assert.Equal(2, calls);
+		Assert.Equal(1, calls);
 	}
 
 	// A save file as JsonFx wrote it loads with its values' own types: whole numbers as int (also where a float
