@@ -703,6 +703,11 @@ public class GameplayTests
 			Assert.Equal(2, levelTo);
 			Assert.True(ExperienceManager.IsTowerTypeUnlocked(SiegecraftTowerType.PotOfOil));
 			Assert.True(Find("ScoreScreen/PerfectSprite").activeSelf);
+			// Fireworks over the win: a copy every half second (and the template), not one a frame.
+			Transform fireworks = Find("ScoreScreen/FireworksManager").transform;
+			Assert.True(EngineHost.RunUntil(() => fireworks.childCount > 1, 90));
+			EngineHost.RunSeconds(2f);
+			Assert.InRange(fireworks.childCount, 5, 7);
 		}
 		finally
 		{
