@@ -36,16 +36,19 @@ public class SettingsScreenManager : MonoBehaviour
 	void SFXVolumeOnClick(GameObject a_Button)
 	{
 		AudioHelper.SFXVolume = VolumeStep(m_SFXVolumeButtons, a_Button);
+		Debug.Log("SettingsScreenManager :: Sound volume [" + AudioHelper.SFXVolume + "].");
 	}
 
 	void MusicVolumeOnClick(GameObject a_Button)
 	{
 		scrAudioSequencer.Instance.SetMasterVolume(VolumeStep(m_MusicVolumeButtons, a_Button));
+		Debug.Log("SettingsScreenManager :: Music volume [" + AudioHelper.MusicVolume + "].");
 	}
 
 	void SFXMuteOnChecked(bool a_Muted)
 	{
 		AudioHelper.SFXIsMuted = a_Muted;
+		Debug.Log("SettingsScreenManager :: Sound muted [" + a_Muted + "].");
 	}
 
 	static float VolumeStep(GameObject[] a_Buttons, GameObject a_Button)

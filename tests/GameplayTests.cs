@@ -746,6 +746,7 @@ public class GameplayTests
 		SecurePlayerPrefsiCloud.SetString("PlayerHasClickedPlay", "yes");
 		Find("MainMenu").SendMessage("PlayOnClick");
 		Assert.True(Find("ResumeGame/ResumePopup").activeSelf);
+		Assert.Equal("Border Gate", Find("ResumePopup/LevelName").GetComponent<UILabel>().text);
 		Assert.Equal("1", Find("ResumePopup/WaveNumber").GetComponent<UILabel>().text);
 		Assert.Equal(lives.ToString(), Find("ResumePopup/LivesLeft").GetComponent<UILabel>().text);
 		EngineHost.Click(Find("ResumePopup/ResumeYesButton"));
