@@ -16,8 +16,7 @@ public class SettingsScreenManager : MonoBehaviour
 		if (m_ParentToReturnTo != null)
 			m_ParentToReturnTo.SetActive(false);
 		m_SettingsParent.SetActive(true);
-		if (m_SFXMuteCheckbox != null)
-			m_SFXMuteCheckbox.isChecked = AudioHelper.SFXIsMuted;
+		m_SFXMuteCheckbox.isChecked = AudioHelper.SFXIsMuted;
 	}
 
 	void BackOnClick()
