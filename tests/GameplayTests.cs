@@ -84,21 +84,11 @@ public class GameplayTests
 		EngineHost.RunFrames(2);
 	}
 
-	// Taps the level where a world position shows on screen.
-	static void Tap(Vector3 a_World)
-	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(a_World);
-		Input.SetMouse(screen, true);
-		EngineHost.Step();
-		Input.SetMouse(screen, false);
-		EngineHost.Step();
-	}
-
 	internal static UnitTower BuildAt(string a_Button, int a_Node)
 	{
 		int before = UnitTower.s_Built.Count;
 		Node node = BuildManager.buildManager.platforms[0].GetNodeFromIndex(a_Node);
-		Tap(node.pos);
+		Program.Tap(node.pos);
 		EngineHost.Click(Find(a_Button));
 		EngineHost.Step();
 		return UnitTower.s_Built.Count > before ? UnitTower.s_Built[UnitTower.s_Built.Count - 1] : null;
@@ -107,7 +97,12 @@ public class GameplayTests
 	[Fact]
 	public void P6_BuildTowersAndWalls()
 	{
+		// A new player with a Ballista gets the tutorial, which locks tower picking; Skip gives it back.
+		TutorialHelper.SkipSinglePlayerTutorial = false;
 		LoadLevel();
+		Assert.False(Find("BuildButton2").collider.enabled);
+		EngineHost.Click(Find("TutorialSkip"));
+		Assert.True(TutorialHelper.SkipSinglePlayerTutorial);
 		// Two towers on four buttons, empty ones hidden: the towers sit on the right.
 		Assert.False(Find("BuildButton1").activeSelf);
 		Assert.Equal("Ballista", Find("BuildButton2").GetComponent<ButtonTowerTemplate>().MatchingUnitTower.UnitName);
@@ -192,8 +187,8 @@ public class GameplayTests
 	public void P9_SuperWeaponKillsEveryCreep()
 	{
 		LoadLevel();
+		// No towers: the three creeps of the first wave leak, and three leaks fill the bar.
 		SuperWeaponManager manager = Find("SuperWeapon").GetComponent<SuperWeaponManager>();
-		manager.m_ProgressRequired = 14;
 		EngineHost.Click(Find("SpawnButton"));
 		Assert.True(EngineHost.RunUntil(() => manager.IsReadyToUse(), 600));
 		Assert.True(Find("SuperWeapon/SuperWeaponButton").GetComponent<UIButtonColor>().enabled);
@@ -250,6 +245,9 @@ public class GameplayTests
 		EngineHost.Click(Find("Tutorial/TutorialStage0/Step0/TutorialNext0"));
 		Assert.True(Find("Tutorial/TutorialStage0/Step1").activeInHierarchy);
 		Assert.True(Find("BuildButton2").collider.enabled);
+		// Step 1 greys every build button but the Ballista's.
+		Assert.Equal(Color.white, Find("BuildButton2/Icon").GetComponent<UISlicedSprite>().color);
+		Assert.NotEqual(Color.white, Find("BuildButton3/Icon").GetComponent<UISlicedSprite>().color);
 		Assert.True(Find("Tutorial/TutorialStage0/Step1/Highlight2").activeSelf);
 		Assert.False(Find("Tutorial/TutorialStage0/Step1/Highlight3").activeSelf);
 
@@ -430,43 +428,41 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void P21_MusicSwitchesAfterFadesAndSoundsFollowSettings()
+	public void P21_MusicAndSoundsFollowTheSettings()
 	{
-		GameObject music = new GameObject("Music");
-		LevelMusicManager mm = music.AddComponent<LevelMusicManager>();
-		mm.menuMusic = new AudioClip();
-		mm.actionMusic = new AudioClip[] { new AudioClip(), new AudioClip() };
-		mm.fadeDuration = 0.5f;
-		scrAudioSequencer sequencer = music.AddComponent<scrAudioSequencer>();
-		sequencer.mm = mm;
-		sequencer.m_SpecialSounds = new AudioSource[0];
-		EngineHost.Step();
-
-		sequencer.PlayThemeMusic();
-		EngineHost.RunFrames(2);
-		Assert.Equal(LevelMusicManager.TAG_MENU, mm.audioTag);
+		SceneBuilders.RegisterAll();
+		EngineHost.LoadScene(Constants.SCENE_PRE_MAIN_MENU);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU, 100));
+		EngineHost.RunFrames(5);
+		LevelMusicManager mm = scrAudioSequencer.Instance.mm;
 		Assert.Same(mm.menuMusic, mm.m_MusicSource.clip);
-		EngineHost.RunSeconds(0.6f);
-		sequencer.PlayLevelMusic();
-		EngineHost.RunSeconds(0.25f);
-		Assert.Same(mm.menuMusic, mm.m_MusicSource.clip);
-		Assert.True(mm.m_MusicSource.volume < 1f);
-		EngineHost.RunSeconds(0.4f);
-		Assert.Same(mm.actionMusic[0], mm.m_MusicSource.clip);
-		Assert.True(mm.m_MusicSource.isPlaying);
 
-		GameObject sfxObject = new GameObject("SFX");
-		scrAudioMute sfx = sfxObject.AddComponent<scrAudioMute>();
-		sfx.sources = new AudioSource[] { sfxObject.AddComponent<AudioSource>(), sfxObject.AddComponent<AudioSource>() };
-		sfx.clips = new AudioClip[] { new AudioClip(), new AudioClip() };
-		sfx.volumes = new float[] { 1f, 0.5f };
+		// The settings screen: music at half, sounds at a quarter and muted.
+		EngineHost.Click(Find("SettingsButton"));
 		EngineHost.Step();
-		sfx.PlaySFX(1);
-		Assert.Equal(0.5f, sfx.sources[0].volume);
-		AudioHelper.SFXVolume = 0.4f;
-		Assert.Equal(0.4f, sfx.sources[0].volume, 3);
-		AudioHelper.SFXIsMuted = true;
-		Assert.True(sfx.sources[1].mute);
+		EngineHost.Click(Find("SettingsPanel/MusicVolume2"));
+		Assert.Equal(0.5f, AudioHelper.MusicVolume);
+		Assert.Equal(0.5f, mm.volume);
+		EngineHost.Click(Find("SettingsPanel/SoundVolume1"));
+		EngineHost.Click(Find("SettingsPanel/SoundMute"));
+		Assert.Equal(0.25f, AudioHelper.SFXVolume);
+		Assert.True(AudioHelper.SFXIsMuted);
+
+		// The level's sounds follow them; its music takes over once the menu music has faded.
+		scrAudioSequencer.Instance.PlayLevelMusic();
+		LoadLevel();
+		scrAudioMute sounds = Find("LevelSounds").GetComponent<scrAudioMute>();
+		Assert.True(sounds.sources[0].mute);
+		sounds.PlaySFX(1);
+		Assert.Equal(0.125f, sounds.sources[0].volume);
+		Assert.True(EngineHost.RunUntil(() => mm.m_MusicSource.clip == mm.actionMusic[0], 90));
+
+		// Back in the menu after a level's end left the music quiet, the theme plays at full volume.
+		mm.TargetVolume = 0.25f;
+		EngineHost.LoadScene(Constants.SCENE_MAIN_MENU);
+		EngineHost.RunSeconds(1.5f);
+		Assert.Equal(1f, mm.TargetVolume);
+		Assert.Same(mm.menuMusic, mm.m_MusicSource.clip);
 	}
 
 	[Fact]
@@ -517,6 +513,7 @@ public class GameplayTests
 		Assert.True(Find("LevelSelect").activeSelf);
 		Assert.True(Find("Level1").activeSelf);
 		Assert.True(Find("Level1Icons/EasyPerfect").activeSelf);
+		Assert.Equal("Border Gate", Find("Level1Icons/LevelName").GetComponent<UILabel>().text);
 		Assert.False(Find("Level1Icons/HardPerfect").activeSelf);
 		// Level 2 is open and new: its path fades in step by step, once.
 		Assert.True(Find("Level2").activeSelf);
@@ -645,28 +642,49 @@ public class GameplayTests
 			a_BeforeSpawn();
 		EngineHost.Click(Find("SpawnButton"));
 		Assert.True(EngineHost.RunUntil(() => GameControl.gameState == _GameState.Ended, 3000));
-		EngineHost.Step();
-		Assert.True(Find("FinishButton").activeSelf);
+		// The panel's tweens play before Finish is offered.
+		Assert.True(EngineHost.RunUntil(() => Find("FinishButton").activeSelf, 30));
 		EngineHost.Click(Find("FinishButton"));
 		EngineHost.Step();
 	}
 
 	[Fact]
+	public void P22_UpgradeATower()
+	{
+		LevelSelectScreenManager.m_LevelToLoad = FirstLevel();
+		PlayToScoreScreen(() =>
+		{
+			EngineHost.RunSeconds(1);
+			UnitTower tower = UnitTower.s_Built.Single();
+			// A tap on the built tower offers its upgrade; the upgrade takes its cost and raises its level.
+			Assert.False(Find("UpgradeButton").activeSelf);
+			Program.Tap(tower.transform.position);
+			int gold = GameControl.GetResourceVal(0);
+			EngineHost.Click(Find("UpgradeButton"));
+			Assert.Equal(gold - 50, GameControl.GetResourceVal(0));
+			EngineHost.RunSeconds(1);
+			Assert.Equal(2, tower.GetLevel());
+			Assert.Equal(1, StatTracker.m_Instance.m_NumTowerUpgrades);
+		}, 0);
+		Assert.Equal("+100", Find("ScoreScreen/NumTowersUpgradedScoreLabel").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
 	public void P13_GameOverAndScore()
 	{
-		// No towers: all nine creeps get through, one life is left and the last wave ends the game won.
+		// No towers: ten of the twelve creeps get through, the last life goes in the third wave and the game is lost.
 		PlayToScoreScreen();
-		Assert.True(StatTracker.m_Instance.m_GameWon);
-		Assert.True(Find("GameCompletePanel/Victory").activeSelf);
+		Assert.False(StatTracker.m_Instance.m_GameWon);
+		Assert.True(Find("GameCompletePanel/Failure").activeSelf);
+		Assert.False(Find("GameCompletePanel/Victory").activeSelf);
 		Assert.True(Find("ScoreScreen/Root").activeSelf);
-		Assert.Equal(1, GameControl.GetPlayerLife());
-		Assert.Equal(200 + 3 * 22, GameControl.GetResourceVal(0));
-		// 1 life x 25 + 266 gold x 5 + 20 shards x 50, no kills or builds, easy x 1.
-		Assert.Equal(2355, LevelSelectScreenManager.m_LevelToLoad.LevelHighScore);
+		Assert.Equal(0, GameControl.GetPlayerLife());
+		Assert.Equal(3, SpawnManager.GetCurrentWave());
+		Assert.Equal(200 + 2 * 22, GameControl.GetResourceVal(0));
+		// No lives, 244 gold x 5 + 20 shards x 50, no kills or builds, easy x 1; not complete.
+		Assert.Equal(2220, LevelSelectScreenManager.m_LevelToLoad.LevelHighScore);
 		Assert.True(Find("ScoreScreen/HighscoreSprite").activeSelf);
-		Assert.False(Find("ScoreScreen/PerfectSprite").activeSelf);
-		Assert.True(FirstLevel().LevelIsComplete);
-		Assert.False(FirstLevel().LevelIsCompletePerfectEasy);
+		Assert.False(FirstLevel().LevelIsComplete);
 		Assert.False(SiegecraftTDGameSave.HasGameSave);
 	}
 
@@ -686,6 +704,11 @@ public class GameplayTests
 			Assert.Equal(2, levelTo);
 			Assert.True(ExperienceManager.IsTowerTypeUnlocked(SiegecraftTowerType.PotOfOil));
 			Assert.True(Find("ScoreScreen/PerfectSprite").activeSelf);
+			// Fireworks over the win: a copy every half second (and the template), not one a frame.
+			Transform fireworks = Find("ScoreScreen/FireworksManager").transform;
+			Assert.True(EngineHost.RunUntil(() => fireworks.childCount > 1, 90));
+			EngineHost.RunSeconds(2f);
+			Assert.InRange(fireworks.childCount, 5, 7);
 		}
 		finally
 		{
@@ -724,6 +747,7 @@ public class GameplayTests
 		SecurePlayerPrefsiCloud.SetString("PlayerHasClickedPlay", "yes");
 		Find("MainMenu").SendMessage("PlayOnClick");
 		Assert.True(Find("ResumeGame/ResumePopup").activeSelf);
+		Assert.Equal("Border Gate", Find("ResumePopup/LevelName").GetComponent<UILabel>().text);
 		Assert.Equal("1", Find("ResumePopup/WaveNumber").GetComponent<UILabel>().text);
 		Assert.Equal(lives.ToString(), Find("ResumePopup/LivesLeft").GetComponent<UILabel>().text);
 		EngineHost.Click(Find("ResumePopup/ResumeYesButton"));
@@ -777,12 +801,12 @@ public class GameplayTests
 	{
 		LevelSelectScreenManager.m_LevelToLoad = FirstLevel();
 		LevelSelectScreenManager.m_IsLevelHard = true;
-		// Three towers built and sold: +100 each for the build, -1000 each for the loss.
+		// Three towers built and destroyed: +100 each for the build, -1000 each for the loss.
 		PlayToScoreScreen(() =>
 		{
 			EngineHost.RunSeconds(1);
 			foreach (UnitTower t in UnitTower.s_Built.ToArray())
-				BuildManager.SellTower(t);
+				t.DestroyTowerFromAsyncCatapultAttack();
 			EngineHost.Step();
 		}, 0, 1, 2);
 		Assert.Equal(3, StatTracker.m_Instance.m_TowersDestroyed.Count);

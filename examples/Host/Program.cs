@@ -74,12 +74,7 @@ public static class Program
 		if (!target.activeInHierarchy)
 			return false;
 		if (tap)
-		{
-			Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
-			Input.SetMouse(screen, true);
-			EngineHost.Step();
-			Input.SetMouse(screen, false);
-		}
+			Tap(target.transform.position);
 		else if (equals < 0)
 			EngineHost.Click(target);
 		else if (target.GetComponent<UIInput>() != null)
@@ -87,5 +82,15 @@ public static class Program
 		else
 			return false;
 		return true;
+	}
+
+	// Taps the screen where a world position shows through the main camera.
+	public static void Tap(Vector3 a_World)
+	{
+		Vector3 screen = Camera.main.WorldToScreenPoint(a_World);
+		Input.SetMouse(screen, true);
+		EngineHost.Step();
+		Input.SetMouse(screen, false);
+		EngineHost.Step();
 	}
 }
