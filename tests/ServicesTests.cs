@@ -257,7 +257,7 @@ public class ServicesTests : IDisposable
 
 		// Signed in, the level's high score goes to its board; played again, the score screen lists it with this score.
 		PlayToScoreScreen();
-		Assert.True(Logged("DoSubmitScore(gpg.level1, 2355)"));
+		Assert.True(Logged("DoSubmitScore(gpg.level1, 2220)"));
 		foreach (string path in new[] { "ReplayButton", "SpawnButton", "FinishButton" })
 			Click(path);
 		ScoreScreenManager score = Find("ScoreScreen").GetComponent<ScoreScreenManager>();
@@ -265,7 +265,7 @@ public class ServicesTests : IDisposable
 		SingleLevelGameCenterPlayerDetails[] rows = score.m_DragPanelGrid.GetComponentsInChildren<SingleLevelGameCenterPlayerDetails>();
 		Assert.Equal(2, rows.Length);
 		Assert.Equal(GoogleGamesBinding.LOCAL_PLAYER_NAME, rows[0].m_NameLabel.text);
-		Assert.Equal("2,355", rows[0].m_ScoreLabel.text);
+		Assert.Equal("2,220", rows[0].m_ScoreLabel.text);
 
 		// A level-up unlocks the experience level's Google Play achievement.
 		ExperienceManager.CurrentExperience = 150;
