@@ -348,6 +348,11 @@ public class LevelLoadData
 		{
 			SecurePlayerPrefsiCloud.SetInt(SecurePlayerPrefsLevelScoreTag, value);
 			
+			if (string.IsNullOrEmpty(m_GameCenterLeaderboardID) == false)
+			{
+				GameCenterScoreRetrievalManager.ReportGameCenterScore(m_GameCenterLeaderboardID, value, 0, UpdatePlayerSavedScoresForLevel);
+			}
+			
 			if (string.IsNullOrEmpty(m_GooglePlayGamesLeaderboardID) == false)
 			{
 				if (GoogleGamesBinding.GetIsSignedIn())

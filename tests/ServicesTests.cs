@@ -101,21 +101,18 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void G2_ScoreLookupAndSubmission()
 	{
-		OpenMainMenu();
+		// Signed in, a level's new high score goes to its Game Center board and comes back to the ranking manager.
 		GameCenterBinding.authenticateLocalPlayer();
-		string me = GameCenterBinding.playerIdentifier();
-		string board = Find("Level1/LevelButton").GetComponent<LevelSelection>().m_LevelLoadData.m_GameCenterLeaderboardID;
+		PlayToScoreScreen();
+		EngineHost.RunFrames(3);
+		string board = LevelSelectScreenManager.m_LevelToLoad.m_GameCenterLeaderboardID;
+		Assert.Equal("grp.sctd.level1", board);
+		Assert.Equal(LevelSelectScreenManager.m_LevelToLoad.LevelHighScore, GameCenterAsyncRankingManager.GetMyScoreForLeaderboardID(board).value);
 
-		bool? submitted = null;
-		GameCenterScoreRetrievalManager.ReportGameCenterScore(board, 1234, 7, (r, ok) => submitted = ok);
 		System.Collections.Generic.List<GameCenterScore> scores = null;
-		GameCenterScoreRetrievalManager.RetrieveGameCenterScoresForPlayer(me, board, (r, list) => scores = list);
+		GameCenterScoreRetrievalManager.RetrieveGameCenterScoresForPlayer(GameCenterBinding.playerIdentifier(), board, (r, list) => scores = list);
 		EngineHost.RunFrames(2);
-		Assert.True(submitted);
-		Assert.Equal(1234, scores[0].value);
-		Assert.Equal(7, scores[0].context);
-		// The ranking manager keeps what came back.
-		Assert.Equal(1234, GameCenterAsyncRankingManager.GetMyScoreForLeaderboardID(board).value);
+		Assert.Equal(2220, scores[0].value);
 	}
 
 	[Fact]
