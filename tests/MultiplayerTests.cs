@@ -330,7 +330,7 @@ public class MultiplayerTests
 		ChooseAction("Lizards1", "MineButton");
 		EndTurn();
 		ReplayLastRound();
-		DefendZone("Start2");
+		DefendZone("Start2", 0);
 		Attack("Start2", "Lizards1", 2, 1);
 		EndTurn();
 		ReplayLastRound();
@@ -534,7 +534,8 @@ public class MultiplayerTests
 	{
 		PlayRoundZero();
 
-		// Round 1: player 1 defends both provinces, trains and mines; player 2 keeps building.
+		// Round 1: player 1 defends both provinces, trains and mines; player 2 holds Start2 with a Ballista
+		// and keeps building.
 		ReplayLastRound();
 		DefendZone("Start1");
 		DefendZone("Lizards1");
@@ -543,7 +544,7 @@ public class MultiplayerTests
 		int lizards1Gold = Zone("Lizards1").m_NumGold;
 		EndTurn();
 		ReplayLastRound();
-		DefendZone("Start2");
+		DefendZone("Start2", 0);
 		Assert.True(IsShown("EndTurnButton"));
 		EndTurn();
 
