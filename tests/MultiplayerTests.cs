@@ -231,14 +231,17 @@ public class MultiplayerTests
 	[Fact]
 	public void M3_ResumeDeleteAndTutorial()
 	{
+		OpenMainMenu();
 		GameLevelAsyncManager.LoadIntoHotseatAsyncGame(7, 2);
-		WaitForBoard(null);
+		GameLevelAsyncManager board = WaitForBoard(null);
 		Data.m_Players[1].m_Score = 123;
 		GameLevelAsyncManager.ReturnToHotseatAsyncGame();
-		EngineHost.RunFrames(5);
-		GameLevelAsyncManager.m_AsyncGameData = null;
+		WaitForBoard(board);
 
-		OpenMainMenu();
+		// The board's way back: the main menu, whose lobby lists the saved game.
+		Click("BoardMainMenuButton");
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU && IsShown("MultiplayerButton"), 600));
+		Assert.Null(Data);
 		Click("MultiplayerButton");
 		EngineHost.RunFrames(3);
 		Click("LoadGameButton");
@@ -257,7 +260,7 @@ public class MultiplayerTests
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(GameCenterMultiplayerGameGUI)));
 
 		Click("MultiplayerTutorialButton");
-		GameLevelAsyncManager board = WaitForBoard(null);
+		board = WaitForBoard(null);
 		Assert.True(MultiplayerTutorialManager.m_ShouldShowMultiplayerTutorial);
 		Assert.False(Data.m_GameIsHotseat);
 		Assert.Equal(0, board.GetCurrentDevicePlayerIndex());

@@ -260,6 +260,8 @@ public static class MultiplayerScenes
 		helper.m_EndTurnButtonParent = Child(gui, "EndTurn");
 		GameObject endTurn = Button(helper.m_EndTurnButtonParent, "EndTurnButton", managerGo, "OnEndTurnPressed");
 		helper.m_EndTurnButtonWidgets = new UIWidget[] { endTurn.AddComponent<UISprite>() };
+		// The way back to the main menu, whose lobby lists the saved game.
+		Child(gui, "BoardMainMenuButton").AddComponent<UIButtonLoadLevel>().m_LevelToLoad = Constants.SCENE_MAIN_MENU;
 		helper.m_SocialButtonsParent = Child(gui, "Social");
 		helper.m_RankedGameParent = Child(gui, "Ranked");
 		helper.m_DetailedPlayerStatsCollider = Child(gui, "DetailedPlayerStats");
