@@ -457,9 +457,15 @@ public class GameplayTests
 		Assert.Equal(0.125f, sounds.sources[0].volume);
 		Assert.True(EngineHost.RunUntil(() => mm.m_MusicSource.clip == mm.actionMusic[0], 90));
 
-		// Back in the menu after a level's end left the music quiet, the theme plays at full volume.
-		mm.TargetVolume = 0.25f;
-		EngineHost.LoadScene(Constants.SCENE_MAIN_MENU);
+		// The game-over panel quietens the music; back in the menu through the score screen's Continue, the theme plays
+		// at full volume.
+		EngineHost.Click(Find("SpawnButton"));
+		Assert.True(EngineHost.RunUntil(() => Find("FinishButton").activeSelf, 3000));
+		Assert.Equal(0.25f, mm.TargetVolume);
+		EngineHost.Click(Find("FinishButton"));
+		EngineHost.RunSeconds(1.5f);
+		EngineHost.Click(Find("ScoreScreen/ContinueButtonParent/ContinueButton"));
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Constants.SCENE_MAIN_MENU, 100));
 		EngineHost.RunSeconds(1.5f);
 		Assert.Equal(1f, mm.TargetVolume);
 		Assert.Same(mm.menuMusic, mm.m_MusicSource.clip);

@@ -150,7 +150,9 @@ public class LibrariesTests
 		Assert.Equal(new Vector3(0f, -800f, 0f), panel.transform.localPosition);
 		Assert.Equal(0f, title.alpha);
 
-		// They play over frames on real time while the game is paused; then Finish and the title show, and the title fades in.
+		// After a while of play they play over frames on real time while the game is paused; then Finish and the title show,
+		// and the title fades in.
+		EngineHost.RunSeconds(30f);
 		Time.timeScale = 0f;
 		panel.GetComponent<GameCompletePanelManager>().ShowGameCompletePanel();
 		EngineHost.RunSeconds(0.25f);

@@ -30,6 +30,17 @@ public static class Program
 			if (GameControl.gameControl != null)
 			{
 				Console.WriteLine("== level: lives " + GameControl.GetPlayerLife() + ", towers " + UnitTower.s_Built.Count + ", enemies on the path " + string.Join(" ", UnitCreep.s_Active.ConvertAll(c => c.UnitName)));
+				foreach (string title in new[] { "GameCompletePanel/Victory", "GameCompletePanel/Failure" })
+				{
+					GameObject shown = EngineHost.Find(title);
+					if (shown != null && shown.activeInHierarchy)
+						Console.WriteLine("== end-of-game title: " + shown.name + ", alpha " + shown.GetComponent<UILabel>().alpha);
+				}
+			}
+			LevelMusicManager music = scrAudioSequencer.Instance != null ? scrAudioSequencer.Instance.mm : null;
+			if (music != null && music.m_MusicSource.isPlaying)
+			{
+				Console.WriteLine("== music: " + music.audioTag + ", volume " + music.m_MusicSource.volume);
 			}
 		}
 		return Application.loadedLevelName == Constants.SCENE_MAIN_MENU || a_Args.Length > 0 ? 0 : 1;

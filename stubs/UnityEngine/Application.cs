@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Application: an iPhone player; scene loads through the registered builders, URLs and external calls recorded.
+// Stand-in for the Unity engine's Application: an iPhone player; scene loads through the registered builders, URLs logged and, with external calls, recorded.
 using System;
 using System.IO;
 
@@ -75,7 +75,7 @@ namespace UnityEngine
 		public static float GetStreamProgressForLevel(string a_Name) { return CanStreamedLevelBeLoaded(a_Name) ? 1f : 0f; }
 		public static float GetStreamProgressForLevel(int a_Index) { return CanStreamedLevelBeLoaded(a_Index) ? 1f : 0f; }
 
-		public static void OpenURL(string a_Url) { lock (EngineHost.OpenedUrls) EngineHost.OpenedUrls.Add(a_Url); }
+		public static void OpenURL(string a_Url) { Debug.Log("Application.OpenURL(" + a_Url + ")"); lock (EngineHost.OpenedUrls) EngineHost.OpenedUrls.Add(a_Url); }
 		public static void ExternalCall(string a_Function, params object[] a_Args) { EngineHost.RaiseExternalCall(a_Function, a_Args); }
 		public static void ExternalEval(string a_Script) { }
 		public static void Quit() { World.s_Quit = true; }

@@ -43,6 +43,8 @@ public static class StartScenes
 	{
 		GameObject root = Obj("UI Root", null);
 		root.AddComponent<HideLoadingScreen>();
+		// On the root, which stays active when the menu opens at level select.
+		root.AddComponent<PlayThemeMusicOnStart>();
 		GameplayScenes.MenuParts parts = GameplayScenes.AddLevelSelect(root);
 		parts.m_LevelSelectParent.SetActive(false);
 
@@ -55,7 +57,6 @@ public static class StartScenes
 		manager.m_SettingsScreenManager = parts.m_SettingsScreenManager;
 		manager.m_TowerSelectScreenManager = parts.m_TowerSelectScreenManager;
 		manager.m_ItemSelectScreenManager = parts.m_ItemSelectScreenManager;
-		mainMenu.AddComponent<PlayThemeMusicOnStart>();
 		Button("PlayButton", mainMenu, mainMenu, "PlayOnClick");
 		Button("SettingsButton", mainMenu, mainMenu, "SettingsOnClick");
 

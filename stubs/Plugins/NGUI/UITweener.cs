@@ -56,9 +56,10 @@ public abstract class UITweener : MonoBehaviour
 		else OnUpdate(mFactor, false);
 	}
 
-	// Plays the tween forward or backward from where its factor stands.
+	// Plays the tween forward or backward from where its factor stands, counting its time from now.
 	public void Play(bool forward)
 	{
+		mLastRealTime = Time.realtimeSinceStartup;
 		mAmountPerDelta = Mathf.Abs(amountPerDelta);
 		if (!forward) mAmountPerDelta = -mAmountPerDelta;
 		enabled = true;
