@@ -64,7 +64,7 @@ public class ArrowPointer3D : MonoBehaviour
         {
             Vector3 pointA = m_StartPosition + (m_Direction * m_PointDistance);
             Vector3 pointB = m_StartPosition - (m_Direction * m_PointDistance);
-            Vector3 currentPosition = Vector3.Lerp(pointA, pointB, Mathf.PingPong(scrTimeKeeper.Instance.f_realTime * 1.5f, 1));
+            Vector3 currentPosition = Vector3.Lerp(pointA, pointB, Mathf.PingPong(m_PointTimer * 2f / m_PointDuration, 1));
 
             transform.position = currentPosition;
         }
