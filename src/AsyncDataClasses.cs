@@ -119,6 +119,14 @@ public class AsyncZoneData
         m_ChosenAction = new AsyncActionData(other.m_ChosenAction);
 
         m_HasBeenDefended = other.m_HasBeenDefended;
+        m_HasActionBeenDisplayed = other.m_HasActionBeenDisplayed;
+
+        m_SelectedTower1 = other.m_SelectedTower1;
+        m_SelectedTower2 = other.m_SelectedTower2;
+        m_SelectedTower3 = other.m_SelectedTower3;
+        m_SelectedTower4 = other.m_SelectedTower4;
+        m_SelectedTower5 = other.m_SelectedTower5;
+        m_SelectedTower6 = other.m_SelectedTower6;
 
         // This will be a constant size...
         if( other.m_ZoneTowerData != null )
