@@ -268,7 +268,7 @@ public class AsyncGameData
 			else
 			{
 				type.m_SiegecraftTowerType = (SiegecraftTowerType)towerInt;
-				type.m_UpgradeLevel = towerUpgradeLevel;
+				type.m_UpgradeLevel = towerUpgradeLevel + 1;
 			}
 		}
 		
@@ -529,7 +529,7 @@ public class AsyncGameData
 		{
 			zoneData = GetLiveZoneDataArray();
 		}
-		foreach(AsyncZoneData data in zoneData)
+		foreach(AsyncZoneData data in zoneData ?? new AsyncZoneData[0])
 		{
 			if(data != null && data.m_OwnerID == a_PlayerIndex)
 			{
