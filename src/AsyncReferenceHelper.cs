@@ -67,6 +67,7 @@ public class AsyncReferenceHelper : MonoBehaviour
         if( m_Instance != null )
         {
             m_Instance.m_LoopAudioSource.volume = a_Volume * AudioHelper.SFXVolume;
+            m_Instance.m_LoopAudioSource.pitch = a_Pitch;
             m_Instance.m_LoopAudioSource.clip = a_AudioClip;
             m_Instance.m_LoopAudioSource.loop = true;
             if( a_RandomStartTime )
