@@ -146,6 +146,9 @@ public class AsyncTowerSelectScreenManager : MonoBehaviour
 	/// </summary>
 	private void SetNextButtonActive( bool a_Active )
 	{
+		if ( m_OriginalColors == null )
+			return;
+		
 		for ( int i = 0; i < m_NextWidgets.Length; i++ )
 		{
 			if ( m_NextWidgets[i] != null )
