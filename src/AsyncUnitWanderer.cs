@@ -105,7 +105,7 @@ public class AsyncUnitWanderer : MonoBehaviour
 				
 				// Constant speed: with m_MoveSpeed 1 and dt 0.02, the unit moves 0.02 units that
 				// frame.
-				Vector3 movementDelta = directionToMove * dt * m_MoveSpeed;
+				Vector3 movementDelta = Vector3.ClampMagnitude( directionToMove * dt * m_MoveSpeed, Vector3.Distance( m_CurrentTargetTransform.position, m_UnitTransform.position ) );
 				m_UnitTransform.position += movementDelta; 
 	
 				m_ZRotationTimeElapsed += dt;

@@ -60,6 +60,7 @@ namespace UnityEngine
 		public static float Magnitude(Vector3 a_V) { return a_V.magnitude; }
 		public static float SqrMagnitude(Vector3 a_V) { return a_V.sqrMagnitude; }
 		public static float Distance(Vector3 a_A, Vector3 a_B) { return (a_A - a_B).magnitude; }
+		public static Vector3 ClampMagnitude(Vector3 a_V, float a_Max) { return a_V.magnitude > a_Max ? Normalize(a_V) * a_Max : a_V; }
 		public static float Dot(Vector3 a_A, Vector3 a_B) { return a_A.x * a_B.x + a_A.y * a_B.y + a_A.z * a_B.z; }
 		public static Vector3 Cross(Vector3 a_A, Vector3 a_B) { return new Vector3(a_A.y * a_B.z - a_A.z * a_B.y, a_A.z * a_B.x - a_A.x * a_B.z, a_A.x * a_B.y - a_A.y * a_B.x); }
 		public static Vector3 Scale(Vector3 a_A, Vector3 a_B) { return new Vector3(a_A.x * a_B.x, a_A.y * a_B.y, a_A.z * a_B.z); }
