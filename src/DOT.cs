@@ -54,6 +54,7 @@ public class Dot
 	
 	public Dot Clone(){
 		Dot dot = new Dot();
+		dot.stackable=this.stackable;
 		dot.dotType=this.dotType;
 		dot.duration=this.duration;
 		dot.interval=this.interval;
