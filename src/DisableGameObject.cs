@@ -1,5 +1,5 @@
 /*
- * On enable, if m_HideInAllBuilds or m_HideOnAndroid is set, the object is deactivated with its
+ * On enable, if m_HideInAllBuilds is set, or m_HideOnAndroid is set on Android, the object is deactivated with its
  * children when m_Disable is on and destroyed when m_Destroy is on.
  */
 using UnityEngine;
@@ -21,7 +21,7 @@ public class DisableGameObject : MonoBehaviour
 			return;
 		}
 		
-		if(m_HideOnAndroid)
+		if(m_HideOnAndroid && Application.platform == RuntimePlatform.Android)
 		{
 			HideOrDestroyObject();
 		}
