@@ -10,7 +10,7 @@ public class EditorStorage
 {
 	public static void SaveBytes(string path, byte[] bytes)
 	{
-		CreateFolder(path);
+		CreateFolder(path.Substring(0, path.LastIndexOf('/') + 1));
 		
 		using(FileStream fs = new FileStream(path, FileMode.Create))
 		using(BinaryWriter bw = new BinaryWriter(fs))
@@ -52,7 +52,7 @@ public class EditorStorage
 	
 	public static void SaveString(string path, string text)
 	{
-		CreateFolder(path);
+		CreateFolder(path.Substring(0, path.LastIndexOf('/') + 1));
 		
 		using(FileStream fs = new FileStream(path, FileMode.Create))
 		using(TextWriter tw = new StreamWriter(fs))
@@ -94,12 +94,13 @@ public class EditorStorage
 				// Avoid creating the file, by trimming off the last split if we find a period in it.
 				if(i != split.Length - 1 || !split[i].Contains("."))
 				{
-					composite = composite + "/" + split[i];
+					composite = (composite.Length == 0 && !newFolder.StartsWith("/")) ? split[i] : composite + "/" + split[i];
 				}
 			}
 		}
 		
-		Directory.CreateDirectory(composite);
+		if(composite.Length > 0)
+			Directory.CreateDirectory(composite);
 	}
 	
 	public static void DeleteFileAtPath(string path)
@@ -122,8 +123,8 @@ public class EditorStorage
 	{
 		if( HasFileAtPath(a_SourcePath) )
 		{
-			string text = ReadString( a_SourcePath );
-			SaveString( a_DestinationPath, text );
+			byte[] bytes = ReadBytes( a_SourcePath );
+			SaveBytes( a_DestinationPath, bytes );
 		}
 	}
 	
