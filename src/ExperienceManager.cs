@@ -36,12 +36,12 @@ public class ExperienceManager : MonoBehaviour
 	
 	/// <summary>
 	/// A level's lower bound is the upper bound of the level below it. With thresholds [100, 200,
-	/// 300], level 1 starts at 0 and level 2 at 100, and any level of 3 or more returns 300.
+	/// 300], level 1 starts at 0 and level 2 at 100, and any level of 4 or more returns 600.
 	/// </summary>
 	public static float GetMinExperienceForLevel(int a_Level)
 	{
-		if (a_Level >= m_Instance.m_LevelUnlockables.Length) {
-			return GetMaxExperienceForLevel(m_Instance.m_LevelUnlockables.Length - 1);
+		if (a_Level > m_Instance.m_LevelUnlockables.Length) {
+			return GetMaxExperienceForLevel(m_Instance.m_LevelUnlockables.Length);
 		}
 		
 		return GetMaxExperienceForLevel(a_Level - 1);
@@ -50,11 +50,11 @@ public class ExperienceManager : MonoBehaviour
 	/// <summary>
 	/// Sums the thresholds for levels 1 through a_Level, skipping the -1 returned for out-of-range
 	/// levels. With [100, 200, 300], level 2 gives 300, the total at which level 3 begins. Any
-	/// a_Level of 3 or more returns float.MaxValue.
+	/// a_Level of 4 or more returns float.MaxValue.
 	/// </summary>
 	public static float GetMaxExperienceForLevel(int a_Level)
 	{
-		if (a_Level >= m_Instance.m_LevelUnlockables.Length) {
+		if (a_Level > m_Instance.m_LevelUnlockables.Length) {
 			return float.MaxValue;
 		}
 		

@@ -498,6 +498,9 @@ public class GameplayTests
 			Assert.True(ExperienceManager.IsItemTypeUnlocked(ItemType.FireWall));
 			Assert.Equal(100f, ExperienceManager.GetMinExperienceForLevel(2));
 			Assert.Equal(300f, ExperienceManager.GetMaxExperienceForLevel(2));
+			// The level below the top ends at the sum of all thresholds, where the top level begins.
+			Assert.Equal(600f, ExperienceManager.GetMaxExperienceForLevel(3));
+			Assert.Equal(600f, ExperienceManager.GetMinExperienceForLevel(4));
 			// Past the last threshold the level stops at the top.
 			ExperienceManager.CurrentExperience = 5000;
 			Assert.Equal(4, ExperienceManager.CurrentLevel);
