@@ -25,7 +25,9 @@ public class FireworksParticlesManager : MonoBehaviour {
 
 	public void StartSpawning() {
 		for(int i=0; i<m_Particles.Count; i++) {
-			Destroy(m_Particles[i].gameObject);
+			if(m_Particles[i] != null) {
+				Destroy(m_Particles[i].gameObject);
+			}
 		}
 		m_Particles.Clear();
 
