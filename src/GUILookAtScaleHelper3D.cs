@@ -23,6 +23,11 @@ public class GUILookAtScaleHelper3D : MonoBehaviour
 	
 	void Update()
 	{
+		if( !Application.isPlaying && !m_UpdateLookInEditor )
+		{
+			return;
+		}
+		
 		// Calculate alteration.
 		float distance = GetDistanceToTarget();
 		
