@@ -945,7 +945,7 @@ public class GameCenterMultiplayerCustomGUI : MonoBehaviour {
 	public static void GetSettingsFromPlayerGroup(uint a_PlayerGroup, out bool a_IsSimple, out int a_NumRounds)
 	{
 		a_IsSimple = true;
-		a_NumRounds = (int)a_PlayerGroup;
+		a_NumRounds = (int)(a_PlayerGroup & ~1u);
 	}
 	
 	private void OnOptionChecked()
