@@ -541,13 +541,13 @@ public class GameCenterMultiplayerGameGUI : MonoBehaviour
 		}
 		else
 		{
-			if (m_GameCenterMatch.status == GKTurnBasedMatchStatus.Ended ||
+			if (m_GameCenterMatch == null || m_GameCenterMatch.status == GKTurnBasedMatchStatus.Ended ||
 			    !GameCenterAsyncRankingManager.MatchIsRanked(m_GameCenterMatch))
 			{
 				// Game has ended. No penalty.
 				
 				Debug.Log ("Deleting a game that has already ended or is friendly. No penalty.");
-				PopupMessageManager.YesButtonPressed += () => DoDeleteGame();
+				PopupMessageManager.YesButtonPressed += DoDeleteGame;
 				PopupMessageManager.NoButtonPressed +=	CancelDeleteGame;
 				
 				PopupMessageManager.ShowPopup(I18nManager.GetTranslatedString("Popup.DeleteGame"),false,true,true,true);
@@ -572,6 +572,11 @@ public class GameCenterMultiplayerGameGUI : MonoBehaviour
 		
 		GameLevelAsyncManager.DeleteHotseatGame(m_HotseatGameID);
 		m_Manager.HotseatGameDeleted();
+	}
+	
+	private void DoDeleteGame()
+	{
+		DoDeleteGame(true);
 	}
 	
 	private void DoDeleteGame(bool a_LogAnalytics = true)
