@@ -169,6 +169,7 @@ public class GameObjectPoolManager : MonoBehaviour
 		if (m_Prefab == null || m_Pool == null)
 		{
 			Debug.LogError("asking for a game object & havent found our prefab yet", this.gameObject);
+			return null;
 		}
 		// With mustReturn, the object at the cursor is returned even if it is still active;
 		// otherwise an active slot at the cursor starts a wrap-around scan of the other slots.
