@@ -227,6 +227,7 @@ public class HelperFunctions
 				{
 					tweenStarted = true;
 					m_TweenCallbackDictionary[tweensToPlay[i]] = completeCallback;
+					tweensToPlay[i].onFinished -= OnTweenComplete;
 					tweensToPlay[i].onFinished += OnTweenComplete;
 				}
 
@@ -264,10 +265,12 @@ public class HelperFunctions
 
 		if(m_TweenCallbackDictionary.ContainsKey(tween))
 		{
-			if(m_TweenCallbackDictionary[tween] != null)
+			Action callback = m_TweenCallbackDictionary[tween];
+			m_TweenCallbackDictionary.Remove(tween);
+
+			if(callback != null)
 			{
-				m_TweenCallbackDictionary[tween]();
-				m_TweenCallbackDictionary.Remove(tween);
+				callback();
 			}
 		}
 	}
