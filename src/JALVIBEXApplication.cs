@@ -249,6 +249,12 @@ public class JALVIBEXApplication
 	
 	public static void LoadLevelThroughBlankDelayed( string a_Name, float a_Delay, System.Action a_Callback )
 	{
+		if(a_Delay > 0.0f)
+		{
+			PersistentScript.m_Instance.StartCoroutine( LoadLevelThroughBlankDelayedCoroutine( a_Name, a_Delay, a_Callback ) );
+			return;
+		}
+		
 		if(a_Callback != null)
 		{
 			a_Callback();

@@ -19,6 +19,7 @@ public class GameplayTests
 		TutorialHelper.SkipSinglePlayerTutorial = true;
 		TutorialManager.m_IsShowingTutorial = false;
 		LevelSelectScreenManager.m_LevelToLoad = null;
+		JALVIBEXApplication.levelToLoadAfterBlank = null;
 		LevelSelectScreenManager.m_IsLevelHard = false;
 		TowerSelectScreenManager.Towers = null;
 		ItemSelectScreenManager.Items = null;
@@ -39,6 +40,8 @@ public class GameplayTests
 	static void BuildMenu()
 	{
 		GameObject root = new GameObject("UI Root");
+		// The start scene's persistent object runs the delayed level loads.
+		new GameObject("PersistentScript").AddComponent<PersistentScript>();
 		GameplayScenes.Fill(new GameObject("Popup").AddComponent<PopupMessageManager>());
 		s_Menu = GameplayScenes.AddLevelSelect(root);
 		MainMenuScreenManager main = new GameObject("MainMenu").AddComponent<MainMenuScreenManager>();
@@ -598,6 +601,7 @@ public class GameplayTests
 		EngineHost.Click(Child(TowerCard("Crossbow"), "ChooseButton"));
 		EngineHost.Click(Child(TowerCard("Ballista"), "ChooseButton"));
 		EngineHost.Click(Find("TowerNextButton"));
+		Assert.True(EngineHost.RunUntil(() => JALVIBEXApplication.levelToLoadAfterBlank != null));
 		Assert.Equal(new[] { "Crossbow", "Ballista" }, TowerSelectScreenManager.Towers.Select(t => t.UnitName));
 		Assert.Equal("Level1-1", JALVIBEXApplication.levelToLoadAfterBlank);
 		// The level the blank scene goes on to builds with those towers.
@@ -619,6 +623,7 @@ public class GameplayTests
 		EngineHost.Click(Child(item.gameObject, "ChooseButton"));
 		Assert.Equal(!cheats, s_Menu.m_ItemSelectScreenManager.m_ChosenItemIcons[0].IsEmpty);
 		EngineHost.Click(Find("ItemNextButton"));
+		Assert.True(EngineHost.RunUntil(() => JALVIBEXApplication.levelToLoadAfterBlank != null));
 		Assert.Equal(cheats ? 1 : 0, ItemSelectScreenManager.Items.Length);
 		Assert.Equal("Level1-1", JALVIBEXApplication.levelToLoadAfterBlank);
 	}
@@ -760,6 +765,7 @@ public class GameplayTests
 		Assert.Equal("1", Find("ResumePopup/WaveNumber").GetComponent<UILabel>().text);
 		Assert.Equal(lives.ToString(), Find("ResumePopup/LivesLeft").GetComponent<UILabel>().text);
 		EngineHost.Click(Find("ResumePopup/ResumeYesButton"));
+		Assert.True(EngineHost.RunUntil(() => JALVIBEXApplication.levelToLoadAfterBlank != null));
 		Assert.Equal("Level1-1", JALVIBEXApplication.levelToLoadAfterBlank);
 		Assert.True(SiegecraftTDGameSave.m_DoLoadFromSave);
 		Assert.Equal(new[] { "Ballista", "Crossbow" }, TowerSelectScreenManager.Towers.Select(t => t.UnitName));
