@@ -55,6 +55,11 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
     /// </summary>
     static bool m_FirstGameDataReceived = false;
 
+    /// <summary>
+    /// Counts logouts, so a delayed flag setter started in an earlier session does nothing.
+    /// </summary>
+    static int m_LogoutCount = 0;
+
 	/// <summary>
 	/// Without an instance this returns a new empty list each time, so callers can iterate without
 	/// a null check, but anything they add to it is discarded.
@@ -355,6 +360,7 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
         }
 
         m_FirstGameDataReceived = false;
+        m_LogoutCount++;
         JALVIBEXServerCommunication.Logout();
         OnUserLoggedOutEvent();
     }
@@ -467,6 +473,8 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
             m_GameWithTurnJustReceived = a_GameData;
 
             // Both button handlers hide the popup and clear the stored game.
+            PopupMessageManager.YesButtonPressed -= OnYesButtonPressed;
+            PopupMessageManager.NoButtonPressed -= OnNoButtonPressed;
             PopupMessageManager.YesButtonPressed += OnYesButtonPressed;
             PopupMessageManager.NoButtonPressed += OnNoButtonPressed;
 
@@ -489,6 +497,8 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
     /// </summary>
     void OnYesButtonPressed()
     {
+        PopupMessageManager.YesButtonPressed -= OnYesButtonPressed;
+        PopupMessageManager.NoButtonPressed -= OnNoButtonPressed;
         PopupMessageManager.HidePopup();
 
         if(m_GameWithTurnJustReceived == null)
@@ -539,6 +549,8 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
 
     void OnNoButtonPressed()
     {
+        PopupMessageManager.YesButtonPressed -= OnYesButtonPressed;
+        PopupMessageManager.NoButtonPressed -= OnNoButtonPressed;
         PopupMessageManager.HidePopup();
         m_GameWithTurnJustReceived = null;
     }
@@ -673,9 +685,14 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
     /// </summary>
     IEnumerator SetGameDataReceivedToTrueDelayed()
     {
+        int logoutCount = m_LogoutCount;
+
         yield return StartCoroutine(HelperFunctions.WaitForSecondsRealtime(5.0f));
 
-        m_FirstGameDataReceived = true;
+        if (logoutCount == m_LogoutCount)
+        {
+            m_FirstGameDataReceived = true;
+        }
     }
 
     void OnGameSubmitted(ServerStateObject a_SSO, GameData a_GameData)
