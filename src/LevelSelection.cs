@@ -469,7 +469,7 @@ public class LevelLoadData
 			{
 				//if they didnt die, then its 105%
 				bool didDie = a_NumLivesRemaining == a_NumLivesStarted;
-				if (didDie == true && LevelIsCompletePerfectHardOrEasy == false)
+				if (a_DidWin == true && didDie == true && LevelIsCompletePerfectHardOrEasy == false)
 				{
 					return totalExperience * 1.05f;
 				}
@@ -484,9 +484,9 @@ public class LevelLoadData
 					float percentLivesLeft = (float)a_NumLivesRemaining / (float)a_NumLivesStarted;
 					float percentWavesLeft = (float)a_NumWaveFinishedOn / (float)a_TotalNumWaves;
 					
-					float lifeLeftExperience = percentLivesLeft * 0.35f; //this shoudlnt change - 35% bonus for completing a wave with perfect health
+					float lifeLeftExperience = a_DidWin ? percentLivesLeft * 0.35f : 0.0f; //this shoudlnt change - 35% bonus for completing a wave with perfect health
 					float waveLeftExperience = percentWavesLeft * 0.15f; //this shoudlnt change - 15% bonus for completing fewer waves
-					float winningFactor = 0.15f + lifeLeftExperience + waveLeftExperience; //15% for winning the level, plus extra for lives left, plus extra for waves finished on
+					float winningFactor = (a_DidWin ? 0.15f : 0.0f) + lifeLeftExperience + waveLeftExperience; //15% for winning the level, plus extra for lives left, plus extra for waves finished on
 					
 					return totalExperience * winningFactor;
 				}

@@ -700,6 +700,8 @@ public class GameplayTests
 		Assert.True(Find("ScoreScreen/HighscoreSprite").activeSelf);
 		Assert.False(FirstLevel().LevelIsComplete);
 		Assert.False(SiegecraftTDGameSave.HasGameSave);
+		// A loss earns only the share for the waves reached: 15 % of the first threshold, nothing for winning.
+		Assert.Equal(15f, ExperienceManager.CurrentExperience, 3);
 	}
 
 	[Fact]
