@@ -30,6 +30,7 @@ public class LevelSelectionUnlockPath : MonoBehaviour
 				mr.gameObject.SetActive(true);
 				
 				Color mrColour = Color.white;
+				string colorProperty = "_Color";
 				if (mr.material.HasProperty("_Color"))
 				{
 					mrColour = mr.material.GetColor("_Color");
@@ -37,13 +38,14 @@ public class LevelSelectionUnlockPath : MonoBehaviour
 				else if (mr.material.HasProperty("_TintColor"))
 				{
 					mrColour = mr.material.GetColor("_TintColor");
+					colorProperty = "_TintColor";
 				}
 				else
 				{
 					continue;
 				}
 				mrColour.a = 1.0f;
-				mr.material.color = mrColour;
+				mr.material.SetColor(colorProperty, mrColour);
 			}
 		}
 	}
@@ -51,6 +53,7 @@ public class LevelSelectionUnlockPath : MonoBehaviour
 	public void ShowPathAnimation()
 	{
 		HidePathImmediately();
+		m_CurrentFadeIndex = 0;
 		StartCoroutine(ShowPathAnimationCoroutine());
 	}
 	
@@ -91,6 +94,7 @@ public class LevelSelectionUnlockPath : MonoBehaviour
 		{
 			Material mat = a_MeshRenderer.material;
 			Color color = Color.white;
+			string colorProperty = "_Color";
 			if (mat.HasProperty("_Color"))
 			{
 				color = mat.GetColor("_Color");
@@ -98,6 +102,7 @@ public class LevelSelectionUnlockPath : MonoBehaviour
 			else if (mat.HasProperty("_TintColor"))
 			{
 				color = mat.GetColor("_TintColor");
+				colorProperty = "_TintColor";
 			}
 			else
 			{
@@ -105,7 +110,7 @@ public class LevelSelectionUnlockPath : MonoBehaviour
 			}
 			
 			color.a = 0.0f;
-			mat.color = color;
+			mat.SetColor(colorProperty, color);
 			a_MeshRenderer.gameObject.SetActive(true);
 			
 			float timeElapsed = 0.0f;
@@ -114,12 +119,12 @@ public class LevelSelectionUnlockPath : MonoBehaviour
 			{
 				percentComplete = timeElapsed / a_Duration;
 				color.a = percentComplete;
-				mat.color = color;
+				mat.SetColor(colorProperty, color);
 				timeElapsed += Time.deltaTime;
 				yield return null;
 			}
 			color.a = 1.0f;
-			mat.color = color;
+			mat.SetColor(colorProperty, color);
 		}
 	}
 }
