@@ -10,7 +10,7 @@ public class LocalStorage
 
 	public static void SaveBytes( string path, byte[] bytes )
 	{
-		CreateFolder( path );
+		CreateFolder( path.Substring( 0, path.LastIndexOf( '/' ) + 1 ) );
 		File.WriteAllBytes( path, bytes );
 	}
 
@@ -29,7 +29,7 @@ public class LocalStorage
 
 	public static void SaveString( string path, string text )
 	{
-		CreateFolder( path );
+		CreateFolder( path.Substring( 0, path.LastIndexOf( '/' ) + 1 ) );
 		File.WriteAllText( path, text );
 	}
 
@@ -59,7 +59,7 @@ public class LocalStorage
 	{
 		// Build the folder path, skipping a trailing file name.
 		string[] folderLayers = newFolder.Split('/');
-		string folderPathString = string.Empty;
+		string folderPathString = newFolder.StartsWith("/") ? "/" : string.Empty;
 		
 		for(int i = 0 ; i < folderLayers.Length ; i++)
 		{
@@ -67,14 +67,15 @@ public class LocalStorage
 			{
 				if(i != folderLayers.Length - 1 || !folderLayers[i].Contains("."))
 				{
-					folderPathString += "/" + folderLayers[i];
+					folderPathString += (folderPathString.Length > 0 && !folderPathString.EndsWith("/") ? "/" : "") + folderLayers[i];
 				}
 			}
 			
 		}
 		
 		// Now create the directory.
-		Directory.CreateDirectory(folderPathString);
+		if(folderPathString.Length > 0)
+			Directory.CreateDirectory(folderPathString);
 	}
 
 	public static void DeleteFileAtPath( string path )
