@@ -140,7 +140,7 @@ public class Pool {
 	}
 
 	public void DefaultHideAll(){
-		foreach(GameObject obj in allObject){ obj.transform.position = offscreenPosition; }
+		foreach(GameObject obj in allObject){ if(obj != null){ obj.transform.position = offscreenPosition; }}
 	}
 
 	public void UnspawnAll(){
@@ -148,11 +148,12 @@ public class Pool {
 		// Entries that were already destroyed are skipped by the null check.
 		foreach(GameObject obj in allObject){ if(obj != null){ MonoBehaviour.Destroy(obj); }}
 		allObject.Clear();
+		totalObjCount = 0;
 	}
 
 	public void HideInHierarchy(Transform t){
 		foreach(GameObject obj in allObject){
-			obj.transform.parent = t;
+			if(obj != null){ obj.transform.parent = t; }
 		}
 	}
 
