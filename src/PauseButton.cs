@@ -25,7 +25,7 @@ public class PauseButton : MonoBehaviour
 		    AdventureFrameworkHelper.m_IsShowingDialogue == false &&
 			a_IsPressed == false)
 		{
-			ToggleGamePaused();
+			UpdateSprite();
 		}
 	}
 	

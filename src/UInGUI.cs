@@ -32,7 +32,6 @@ public class UInGUI : MonoBehaviour
 	private bool m_IsGamePaused;
 	private bool m_IsMenuOpen;
 	private bool m_CanSelectTower = true;
-	private int m_LastPauseToggleFrame = -1;
 	private UnitTower m_TowerToBeBuilt;
 	private Platform m_SelectedPlatform;
 	private Node m_SelectedNode;
@@ -172,12 +171,10 @@ public class UInGUI : MonoBehaviour
 			m_PauseButtonWidgets.Add(a_Widget);
 	}
 
-	// Pause and unpause ignore a second toggle in the same frame: one tap delivers both OnPress and OnClick.
 	public void OnPauseGame()
 	{
-		if (m_IsGamePaused || Time.frameCount == m_LastPauseToggleFrame)
+		if (m_IsGamePaused)
 			return;
-		m_LastPauseToggleFrame = Time.frameCount;
 		m_IsGamePaused = true;
 		scrTimeKeeper.Instance.PauseTime();
 		if (m_GUIBlocker != null)
@@ -186,9 +183,8 @@ public class UInGUI : MonoBehaviour
 
 	public void OnUnpauseGame()
 	{
-		if (!m_IsGamePaused || Time.frameCount == m_LastPauseToggleFrame)
+		if (!m_IsGamePaused)
 			return;
-		m_LastPauseToggleFrame = Time.frameCount;
 		m_IsGamePaused = false;
 		scrTimeKeeper.Instance.ResumeTime();
 		if (m_GUIBlocker != null)
