@@ -26,6 +26,11 @@ public class PersistentScript : MonoBehaviour
 		{
 			m_Instance = this;
 		}
+		else if(m_Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		
 		DontDestroyOnLoad(gameObject);
 	}
