@@ -155,6 +155,8 @@ public class ScoreScreenManager : MonoBehaviour
 		TwitterAndroidManager.requestFailedEvent -= TwitterPostFailed;
 		
 		GoogleGamesManager.OnLeaderboardScoresLoaded -= OnGoogleGamesLevelScoresLoaded;
+		
+		KamcordManager.OnThumbnailAvailable -= ThumbnailAvailable;
 	}
 	
 	private void SetButtonAlpha(float a_Alpha)
@@ -612,12 +614,12 @@ public class ScoreScreenManager : MonoBehaviour
 		UIWidget[] prevWidgets = null;
 		UIWidget[] newWidgets = null;
 		
-		if(a_PrevIndex >= 0 && a_PrevIndex < m_FadingParentWidgets.Length)
+		if(m_FadingParentWidgets != null && a_PrevIndex >= 0 && a_PrevIndex < m_FadingParentWidgets.Length)
 		{
 			prevWidgets = m_FadingParentWidgets[a_PrevIndex];
 		}
 		
-		if(a_NewIndex >= 0 && a_NewIndex < m_FadingParentWidgets.Length)
+		if(m_FadingParentWidgets != null && a_NewIndex >= 0 && a_NewIndex < m_FadingParentWidgets.Length)
 		{
 			newWidgets = m_FadingParentWidgets[a_NewIndex];
 		}
