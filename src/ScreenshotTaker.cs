@@ -9,6 +9,8 @@ public class ScreenshotTaker : MonoBehaviour
 
     static ScreenshotTaker m_Instance = null;
 
+    RenderTexture m_RenderTexture = null;
+
     public GameObject m_SCTDLogo;
 
     void Awake()
@@ -54,6 +56,7 @@ public class ScreenshotTaker : MonoBehaviour
         if (take != null)
         {
             byte[] bytes = take.EncodeToPNG();
+            Destroy(take);
 
             if (!string.IsNullOrEmpty(path))
             {
@@ -79,7 +82,13 @@ public class ScreenshotTaker : MonoBehaviour
 
             m_SSCamera.cullingMask = layerMask;
 
+            if (m_RenderTexture != null)
+            {
+                Destroy(m_RenderTexture);
+            }
+
             RenderTexture rt = new RenderTexture(800, 450, 16, RenderTextureFormat.RGB565);
+            m_RenderTexture = rt;
 
             m_SSCamera.targetTexture = rt;
 
