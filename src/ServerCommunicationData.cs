@@ -162,6 +162,6 @@ public class UserDetails
 
 	public override string ToString()
 	{
-		return "(UserDetails - ID[" + m_UserID + "], SN[" + m_ScreenName + "], PW[" + m_Password + "], Email[" + m_Email + "], DevID[" + m_DeviceID + "])";
+		return "(UserDetails - ID[" + m_UserID + "], SN[" + m_ScreenName + "], PW[" + (string.IsNullOrEmpty(m_Password) ? string.Empty : "****") + "], Email[" + m_Email + "], DevID[" + m_DeviceID + "])";
 	}
 }
