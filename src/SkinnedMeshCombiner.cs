@@ -81,20 +81,22 @@ public class SkinnedMeshCombiner : MonoBehaviour
 				combinedTransforms.Add(bone);
 			}
 
-			if (smr.material.mainTexture != null)
-				thisAtlasTextures.Add(smr.renderer.material.mainTexture as Texture2D);
+			if (smr.sharedMaterial.mainTexture != null)
+				thisAtlasTextures.Add(smr.sharedMaterial.mainTexture as Texture2D);
+			else
+				thisAtlasTextures.Add(Texture2D.whiteTexture);
 
 			CombineInstance ci = new CombineInstance();
 			ci.mesh = smr.sharedMesh;
 			vertexCount[i] = ci.mesh.vertexCount;
-			ci.transform = smr.transform.localToWorldMatrix;
+			ci.transform = transform.worldToLocalMatrix * smr.transform.localToWorldMatrix;
 			combined.Add(ci);
 		}
 		
 		List<Matrix4x4> bindPoses = new List<Matrix4x4>();
 		for (int i = 0; i < combinedTransforms.Count; ++i)
 		{
-			bindPoses.Add( combinedTransforms[i].worldToLocalMatrix * transform.worldToLocalMatrix );
+			bindPoses.Add( combinedTransforms[i].worldToLocalMatrix * transform.localToWorldMatrix );
 		}
 		
 		SkinnedMeshRenderer r = transform.gameObject.AddComponent<SkinnedMeshRenderer>();
@@ -137,7 +139,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
 		thisAtlasTexture.anisoLevel = 3;
         thisAtlasTexture.wrapMode = TextureWrapMode.Repeat;
 		
-		Material tempMaterial = combineMaterial;
+		Material tempMaterial = new Material(combineMaterial);
 		
 		tempMaterial.mainTexture = thisAtlasTexture;
 		

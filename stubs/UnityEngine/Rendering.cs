@@ -227,6 +227,9 @@ namespace UnityEngine
 		public override int width { get { return m_Width; } set { } }
 		public override int height { get { return m_Height; } set { } }
 
+		static Texture2D s_White;
+		public static Texture2D whiteTexture { get { if (s_White == null) { s_White = new Texture2D(4, 4); for (int i = 0; i < 16; i++) s_White.SetPixel(i % 4, i / 4, Color.white); } return s_White; } }
+
 		public bool Resize(int a_Width, int a_Height)
 		{
 			m_Width = Math.Max(a_Width, 0);
