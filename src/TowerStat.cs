@@ -77,6 +77,7 @@ public class TowerStat
 		towerStat.clipSize=clipSize;
 		towerStat.reloadDuration=reloadDuration;
 		towerStat.range=range;
+		towerStat.damageRange=damageRange;
 		towerStat.minRange=minRange;
 		towerStat.aoeRadius=aoeRadius;
 		towerStat.stunDuration=stunDuration;
