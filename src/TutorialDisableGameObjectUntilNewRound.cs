@@ -14,7 +14,7 @@ public class TutorialDisableGameObjectUntilNewRound : MonoBehaviour {
 	
 	private void CheckToEnableGameObject() {
 		
-		if (m_AsyncManager.IsCurrentPlayersTurn() && 
+		if ((!m_MustBePlayersTurn || m_AsyncManager.IsCurrentPlayersTurn()) && 
 			GameLevelAsyncManager.m_AsyncGameData != null &&
 			GameLevelAsyncManager.m_AsyncGameData.GameRound == m_TargetRoundNumber) {
 			
