@@ -870,6 +870,7 @@ public class ZoneActionButtons : MonoBehaviour
             if(zoneData.GoldMineUpgradeInt == 3)
             {
                 m_UpgradeGoldMineLevel.Text = I18nManager.GetTranslatedString("Max", TextCase.UpperCase);
+                SetButtonActive(m_UpgradeGoldMineLevelButton, false);
             }
             else
             {
