@@ -52,11 +52,11 @@ public class adv_CharacterData {
 
 		outputString += "\t<CharData>" + "\n";
      
-        outputString += "\t\t<id>" + m_CharacterID + "</id>" + "\n";
+        outputString += "\t\t<id>" + System.Security.SecurityElement.Escape(m_CharacterID) + "</id>" + "\n";
 		
-		outputString += "\t\t<nametag>" + m_CharacterNameTag + "</nametag>" + "\n";
+		outputString += "\t\t<nametag>" + System.Security.SecurityElement.Escape(m_CharacterNameTag) + "</nametag>" + "\n";
     
-        outputString += "\t\t<material>" + m_CharacterTexture + "</material>" + "\n";
+        outputString += "\t\t<material>" + System.Security.SecurityElement.Escape(m_CharacterTexture) + "</material>" + "\n";
     
         outputString += "\t\t<goodGuy>" + m_IsGoodGuy.ToString() + "</goodGuy>" + "\n";
 		

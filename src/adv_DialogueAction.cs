@@ -98,13 +98,13 @@ public class adv_DialogueAction : adv_DialogueNode
         string ret = string.Empty;
         ret += "	" + "<node type = \"action\">\n";
         ret += "		" + "<interface>" + m_Interface.ToString("f") + "</interface>\n";
-        ret += "		" + "<function>" + m_MethodToInvoke + "</function>\n";
+        ret += "		" + "<function>" + System.Security.SecurityElement.Escape(m_MethodToInvoke) + "</function>\n";
         // The count attribute records the array length ahead of the action elements, so a reader
         // can size its array before reading them.
         ret += "		" + "<actions count = \"" + m_ActionString.Length.ToString() + "\">\n";
         for (int i = 0; i < m_ActionString.Length; i++)
         {
-            ret += "			" + "<action>" + m_ActionString[i] + "</action>\n";
+            ret += "			" + "<action>" + System.Security.SecurityElement.Escape(m_ActionString[i]) + "</action>\n";
         }
         ret += "		" + "</actions>\n";
         // m_Sibling holds the index of the node that follows this one.

@@ -187,13 +187,13 @@ public class adv_DialogueSpeech : adv_DialogueNode
 	{
 		string ret = string.Empty;
 		ret += "	" + "<node type = \"speech\">\n";
-		ret += "		" + "<actor>" + m_CharacterString + "</actor>\n";
+		ret += "		" + "<actor>" + System.Security.SecurityElement.Escape(m_CharacterString) + "</actor>\n";
 		ret += "		" + "<speeches count = \"" + m_TextAndAudio.Length.ToString() + "\">\n";
 		for(int i = 0; i < m_TextAndAudio.Length; i ++)
 		{
 			ret += 	"			" + "<speech>\n";
-			ret += "				" + "<texttag>" + m_TextAndAudio[i].m_TextI18nTag + "</texttag>\n";
-			ret +=		"				" + "<audio>" + m_TextAndAudio[i].m_AudioText + "</audio>\n";
+			ret += "				" + "<texttag>" + System.Security.SecurityElement.Escape(m_TextAndAudio[i].m_TextI18nTag) + "</texttag>\n";
+			ret +=		"				" + "<audio>" + System.Security.SecurityElement.Escape(m_TextAndAudio[i].m_AudioText) + "</audio>\n";
 			ret +=	"			" + "</speech>\n";
 		}
 		ret += "		" + "</speeches>\n";

@@ -53,7 +53,7 @@ public class adv_DialogueTree : MonoBehaviour
 	/// <summary> The tree's nodes as XML, in index order. </summary>
 	public string ToXML()
 	{
-		string ret = "<dialogue name = \"" + name + "\">\n";
+		string ret = "<dialogue name = \"" + System.Security.SecurityElement.Escape(name) + "\">\n";
 		for (int i = 0; i < m_Nodes.Count; i++)
 		{
 			ret += m_Nodes[i].ToXML();
