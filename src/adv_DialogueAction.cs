@@ -2,9 +2,9 @@
  * Runs a dialogue node that passes each stored action string, one at a time, to a named method on
  * an interface object, then tells the dialogue manager to continue. Initialise copies the action
  * array and resolves the interface type from its name and then the interface object from that
- * type, once. Process uses that resolved object; SetInterfaceType changes only the stored type,
- * which ToXML writes out. The accessors let the action list be resized and edited in place, and
- * ToXML writes the node with its action count and next index.
+ * type. Process uses that resolved object; SetInterfaceType changes the stored type, which ToXML
+ * writes out, and resolves the object again. The accessors let the action list be resized and
+ * edited in place, and ToXML writes the node with its action count and next index.
  */
 using UnityEngine;
 
@@ -133,6 +133,7 @@ public class adv_DialogueAction : adv_DialogueNode
     public void SetInterfaceType(adv_DialogueNodeStructs.InterfaceTypes a_Type)
     {
         m_Interface = a_Type;
+        m_InterfaceObject = adv_DialogueNodeStructs.GetInterface(m_Interface);
     }
 
     /// <summary>

@@ -10,6 +10,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
+using System.Security;
 using Operator = adv_DialogueNodeStructs.Operator;
 using ValueTypes = adv_DialogueNodeStructs.ValueTypes;
 
@@ -306,8 +307,8 @@ public class adv_DialogueDataCheck : adv_DialogueNode
 		ret += "		" + "<interface>" + m_Interface.ToString("f") + "</interface>\n";
 		// Written as lower-case "true" or "false".
 		ret += "		" + "<isVariableCheck>" + m_IsVariableCheck.ToString().ToLower() + "</isVariableCheck>\n";
-		ret += "		" + "<function>" + m_MethodToInvoke + "</function>\n";
-		ret += "		" + "<parameters>" + m_Parameters + "</parameters>\n";
+		ret += "		" + "<function>" + SecurityElement.Escape(m_MethodToInvoke) + "</function>\n";
+		ret += "		" + "<parameters>" + SecurityElement.Escape(m_Parameters) + "</parameters>\n";
 		ret += "		" + "<operator>" + m_Operator.ToString("f") + "</operator>\n";
 		ret += "		" + "<valuetype>" + m_ValueType.ToString("f") + "</valuetype>\n";
 		string converted_value = string.Empty;
@@ -334,7 +335,7 @@ public class adv_DialogueDataCheck : adv_DialogueNode
 			converted_value = m_ValueIfString;
 			break;
 		}
-		ret += "		" + "<value>" + converted_value + "</value>\n";
+		ret += "		" + "<value>" + SecurityElement.Escape(converted_value) + "</value>\n";
 		ret += "		" + "<truechild>" + m_TrueChild.ToString() + "</truechild>\n";
 		ret += "		" + "<falsechild>" + m_FalseChild.ToString() + "</falsechild>\n";
 		ret += "	" + "</node>\n";
@@ -361,6 +362,7 @@ public class adv_DialogueDataCheck : adv_DialogueNode
 	public void SetInterface(adv_DialogueNodeStructs.InterfaceTypes a_InterfaceType)
 	{
 		m_Interface = a_InterfaceType;
+		m_InterfaceObject = adv_DialogueNodeStructs.GetInterface(m_Interface);
 	}
 
 	/// <summary>
