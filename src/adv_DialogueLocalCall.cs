@@ -111,9 +111,9 @@ public class adv_DialogueLocalCall : adv_DialogueNode
 		string ret = string.Empty;
 		ret += "	" + "<node type = \"localcall\">\n";
 		ret += "		" + "<objectIn>" + m_ObjectInScene.ToString().ToLower() + "</objectIn>\n";
-		ret += "		" + "<gameobject>" + m_GameObjectName + "</gameobject>\n";
-		ret += "		" + "<function>" + m_MethodToInvoke + "</function>\n";
-		ret += "		" + "<parameters>" + m_Parameters + "</parameters>\n";
+		ret += "		" + "<gameobject>" + System.Security.SecurityElement.Escape(m_GameObjectName) + "</gameobject>\n";
+		ret += "		" + "<function>" + System.Security.SecurityElement.Escape(m_MethodToInvoke) + "</function>\n";
+		ret += "		" + "<parameters>" + System.Security.SecurityElement.Escape(m_Parameters) + "</parameters>\n";
 		ret += "		" + "<next>" + m_Sibling.ToString() + "</next>\n";
 		ret += "	" + "</node>\n";
 		return ret;
