@@ -54,7 +54,7 @@ public class scrAudioMute : MonoBehaviour {
 	{
 		if( special != null )
 		{
-			special.volume = special.volume * aCurrentVolume / masterVolume;
+			special.volume = masterVolume > 0.0f ? special.volume * aCurrentVolume / masterVolume : aCurrentVolume;
 		}
 		masterVolume = aCurrentVolume;
 		for( int i=0; i<sources.Length; i++ )
@@ -69,6 +69,10 @@ public class scrAudioMute : MonoBehaviour {
 		{
 			source.mute = aIsMuted;
 		}
+		if(special != null)
+		{
+			special.mute = aIsMuted;
+		}
 	}
 	
 	void Update () 
@@ -79,7 +83,7 @@ public class scrAudioMute : MonoBehaviour {
 			if(currentDelay < 0.0f)
 			{
 				currentDelay = baseDelay + Random.value*randomDelay;
-				PlaySFX((int)(Random.value*(float)clips.Length));
+				PlaySFX(Mathf.Min((int)(Random.value*(float)clips.Length), clips.Length - 1));
 			}
 		}
 	}
@@ -140,7 +144,7 @@ public class scrAudioMute : MonoBehaviour {
 	{
 		if(special != null)
 		{
-			special.volume = special.volume*vol/masterVolume;
+			special.volume = masterVolume > 0.0f ? special.volume*vol/masterVolume : vol;
 		}
 		masterVolume = vol;
 	}
