@@ -112,7 +112,7 @@ public class scrParticleEffect : MonoBehaviour {
 	}
 	
 	void Update () {
-		if (Input.GetKeyUp(KeyCode.Space)) TriggerEffect(gameObject);
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.Space)) TriggerEffect(gameObject);
 		
 		if(ticker> 0f) {
 			if(_target!= null && !useWorldPosition) {
@@ -175,6 +175,7 @@ public class scrParticleEffect : MonoBehaviour {
 			
 			if(callingObject != null) {
 				for(int i=0; i<groundSplattersDelay.Length; i++) {
+					if(groundSplattersDelay[i]>= 0f) finishedEffect = false;
 					if(groundSplattersDelay[i]>= 0f && ticker> groundSplattersDelay[i]) {
                         // A splatter shows only when the caller's layer bit is set in splatLayers;
                         // for example, layer 9 needs bit 512. Otherwise the splatter is reset and
@@ -288,7 +289,7 @@ public class scrParticleEffect : MonoBehaviour {
 					emittersTimedLength[i]*= -1f;
 				}
 				for(int i=0; i<groundSplattersDelay.Length; i++) {
-					groundSplattersDelay[i]*= -1f;
+					if(groundSplattersDelay[i]< 0f) groundSplattersDelay[i]*= -1f;
 				}
 				for(int i=0; i<propObjectsDelay.Length; i++) {
 					propObjectsDelay[i]*= -1f;

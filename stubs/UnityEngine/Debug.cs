@@ -5,6 +5,9 @@ namespace UnityEngine
 {
 	public sealed class Debug
 	{
+		// a release player build
+		public static bool isDebugBuild { get { return false; } }
+
 		public static void Log(object a_Message) { Write("", a_Message, LogType.Log); }
 		public static void Log(object a_Message, Object a_Context) { Write("", a_Message, LogType.Log); }
 		public static void LogWarning(object a_Message) { Write("Warning: ", a_Message, LogType.Warning); }
