@@ -29,7 +29,7 @@ public class scrParticleEffectManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // Shrink the pool below the high quality level
-        if (JALVIBEXQuality.CurrentQualityLevel != JALVIBEXQualityLevel.High && crapDevicePoolSize > -1)
+        if (JALVIBEXQuality.CurrentQualityLevel < JALVIBEXQualityLevel.High && crapDevicePoolSize > -1)
         {
             // Below High quality, a non-negative crapDevicePoolSize replaces poolSize; the default
             // -1 leaves it unchanged.
