@@ -100,6 +100,8 @@ public class scrQualitySelector : MonoBehaviour {
 	void Start()
 	{
 		DoSettings();
+		RemoveShaders();
+		ReduceParticles();
 	}
 	
 	public bool doOnEnable;
