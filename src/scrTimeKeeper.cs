@@ -205,6 +205,7 @@ public class scrTimeKeeper : MonoBehaviour {
              // the loop is skipped and the pause happens at once.
              if (b_CancelPauseTimeCoroutine == false)
              {
+                Time.timeScale = initialTimeScale;
                 PauseTime();                
              } 
              if(completeCallback != null) {

@@ -137,6 +137,9 @@ public class StartTests
 		Assert.True(Time.timeScale > 0.0f && Time.timeScale < 2.0f);
 		EngineHost.RunSeconds(1.0f);
 		Assert.Equal(0.0f, Time.timeScale);
+		// Resuming after the ramp gives back the scale from before it.
+		keeper.ResumeTime();
+		Assert.Equal(2.0f, Time.timeScale);
 	}
 
 	[Fact]
