@@ -2,9 +2,9 @@
  * Runs a dialogue node that passes each stored action string, one at a time, to a named method on
  * an interface object, then tells the dialogue manager to continue. Initialise copies the action
  * array and resolves the interface type from its name and then the interface object from that
- * type, once. Process uses that resolved object; SetInterfaceType changes only the stored type,
- * which ToXML writes out. The accessors let the action list be resized and edited in place, and
- * ToXML writes the node with its action count and next index.
+ * type. Process uses that resolved object; SetInterfaceType changes the stored type, which ToXML
+ * writes out, and resolves the object again. The accessors let the action list be resized and
+ * edited in place, and ToXML writes the node with its action count and next index.
  */
 using UnityEngine;
 
@@ -98,13 +98,13 @@ public class adv_DialogueAction : adv_DialogueNode
         string ret = string.Empty;
         ret += "	" + "<node type = \"action\">\n";
         ret += "		" + "<interface>" + m_Interface.ToString("f") + "</interface>\n";
-        ret += "		" + "<function>" + m_MethodToInvoke + "</function>\n";
+        ret += "		" + "<function>" + System.Security.SecurityElement.Escape(m_MethodToInvoke) + "</function>\n";
         // The count attribute records the array length ahead of the action elements, so a reader
         // can size its array before reading them.
         ret += "		" + "<actions count = \"" + m_ActionString.Length.ToString() + "\">\n";
         for (int i = 0; i < m_ActionString.Length; i++)
         {
-            ret += "			" + "<action>" + m_ActionString[i] + "</action>\n";
+            ret += "			" + "<action>" + System.Security.SecurityElement.Escape(m_ActionString[i]) + "</action>\n";
         }
         ret += "		" + "</actions>\n";
         // m_Sibling holds the index of the node that follows this one.
@@ -133,6 +133,7 @@ public class adv_DialogueAction : adv_DialogueNode
     public void SetInterfaceType(adv_DialogueNodeStructs.InterfaceTypes a_Type)
     {
         m_Interface = a_Type;
+        m_InterfaceObject = adv_DialogueNodeStructs.GetInterface(m_Interface);
     }
 
     /// <summary>
