@@ -417,7 +417,7 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
     /// </summary>
     void OnNewJALVIBEXGameTurnReceived(GameData a_GameData)
     {
-        bool doesCurrentOpenGameCorrespondToGameThatImsg = false;
+        bool doesCurrentOpenGameCorrespondToGameInMessage = false;
 
         if ((GameLevelAsyncManager.m_CurrentJALVIBEXGame != null) && (GameLevelAsyncManager.m_CurrentJALVIBEXGame.m_GameID == a_GameData.m_GameID))
         {
@@ -425,7 +425,7 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
                 (JALVIBEXApplication.loadedLevelName == "scAsync3Player") ||
                 (JALVIBEXApplication.loadedLevelName == "scAsync4Player"))
             {
-                doesCurrentOpenGameCorrespondToGameThatImsg = true;
+                doesCurrentOpenGameCorrespondToGameInMessage = true;
                 Debug.Log("It is your turn in a JALVIBEX Server game you alrady have open.");
             }
             else
@@ -434,7 +434,7 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
             }
         }
 
-        bool is_game_cuyya_turn = false;
+        bool is_game_my_turn = false;
 
         // A null value or the text "null" in any letter case counts as no game data, and then the
         // turn is never treated as this user's.
@@ -455,7 +455,7 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
                 {
                     if(a_GameData.m_Players[d.m_CurrentPlayerIndex].m_UserID == m_CurrentUserDetails.m_UserID) 
                     { 
-                        is_game_cuyya_turn = true; 
+                        is_game_my_turn = true; 
                     }
                 }
             }
@@ -465,7 +465,7 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
             }
         }
 
-        if ((doesCurrentOpenGameCorrespondToGameThatImsg == false) && (is_game_cuyya_turn == true))
+        if ((doesCurrentOpenGameCorrespondToGameInMessage == false) && (is_game_my_turn == true))
         {
             Debug.Log("New turn data received for game [" + a_GameData.m_GameID + "]. Showing popup now!");
 
@@ -486,7 +486,7 @@ public class JALVIBEXServerAsyncGameManager : MonoBehaviour
         }
         else
         {
-            Debug.Log("Not showing new turn data just received for game id [" + a_GameData + "]. Is in game = [" + doesCurrentOpenGameCorrespondToGameThatImsg + "], iscurrentplayersturn = [" + is_game_cuyya_turn + "].");
+            Debug.Log("Not showing new turn data just received for game id [" + a_GameData + "]. Is in game = [" + doesCurrentOpenGameCorrespondToGameInMessage + "], iscurrentplayersturn = [" + is_game_my_turn + "].");
         }
     }
 
