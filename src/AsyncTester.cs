@@ -93,10 +93,10 @@ public class AsyncTester : MonoBehaviour {
             m_ZoneTowerData = noTowerData,
         };
 
-        AsyncZoneData zoneOcell = new AsyncZoneData { m_NumSheep = 20, m_OwnerID = 1, m_ZoneIndex = 6, m_ZoneTowerData = noTowerData, };
+        AsyncZoneData localPlayerZoneData = new AsyncZoneData { m_NumSheep = 20, m_OwnerID = 1, m_ZoneIndex = 6, m_ZoneTowerData = noTowerData, };
 
         gameData.m_ZoneData = new AsyncZoneData[7] {
-            zoneDataWithTowers, myZoneData1, myZoneData2, myZoneData3, myZoneData4, myZoneData5, zoneOcell,
+            zoneDataWithTowers, myZoneData1, myZoneData2, myZoneData3, myZoneData4, myZoneData5, localPlayerZoneData,
         };
 
         // we need to give this static reference so we can get to the "async sortof" level manager.
