@@ -85,8 +85,8 @@ public class AsyncTowerSelectScreenManager : MonoBehaviour
 				m_TowerTypesToShow.RemoveAt( i );
 		}
 		
-		bool evalueAsyncSelectionAllowAll = true;
-		if (evalueAsyncSelectionAllowAll == false && m_TowerSelectionAsyncRandomPrefab != null )
+		bool asyncSelectionAllowAll = true;
+		if (asyncSelectionAllowAll == false && m_TowerSelectionAsyncRandomPrefab != null )
 		{
 			TowerSelectionAsyncRandom random = GetTowerSelectionAsyncRandomInstance( towerIndex++ );
 			m_TowerSelections.Add( random );
