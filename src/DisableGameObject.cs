@@ -1,6 +1,6 @@
 /*
- * On enable, if m_HideInAllBuilds is set, or m_HideOnAndroid is set on Android, the object is deactivated with its
- * children when m_Disable is on and destroyed when m_Destroy is on.
+ * On enable, if m_HideInAllBuilds is set, or m_HideOnAndroid is set on Android, the object is
+ * deactivated with its children when m_Disable is on and destroyed when m_Destroy is on.
  */
 using UnityEngine;
 
