@@ -9,6 +9,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 public class AsyncTowerSelectScreenManager : MonoBehaviour
 {
@@ -358,9 +359,9 @@ public class AsyncTowerSelectScreenManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Maps saved type values to towers in m_TowerTypesToShow, keeping input order and duplicates.
-	/// Unmatched types are logged and dropped, including always-added ones removed in Awake. Only
-	/// Towers is set; the slots are not touched.
+	/// Maps saved type values to towers in m_TowerTypesToShow and m_TowerTypesToAlwaysAdd, keeping
+	/// input order and duplicates. Unmatched types are logged and dropped. Only Towers is set; the
+	/// slots are not touched.
 	/// </summary>
 	public void PopulateSelectedTowersFromAsyncData( SiegecraftTowerType[] a_SelectedTowerTypes )
 	{
@@ -369,7 +370,7 @@ public class AsyncTowerSelectScreenManager : MonoBehaviour
 		for ( int i = 0; i < a_SelectedTowerTypes.Length; i++ )
 		{
 			bool foundMatch = false;
-			foreach ( UnitTower t in m_TowerTypesToShow )
+			foreach ( UnitTower t in m_TowerTypesToShow.Concat( m_TowerTypesToAlwaysAdd ) )
 			{
 				if ( t.m_SiegecraftTowerType == a_SelectedTowerTypes[i] )
 				{

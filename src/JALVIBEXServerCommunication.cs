@@ -168,16 +168,16 @@ public class JALVIBEXServerCommunication
             return "Connection failed";
         }
 
-        Stream stream = new NetworkStream(sck);
+        Stream stream = new NetworkStream(sck, true);
         stream.WriteTimeout = 5000;
         stream.ReadTimeout = 5000;
         try
         {
             stream.Write( bytesToSend, 0, bytesToSend.Length );
         }
-        catch( SocketException socketExcep )
+        catch( IOException ioExcep )
         {
-            Debug.Log(socketExcep.SocketErrorCode + ": " + socketExcep.Message);
+            Debug.Log(ioExcep.Message);
         }
 
         int dataReceived = 0;
@@ -192,9 +192,9 @@ public class JALVIBEXServerCommunication
             {
                 dataReceived = stream.Read( buffer, 0, buffer.Length );
             }
-            catch( SocketException socketExcep )
+            catch( IOException ioExcep )
             {
-                Debug.Log(socketExcep.SocketErrorCode + ": " + socketExcep.Message);
+                Debug.Log(ioExcep.Message);
                 dataReceived = 0;
                 buffer = new byte[1024];
             }
@@ -273,7 +273,16 @@ public class JALVIBEXServerCommunication
     private static void ServerIPReceived( IAsyncResult result )
     {
         ServerStateObject state = (ServerStateObject)result.AsyncState;
-        IPAddress[] IPs = Dns.EndGetHostAddresses( result );
+        IPAddress[] IPs = null;
+        try
+        {
+            IPs = Dns.EndGetHostAddresses( result );
+        }
+        catch( Exception excep )
+        {
+            Debug.LogError( excep.Message );
+        }
+
         if( IPs != null && IPs.Length > 0 )
         {
             ipAddress = IPs[0];
@@ -281,6 +290,7 @@ public class JALVIBEXServerCommunication
         }
         else
         {
+            ServerResponseQueue.AddNewServerResponseError( state, string.Empty, "No IPs retrieved." );
             Debug.LogError("No IPs retrieved.");
         }
     }
@@ -307,12 +317,14 @@ public class JALVIBEXServerCommunication
 
         try
         {
-            NetworkStream networkStream = new NetworkStream(sso.m_Socket);
+            sso.m_Socket.EndConnect( result );
+            NetworkStream networkStream = new NetworkStream(sso.m_Socket, true);
             sso.m_NetworkStream = networkStream;
             sso.m_NetworkStream.BeginWrite( sso.m_BytesToSend, 0, sso.m_BytesToSend.Length, new AsyncCallback( SocketMessageSent ), sso);
         }
         catch( Exception excep )
         {
+            sso.m_Socket.Close();
             string message = "Error sending data!\n" + excep.Message;
             ServerResponseQueue.AddNewServerResponseError( sso, string.Empty, message);
             Debug.LogError( message );
@@ -334,6 +346,7 @@ public class JALVIBEXServerCommunication
         }
         catch( Exception excep )
         {
+            sso.m_NetworkStream.Close();
             string message = "Error receiving data!\n" + excep.Message;
             ServerResponseQueue.AddNewServerResponseError( sso, string.Empty, message);
             Debug.LogError( message );
@@ -343,7 +356,20 @@ public class JALVIBEXServerCommunication
     private static void SocketMessageReceived( IAsyncResult result )
     {
         ServerStateObject sso = (ServerStateObject)result.AsyncState;
-        int dataReceived = sso.m_NetworkStream.EndRead(result);
+        int dataReceived = 0;
+        try
+        {
+            dataReceived = sso.m_NetworkStream.EndRead(result);
+        }
+        catch( Exception excep )
+        {
+            sso.m_NetworkStream.Close();
+            string message = "Error receiving data!\n" + excep.Message;
+            ServerResponseQueue.AddNewServerResponseError( sso, string.Empty, message);
+            Debug.LogError( message );
+            return;
+        }
+
         if( dataReceived > 0 )
         {
                 string newLine = "Bytes received: ";

@@ -56,7 +56,7 @@ public class TeslaLightningManager : MonoBehaviour
 			// local offsets 0, -3.5 and -7.
 			float piecePosZ			= i * ((-distance + m_LightningLength) / (numLightningPieces - 1));
 			float pieceRotY			= Random.Range(0.0f, 360.0f);
-			lightningPiece.transform.localPosition	= new Vector3(0, piecePosZ, 0);
+			lightningPiece.transform.localPosition	= new Vector3(0, 0, piecePosZ);
 			lightningPiece.transform.localEulerAngles	= new Vector3(0, pieceRotY, 0);
 			lightningPiece.transform.localScale = Vector3.one;
 			pieces[i] = lightningPiece;

@@ -139,6 +139,7 @@ public class TowerSelectScreenManager : MonoBehaviour {
 
 	public void TowerSelected( TowerSelection towerSelection, int chosenIndex )
 	{
+		m_ChosenTowerIcons[chosenIndex].Initialise();
 		m_ChosenTowerIcons[chosenIndex].SelectTower(towerSelection);
 	}
 

@@ -287,6 +287,8 @@ public class GameplayTests
 		TeslaLightningManager.CreateLightning(Vector3.zero, new Vector3(0, 0, 12), 0.5f);
 		Transform chain = Find("TeslaLightningManager/LightningParent").transform;
 		Assert.Equal(3, chain.childCount);
+		// The pieces run from the first point towards the second.
+		Assert.True(Vector3.Distance(new Vector3(0, 0, 7), chain.GetChild(2).position) < 0.01f);
 		EngineHost.RunSeconds(0.7f);
 		Assert.Null(EngineHost.Find("TeslaLightningManager/LightningParent"));
 	}

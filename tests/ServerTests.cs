@@ -54,12 +54,12 @@ public class ServerTests : IDisposable
 	}
 
 	// Runs frames until the reply has come back over the socket and been handled on the main thread.
-	static void WaitFor(Func<bool> a_Condition)
+	static void WaitFor(Func<bool> a_Condition, int a_Milliseconds = 5000)
 	{
 		Stopwatch watch = Stopwatch.StartNew();
 		while (!a_Condition())
 		{
-			Assert.True(watch.ElapsedMilliseconds < 5000, "no reply");
+			Assert.True(watch.ElapsedMilliseconds < a_Milliseconds, "no reply");
 			EngineHost.Step();
 			JALVIBEXServerManager.ProcessResponses();
 			Thread.Sleep(2);
@@ -104,6 +104,73 @@ public class ServerTests : IDisposable
 		WaitFor(() => errors.Count == 2);
 		garbage.Stop();
 		Assert.Equal(new[] { "UserLogin: Invalid username or password", "GameList: " }, errors);
+	}
+
+	// A reply read to its end closes the client's socket, blocking or not; a dropped or refused
+	// connection and an unknown host come back as errors, and their sockets are closed.
+	[Fact]
+	public void O2_SocketsCloseAndFailuresAreErrors()
+	{
+		List<string> errors = new List<string>();
+		JALVIBEXServerManager.OnServerResponseError += (s, r, m) => errors.Add(m);
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		JALVIBEXServerCommunication.myPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+		Func<bool, bool> serve = (a_Drop) =>
+		{
+			using (Socket s = listener.AcceptSocket())
+			{
+				s.ReceiveTimeout = 2000;
+				s.Receive(new byte[1024]);
+				s.Send(new byte[] { 1, 2, 3, 4 });
+				if (a_Drop)
+				{
+					Thread.Sleep(100);
+					s.LingerState = new LingerOption(true, 0);
+					return true;
+				}
+				s.Shutdown(SocketShutdown.Send);
+				return s.Receive(new byte[1024]) == 0;
+			}
+		};
+
+		System.Threading.Tasks.Task<bool> closed = System.Threading.Tasks.Task.Run(() => serve(false));
+		Assert.False(JALVIBEXServerCommunication.SubmitScores(new LeaderboardSubmit()));
+		Assert.True(closed.Result);
+		System.Threading.Tasks.Task.Run(() => serve(true));
+		Assert.False(JALVIBEXServerCommunication.SubmitScores(new LeaderboardSubmit()));
+
+		closed = System.Threading.Tasks.Task.Run(() => serve(false));
+		JALVIBEXServerCommunication.GameListAsync();
+		WaitFor(() => errors.Count == 1);
+		Assert.True(closed.Result);
+		System.Threading.Tasks.Task.Run(() => serve(true));
+		ServerStateObject dropped = JALVIBEXServerCommunication.GameListAsync();
+		WaitFor(() => errors.Count == 2);
+		Assert.StartsWith("Error receiving data!", errors[1]);
+		Assert.True(dropped.m_Socket.SafeHandle.IsClosed);
+
+		listener.Stop();
+		ServerStateObject refused = JALVIBEXServerCommunication.GameListAsync();
+		WaitFor(() => errors.Count == 3);
+		Assert.StartsWith("Error sending data!", errors[2]);
+		Assert.True(refused.m_Socket.SafeHandle.IsClosed);
+
+		FieldInfo server = typeof(JALVIBEXServerCommunication).GetField("myServerName", BindingFlags.Static | BindingFlags.NonPublic);
+		FieldInfo address = typeof(JALVIBEXServerCommunication).GetField("ipAddress", BindingFlags.Static | BindingFlags.NonPublic);
+		object name = server.GetValue(null);
+		server.SetValue(null, "nohost.invalid");
+		address.SetValue(null, null);
+		try
+		{
+			JALVIBEXServerCommunication.GameListAsync();
+			WaitFor(() => errors.Count == 4, 30000);
+			Assert.Equal("No IPs retrieved.", errors[3]);
+		}
+		finally
+		{
+			server.SetValue(null, name);
+		}
 	}
 
 	[Fact]
