@@ -170,6 +170,7 @@ public class ServerTests : IDisposable
 		finally
 		{
 			server.SetValue(null, name);
+			address.SetValue(null, null);
 		}
 	}
 
